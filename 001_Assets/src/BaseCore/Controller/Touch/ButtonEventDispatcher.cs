@@ -1,0 +1,6 @@
+public class ButtonEventDispatcher : LocalEventDispatcher
+{
+	public ButtonEventDispatcher()
+	{
+	}
+}

@@ -1,0 +1,32 @@
+public class JSONErrorEvent : JSONEvent
+{
+	public JSONErrorEvent(string error)
+		: base(JSONEventTypes.ERROR)
+	{
+		Error = error;
+	}
+	public JSONErrorEvent(string error, bool bubbles)
+		: base(JSONEventTypes.ERROR, bubbles)
+	{
+		Error = error;
+	}
+	public JSONErrorEvent(string error, bool bubbles, bool cancelable)
+		: base(JSONEventTypes.ERROR, bubbles, cancelable)
+	{
+		Error = error;
+	}
+	private string mError;
+	public new string Error
+	{
+		get { return mError; }
+		protected set { mError = value; }
+	}
+	public override string Serialize()
+	{
+		return null;
+	}
+	public override void Deserialize(string json)
+	{
+		base.Deserialize(json);
+	}
+}

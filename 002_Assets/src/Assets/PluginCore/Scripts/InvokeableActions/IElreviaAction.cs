@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IElreviaAction {
+	bool Ready {get;}
+	bool Done {get;}
+	void Execute(IElreviaGameCore game);
+};

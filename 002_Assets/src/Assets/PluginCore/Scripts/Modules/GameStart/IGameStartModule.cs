@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IGameStartModule
+{
+	double Weight { get; }
+	void Start(IElreviaGameCore game);
+};

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IElreviaPlugin
+{
+	IElreviaAction GetStateProcessAction(string state);
+	int GetStateProcessPriority(string state);
+};

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IScoreModifier
+{
+	string Name { get; }
+	int Process(int val);
+	string Flavor(int val);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum BubbleEventTypes
+{
+	[TEvent("BubbleEventTypes.REVEAL", typeof(BubbleEvent), BubbleEventTypes.REVEAL)]REVEAL,
+};

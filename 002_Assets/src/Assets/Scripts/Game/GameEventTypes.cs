@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public enum GameEventTypes {
+	[TEvent("GameEvent.INIT", typeof(GameEvent), GameEventTypes.INIT)]INIT
+};

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public enum ReelEventTypes {
+	[TEvent("ReelEvent.LOAD", typeof(ReelEvent), ReelEventTypes.LOAD)]LOAD
+};

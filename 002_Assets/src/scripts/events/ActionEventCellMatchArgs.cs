@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ActionEventCellMatchArgs {
+
+    private string mValue;
+    private Font mFont;
+
+    public ActionEventCellMatchArgs(string value, Font reelId) {
+        this.Value = value;
+        this.Font = reelId;
+    }
+
+	public string Value {
+		get { return this.mValue; }
+        private set { this.mValue = value; }
+	}
+    
+	public Font Font {
+		get { return this.mFont; }
+        private set { this.mFont = value; }
+	}
+}
