@@ -241,6 +241,7 @@ public class SDCLauncherState : GameState
     if (message.Success)
     {
       ElreviaChallengeManager.Instance.Fingerprint = message.Fingerprint;
+      CheckForGameAssets();
     }
     else if (message.Cancelled)
     {

@@ -54,7 +54,7 @@ public struct TouchInfo
 		DeltaPosition = t.deltaPosition;
 		DeltaTime = t.deltaTime;
 		TapCount = t.tapCount;
-		Phase = t.phase;
+		Phase = (TouchInteractionPhase)t.phase;
 		return this;
 	}
 	public TouchInfo Clone()

@@ -47,6 +47,7 @@ public class ElreviaJSONAssetMessage : ElreviaJSONBaseMessage
 	}
 
 	[JsonProperty("assetBundleVersion")]
+	[CustomJsonDeserialize("assetBundleVersion")]
 	public int AssetBundleVersion
 	{
 		get { return mAssetBundleVersion; }

@@ -192,7 +192,7 @@ public abstract class GameStateMachine : SingletonMonoEventDispatcher< GameState
 			IGameState state = PreloadedStates[ key ];
 			PreloadedStates.Remove( key );
 			
-			if( evt.PrefabName == key && evt.GameStateMachineEventType == GameStateMachineEventTypes.CLEAR)
+			if( evt.PrefabName == key && evt.Key == TEventAttribute.GetName( GameStateMachineEventTypes.CLEAR ))
 			{
 				clone.Add( key, state );
 			}
@@ -260,7 +260,7 @@ public abstract class GameStateMachine : SingletonMonoEventDispatcher< GameState
 	private void OnBack( TEvent e )
 	{
 		GameStateMachineEvent gsme = e as GameStateMachineEvent;
-		if( !CurrentState.OnBack( gsme.GameStateMachineEventType == GameStateMachineEventTypes.BACK_BUTTON ) )
+		if( !CurrentState.OnBack( gsme.Key == TEventAttribute.GetName( GameStateMachineEventTypes.BACK_BUTTON ) ) )
 		{
 			Debug.Log( ":::: EARLY RETURN:" );
 			return;

@@ -1,0 +1,5 @@
+public enum ButtonState
+{
+	Idle,
+	Pressed,
+};

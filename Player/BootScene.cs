@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+namespace ElreviaPlayer
+{
+	// Builds the boot scene from BootScene.xml as the Unity player does at start, and reads what the phone shows.
+	public static class BootScene
+	{
+		public static void Build(string serverUrl, string dataDir, bool offline)
+		{
+			Simulation.Reset(dataDir, AppContext.BaseDirectory);
+			if (offline)
+			{
+				Simulation.InternetReachability = NetworkReachability.NotReachable;
+			}
+
+			AssetBundle scene = new WWW("file://" + Path.Combine(AppContext.BaseDirectory, "BootScene.xml")).assetBundle;
+			GameObject camera = (GameObject)scene.Load("Main Camera");
+			GUISkin skin = new GUISkin { customStyles = new GUIStyle[] { new GUIStyle { name = "Overlay" } } };
+			camera.GetComponent<ConfirmationPopup>().m_Skin = skin;
+			camera.GetComponent<ElreviaStateMachine>().defaultSkin = skin;
+
+			SDCActivity._Instance = new SDCActivity { ServerUrl = serverUrl };
+			AndroidJavaClass.Register(camera.GetComponent<ElreviaStateMachine>().packageName + ".SDCActivity", typeof(SDCActivity));
+
+			UnityEngine.Object.Instantiate(camera);
+
+			// the EventSystem made the JSON client on the camera's first Awake; its setting is the server's URL
+			SingletonMonoBehaviour<ElreviaJsonClient>.Instance.postUrl = serverUrl + "json";
+		}
+
+		// The current state, the images and texts of the active objects, the GUI drawn in the last frame and the web view.
+		public static string Screen()
+		{
+			StringBuilder sb = new StringBuilder();
+			GameStateMachine machine = SingletonMonoBehaviour<GameStateMachine>._Instance;
+			sb.AppendLine("state: " + (machine != null && machine.CurrentState != null ? machine.CurrentState.GetType().Name : "none"));
+			foreach (GameObject go in Simulation.GameObjects)
+			{
+				if (!go.activeInHierarchy)
+				{
+					continue;
+				}
+				foreach (GUITexture image in go.GetComponents<GUITexture>())
+				{
+					if (image.enabled)
+					{
+						sb.AppendLine("image " + go.name + ": " + (image.texture != null ? image.texture.name : ""));
+					}
+				}
+				foreach (GUIText text in go.GetComponents<GUIText>())
+				{
+					if (text.enabled)
+					{
+						sb.AppendLine("text " + go.name + ": " + text.text);
+					}
+				}
+			}
+			foreach (Simulation.GuiItem item in Simulation.GuiRecord)
+			{
+				string what = item.Kind == "Texture" ? (item.Texture != null ? item.Texture.name : "") : item.Text;
+				if (!string.IsNullOrEmpty(what))
+				{
+					sb.AppendLine("gui " + item.Kind.ToLowerInvariant() + ": " + what);
+				}
+			}
+			foreach (string line in SDCActivity._Instance.Screen)
+			{
+				sb.AppendLine("web: " + line);
+			}
+			return sb.ToString();
+		}
+
+		// Touches the centre of the touch bounds of the active object of that name (false when there is none).
+		public static bool Tap(string name)
+		{
+			foreach (GameObject go in Simulation.GameObjects)
+			{
+				TouchObject touch = go.activeInHierarchy && go.name == name ? go.GetComponent<TouchObject>() : null;
+				if (touch != null)
+				{
+					Tap(touch.TouchBounds.x + touch.TouchBounds.width / 2, touch.TouchBounds.y + touch.TouchBounds.height / 2);
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// Touches a screen point, with the origin at the top left as in touch bounds: down, then up.
+		public static void Tap(float x, float y)
+		{
+			Simulation.TouchDown(0, x, Simulation.ScreenHeight - y);
+			Simulation.Step();
+			Simulation.TouchUp(0);
+			Simulation.Run(0.1f);
+		}
+
+		// Presses a button of the web view when it shows one of that label, else a GUI button.
+		public static void Press(string label)
+		{
+			if (!SDCActivity._Instance.Press(label))
+			{
+				Simulation.PressButton(label);
+			}
+			Simulation.Run(0.1f);
+		}
+
+		public static void Back()
+		{
+			Simulation.PressKey(KeyCode.Escape);
+			Simulation.Run(0.1f);
+		}
+	}
+}

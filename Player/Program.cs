@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace ElreviaPlayer
+{
+	// dotnet run --project Player -- [--server URL] [--data DIR] [--offline]
+	// then one command a line: wait S | tap NAME | tap X Y | press LABEL | back | screen | quit
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string server = "http://127.0.0.1:5080/";
+			string data = Path.GetFullPath("elrevia-data");
+			bool offline = false;
+			for (int i = 0; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+					case "--server": server = args[++i].TrimEnd('/') + "/"; break;
+					case "--data": data = Path.GetFullPath(args[++i]); break;
+					case "--offline": offline = true; break;
+					default:
+						Console.Error.WriteLine("usage: Player [--server URL] [--data DIR] [--offline]");
+						return 2;
+				}
+			}
+
+			BootScene.Build(server, data, offline);
+			Simulation.Step();
+
+			string line;
+			while (!Simulation.QuitRequested && (line = Console.ReadLine()) != null)
+			{
+				string[] words = line.Trim().Split(new char[] { ' ' }, 2);
+				string rest = words.Length > 1 ? words[1].Trim() : "";
+				float x, y;
+				switch (words[0])
+				{
+					case "":
+						break;
+					case "wait":
+						Simulation.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+						break;
+					case "tap":
+						string[] point = rest.Split(' ');
+						if (point.Length == 2 && float.TryParse(point[0], out x) && float.TryParse(point[1], out y))
+						{
+							BootScene.Tap(x, y);
+						}
+						else if (!BootScene.Tap(rest))
+						{
+							Console.WriteLine("> nothing to tap named " + rest);
+						}
+						break;
+					case "press":
+						BootScene.Press(rest);
+						break;
+					case "back":
+						BootScene.Back();
+						break;
+					case "screen":
+						Console.Write(BootScene.Screen());
+						break;
+					case "quit":
+						return 0;
+					default:
+						Console.WriteLine("> commands: wait S | tap NAME | tap X Y | press LABEL | back | screen | quit");
+						break;
+				}
+			}
+			if (Simulation.QuitRequested)
+			{
+				Console.WriteLine("> the application quit");
+			}
+			return 0;
+		}
+	}
+}

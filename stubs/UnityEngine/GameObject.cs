@@ -1,0 +1,350 @@
+// Part of the Unity engine stand-in: GameObject, Component, Behaviour and MonoBehaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		[NonSerialized] internal List<Component> m_Components = new List<Component>();
+		[NonSerialized] internal bool m_ActiveSelf = true;
+		[NonSerialized] internal bool m_Template;
+		[NonSerialized] private Transform m_Transform;
+
+		public GameObject() : this("New Game Object")
+		{
+		}
+
+		public GameObject(string name)
+		{
+			m_Name = name;
+			m_Template = Engine.BuildingTemplate;
+			m_Transform = (Transform)Engine.CreateComponent(this, typeof(Transform));
+			if (!m_Template)
+			{
+				Engine.Scene.Add(this);
+			}
+		}
+
+		public Transform transform
+		{
+			get { return m_Transform; }
+		}
+
+		public GameObject gameObject
+		{
+			get { return this; }
+		}
+
+		public int layer { get; set; }
+
+		public string tag { get; set; } = "Untagged";
+
+		public bool activeSelf
+		{
+			get { return m_ActiveSelf; }
+		}
+
+		public bool activeInHierarchy
+		{
+			get
+			{
+				for (Transform t = m_Transform; t != null; t = t.m_Parent)
+				{
+					if (!t.m_GameObject.m_ActiveSelf)
+					{
+						return false;
+					}
+				}
+				return true;
+			}
+		}
+
+		/// The Unity 3/4 flag: reads activeSelf, writes through SetActive.
+		public bool active
+		{
+			get { return m_ActiveSelf; }
+			set { SetActive(value); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_ActiveSelf == value)
+			{
+				return;
+			}
+			m_ActiveSelf = value;
+			Engine.RefreshTree(this);
+		}
+
+		public void SetActiveRecursively(bool state)
+		{
+			SetFlagRecursively(this, state);
+			Engine.RefreshTree(this);
+		}
+
+		private static void SetFlagRecursively(GameObject go, bool state)
+		{
+			go.m_ActiveSelf = state;
+			foreach (Transform child in go.m_Transform.m_Children)
+			{
+				SetFlagRecursively(child.m_GameObject, state);
+			}
+		}
+
+		public AudioSource audio
+		{
+			get { return GetComponent<AudioSource>(); }
+		}
+
+		public Renderer renderer
+		{
+			get { return GetComponent<Renderer>(); }
+		}
+
+		public Component AddComponent(Type componentType)
+		{
+			if (componentType.IsAbstract || componentType.IsInterface || !typeof(Component).IsAssignableFrom(componentType))
+			{
+				Debug.LogError("AddComponent: cannot add " + componentType.Name + " (abstract or not a component)");
+				return null;
+			}
+			if (componentType == typeof(Transform))
+			{
+				return m_Transform;
+			}
+			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				{
+					if (t != null && GetComponent(t) == null)
+					{
+						AddComponent(t);
+					}
+				}
+			}
+			Component c = Engine.CreateComponent(this, componentType);
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null)
+			{
+				Engine.Refresh(mb);
+			}
+			return c;
+		}
+
+		public T AddComponent<T>() where T : Component
+		{
+			return (T)AddComponent(typeof(T));
+		}
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_Components)
+			{
+				if (IsAlive(c) && type.IsInstanceOfType(c))
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		public T GetComponent<T>()
+		{
+			return (T)(object)GetComponent(typeof(T));
+		}
+
+		public Component[] GetComponents(Type type)
+		{
+			List<Component> found = new List<Component>();
+			Engine.Collect(this, type, false, true, found);
+			return found.ToArray();
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return Engine.CollectAs<T>(this, false, true);
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			List<Component> found = new List<Component>();
+			Engine.Collect(this, type, true, false, found);
+			return found.Count > 0 ? found[0] : null;
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			return (T)(object)GetComponentInChildren(typeof(T));
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			return Engine.CollectAs<T>(this, true, includeInactive);
+		}
+
+		/// Finds an active GameObject by name, or by path ("Parent/Child") from a root.
+		public static GameObject Find(string name)
+		{
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (!go.activeInHierarchy)
+				{
+					continue;
+				}
+				if (name.IndexOf('/') < 0)
+				{
+					if (go.m_Name == name)
+					{
+						return go;
+					}
+				}
+				else if (go.m_Transform.m_Parent == null)
+				{
+					string path = name.TrimStart('/');
+					int slash = path.IndexOf('/');
+					if (path.Substring(0, slash) == go.m_Name)
+					{
+						Transform t = go.m_Transform.Find(path.Substring(slash + 1));
+						if (t != null && t.m_GameObject.activeInHierarchy)
+						{
+							return t.m_GameObject;
+						}
+					}
+				}
+			}
+			return null;
+		}
+	}
+
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject m_GameObject;
+
+		public GameObject gameObject
+		{
+			get { return m_GameObject; }
+		}
+
+		public Transform transform
+		{
+			get { return m_GameObject.transform; }
+		}
+
+		public override string name
+		{
+			get { return m_GameObject.name; }
+			set { m_GameObject.name = value; }
+		}
+
+		public string tag
+		{
+			get { return m_GameObject.tag; }
+			set { m_GameObject.tag = value; }
+		}
+
+		public Renderer renderer
+		{
+			get { return m_GameObject.renderer; }
+		}
+
+		public AudioSource audio
+		{
+			get { return m_GameObject.audio; }
+		}
+
+		public Component GetComponent(Type type)
+		{
+			return m_GameObject.GetComponent(type);
+		}
+
+		public T GetComponent<T>()
+		{
+			return m_GameObject.GetComponent<T>();
+		}
+
+		public Component[] GetComponents(Type type)
+		{
+			return m_GameObject.GetComponents(type);
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return m_GameObject.GetComponents<T>();
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			return m_GameObject.GetComponentInChildren(type);
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			return m_GameObject.GetComponentInChildren<T>();
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			return m_GameObject.GetComponentsInChildren<T>(includeInactive);
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		[SerializeField] private bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value)
+				{
+					return;
+				}
+				m_Enabled = value;
+				MonoBehaviour mb = this as MonoBehaviour;
+				if (mb != null)
+				{
+					Engine.Refresh(mb);
+				}
+			}
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool m_Awoken;
+		[NonSerialized] internal bool m_Live;
+		[NonSerialized] internal bool m_Started;
+
+		/// Starts a coroutine owned by this behaviour; its first step runs at once.
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (!IsAlive(this) || !m_GameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the game object '" + m_GameObject.name + "' is inactive!");
+				return null;
+			}
+			Coroutine co = new Coroutine(this, routine);
+			Engine.Coroutines.Add(co);
+			co.Step();
+			return co;
+		}
+
+		public void StopAllCoroutines()
+		{
+			Engine.StopCoroutines(this);
+		}
+
+		public void CancelInvoke()
+		{
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+}
