@@ -1,0 +1,35 @@
+using System.IO;
+using ElreviaPlayer;
+using UnityEngine;
+using Xunit;
+
+public class AssetLoaderTests
+{
+	[Fact]
+	public void AStateLoadsFromItsBundleFile()
+	{
+		string data = Harness.Boot(offline: true);
+		Harness.WriteStatesBundle(Path.Combine(data, "AssetBundles", "medium"), "Menu");
+
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "MainMenuState"));
+		Simulation.Run(0.2f);
+		Assert.Equal("MainMenuState", Harness.CurrentStateName);
+		GameObject state = Harness.Machine.CurrentState.GameObject;
+		Assert.True(state.activeInHierarchy);
+		Assert.True(state.transform.Find("Menu").gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void AMissingBundleSaysTheAssetsAreOutOfDateAndQuits()
+	{
+		string data = Harness.Boot(offline: true);
+		PlayerPrefs.SetInt("ASSET_VERSION", 3);
+
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "MainMenuState"));
+		Simulation.Run(0.2f);
+		Assert.Contains("gui label: Assets are out of date.  Please restart the application with a network connection to update the assets.", BootScene.Screen());
+		Assert.False(PlayerPrefs.HasKey("ASSET_VERSION"));
+		BootScene.Press("OK");
+		Assert.True(Simulation.QuitRequested);
+	}
+}
