@@ -56,16 +56,16 @@ public static class Harness
 		return Prefab("<GameObject name=\"" + name + "\"><Component type=\"PlainState\"/><GameObject name=\"Content\"/></GameObject>");
 	}
 
-	// A states bundle whose MainMenuState is a plain screen whose child has that name.
+	// A states bundle whose MainMenuState is a plain screen whose child has that name. The launcher takes a download
+	// under 500 bytes for a missing file, so the bundle says what it is for at some length.
 	public static void WriteStatesBundle(string folder, string contentName)
 	{
 		Directory.CreateDirectory(folder);
 		File.WriteAllText(Path.Combine(folder, "states.unity3d"),
-			"<!-- a states bundle for the tests: its MainMenuState is a plain screen, marked by the name of its child -->\n" +
-			"<AssetBundle><GameObject name=\"MainMenuState\"><Component type=\"PlainState\"/><GameObject name=\"" + contentName + "\"/></GameObject>" +
-			"<Texture2D name=\"padding\" width=\"1\" height=\"1\"/><!-- the launcher counts a download under 500 bytes as a missing file -->" +
-			"<!-- ................................................................................................................. -->" +
-			"</AssetBundle>");
+			"<!-- A states bundle written by the tests. Its only state, MainMenuState, is a plain screen with the default\n" +
+			"     behaviour of GameState, marked by the name of its one child, so that a test can tell which copy of the\n" +
+			"     bundle the game loaded: the one the server serves, or the one the phone downloaded earlier. -->\n" +
+			"<AssetBundle>\n  <Texture2D name=\"menuBackground\" width=\"480\" height=\"800\"/>\n  <Texture2D name=\"menuLogo\" width=\"480\" height=\"240\"/>\n  <GameObject name=\"MainMenuState\">\n    <Component type=\"PlainState\"/>\n    <GameObject name=\"" + contentName + "\"/>\n  </GameObject>\n</AssetBundle>\n");
 	}
 
 	public static void Dispatch(TEvent e)
