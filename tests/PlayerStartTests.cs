@@ -13,10 +13,13 @@ public class PlayerStartTests
 		Assert.Contains("state: SplashScreenState", screen);
 		Assert.Contains("image SplashScreenState: splash", screen);
 
+		int clears = 0;
+		SingletonMonoBehaviour<EventSystem>.Instance.AddEventListener(GameStateMachineEventTypes.CLEAR, e => clears++);
 		Simulation.Run(2.5f);
 		Assert.Equal("SplashScreenState", Harness.CurrentStateName);
 		Simulation.Run(1.0f);
 		Assert.Equal("SDCLauncherState", Harness.CurrentStateName);
+		Assert.Equal(1, clears);
 		Assert.DoesNotContain("image SplashScreenState", BootScene.Screen());
 	}
 

@@ -103,6 +103,7 @@ public class SplashScreenState : GameState
 	
 	private void Complete()
 	{
+		enabled = false;
 		DispatchEvent( new GameStateMachineEvent( GameStateMachineEventTypes.CLEAR, NextState.gameObject ) );
 	}
 }
