@@ -35,11 +35,6 @@ public class SDCActivity
 		return mAdsEnabled;
 	}
 
-	public void setAdsEnabled(bool enabled)
-	{
-		mAdsEnabled = enabled;
-	}
-
 	// Called by WebLoginMediator each frame: loads the url when loadRequest is set, shows or hides the view.
 	public void updateWebView(string url, bool loadRequest, bool visible)
 	{
@@ -103,13 +98,10 @@ public class SDCActivity
 	#region Device side (the Player and tests)
 	// Where the web view's pages go: the path and query of the url the game loads, on this server (e.g. "http://127.0.0.1:PORT/").
 	public string ServerUrl;
-	// The user name typed on the join page; null lets the server give one.
-	public string UserName;
-	public string ApplicationVersion = "1.0";
+	private const string ApplicationVersion = "1.0";
 
-	public bool Visible { get { return mVisible; } }
-	public bool Loaded { get { return mHistory.Count > 0 && !mLoading && mLoadPercent >= 1.0f; } }
-	public string Url { get { return mHistory.Count > 0 ? mHistory[mHistory.Count - 1] : null; } }
+	private bool Loaded { get { return mHistory.Count > 0 && !mLoading && mLoadPercent >= 1.0f; } }
+	private string Url { get { return mHistory.Count > 0 ? mHistory[mHistory.Count - 1] : null; } }
 
 	// What the web view shows: empty when hidden; the join page is a title and its buttons.
 	public string[] Screen
@@ -169,7 +161,6 @@ public class SDCActivity
 			using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
 			{
 				Dictionary<string, string> form = new Dictionary<string, string>();
-				if (!string.IsNullOrEmpty(UserName)) { form["user_name"] = UserName; }
 				HttpResponseMessage response = client.PostAsync(Url, new FormUrlEncodedContent(form)).GetAwaiter().GetResult();
 				string body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 				JsonObject reply = null;

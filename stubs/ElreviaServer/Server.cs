@@ -18,16 +18,12 @@ namespace ElreviaServer
 	public class Server : IDisposable
 	{
 		#region Settings
-		public const string Pack = "medium";
+		private const string Pack = "medium";
 		// Days a score may be old (in the player's time zone) and still be accepted.
-		public int ScoreValidDays = 3;
+		private const int ScoreValidDays = 3;
 		// Days before and after the requested date sent with REQ_CHAL_CFG.
-		public int ChallengeDaysBefore = 3;
-		public int ChallengeDaysAfter = 7;
-		// The server's clock (UTC); tests may replace it.
-		public Func<DateTime> Clock = () => DateTime.UtcNow;
-		// Optional challenge file to use instead of the built-in challenges.json; set before Start.
-		public string ChallengesFile;
+		private const int ChallengeDaysBefore = 3;
+		private const int ChallengeDaysAfter = 7;
 		#endregion
 
 		private HttpListener mListener;
@@ -37,11 +33,10 @@ namespace ElreviaServer
 		private List<User> mUsers = new List<User>();
 		private List<Score> mScores = new List<Score>();
 
-		public int Port { get; private set; }
 		public string BaseUrl { get; private set; }
 		public string AssetsDir { get; private set; }
 		public string DataDir { get; private set; }
-		public string DataFile { get { return DataDir == null ? null : Path.Combine(DataDir, "elrevia-server.json"); } }
+		private string DataFile { get { return DataDir == null ? null : Path.Combine(DataDir, "elrevia-server.json"); } }
 
 		#region Start / Stop
 		public void Start(int port, string assetsDir, string dataDir)
@@ -67,15 +62,14 @@ namespace ElreviaServer
 					continue;
 				}
 				mListener = listener;
-				Port = p;
+				BaseUrl = "http://127.0.0.1:" + p + "/";
 				break;
 			}
-			BaseUrl = "http://127.0.0.1:" + Port + "/";
 			mThread = new Thread(Serve) { IsBackground = true, Name = "ElreviaServer" };
 			mThread.Start();
 		}
 
-		public void Stop()
+		private void Stop()
 		{
 			HttpListener listener = mListener;
 			mListener = null;
@@ -120,17 +114,10 @@ namespace ElreviaServer
 		private JArray LoadChallenges()
 		{
 			string text;
-			if (ChallengesFile != null)
+			using (Stream s = typeof(Server).Assembly.GetManifestResourceStream("challenges.json"))
+			using (StreamReader r = new StreamReader(s))
 			{
-				text = File.ReadAllText(ChallengesFile);
-			}
-			else
-			{
-				using (Stream s = typeof(Server).Assembly.GetManifestResourceStream("challenges.json"))
-				using (StreamReader r = new StreamReader(s))
-				{
-					text = r.ReadToEnd();
-				}
+				text = r.ReadToEnd();
 			}
 			JArray list = JArray.Parse(text);
 			if (list.Count == 0) { throw new InvalidDataException("challenges.json holds no challenge"); }
@@ -257,7 +244,7 @@ namespace ElreviaServer
 
 		#region Join
 		// Registers a new user; the name is optional (a "PlayerN" name is given when missing) and must not be taken.
-		public JObject Join(IDictionary<string, string> fields)
+		private JObject Join(IDictionary<string, string> fields)
 		{
 			string name = null;
 			foreach (string key in new string[] { "user_name", "username", "name" })
@@ -277,7 +264,7 @@ namespace ElreviaServer
 				{
 					return new JObject { ["success"] = "false", ["fingerprint"] = null, ["error"] = "The user name \"" + name + "\" is already taken." };
 				}
-				User user = new User { fingerprint = Guid.NewGuid().ToString(), user_name = name, joined = Clock().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) };
+				User user = new User { fingerprint = Guid.NewGuid().ToString(), user_name = name, joined = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) };
 				mUsers.Add(user);
 				Save();
 				return new JObject { ["success"] = "true", ["fingerprint"] = user.fingerprint, ["user_name"] = user.user_name, ["error"] = null };
@@ -297,7 +284,7 @@ namespace ElreviaServer
 
 		#region JSON messages
 		// One request: an object of "<MSG_TYPE>": {message} entries (an array of such objects is read too); the reply is an array with one object per message, in order.
-		public string HandleJson(string body, string host)
+		private string HandleJson(string body, string host)
 		{
 			int start = body.IndexOfAny(new char[] { '{', '[' });
 			if (start < 0) { throw new JsonReaderException("No JSON object in the request"); }
@@ -375,7 +362,7 @@ namespace ElreviaServer
 		{
 			bool served = string.Equals(Str(o, "skew"), Pack, StringComparison.OrdinalIgnoreCase);
 			List<string> files = served ? BundleFiles() : new List<string>();
-			DateTime now = Clock();
+			DateTime now = DateTime.UtcNow;
 			return new JObject
 			{
 				["assets"] = new JArray(files.Select(f => "http://" + host + "/AssetBundles/" + Pack + "/" + Uri.EscapeDataString(f))),
@@ -467,14 +454,14 @@ namespace ElreviaServer
 				bool dated = DateTime.TryParseExact(when, new string[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-ddTHH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out played);
 				JObject challenge = dated ? Challenge(played) : null;
 				bool beat = challenge != null && score >= challenge.Value<int>("score");
-				double age = dated ? (Clock().AddHours(tz).Date - played.Date).TotalDays : double.MaxValue;
+				double age = dated ? (DateTime.UtcNow.AddHours(tz).Date - played.Date).TotalDays : double.MaxValue;
 				bool accepted = known && dated && age <= ScoreValidDays && age >= -1;
 				if (accepted)
 				{
 					mScores.Add(new Score
 					{
 						user = key, user_name = name, datetime = when, score = score, challengeScore = Int(s, "challengeScore", 0), tz = tz, beat_challenge = beat,
-						received = Clock().ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture)
+						received = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture)
 					});
 					changed = true;
 				}

@@ -6,10 +6,8 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 	}
@@ -56,7 +54,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.FrameStep; } }
 		public static float time { get { return Engine.Time; } }
 		public static float realtimeSinceStartup { get { return Engine.Time; } }
-		public static int frameCount { get { return Engine.FrameCount; } }
 	}
 
 	public static class Debug
@@ -66,11 +63,8 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return s_IsDebugBuild; } }
 
 		public static void Log(object message) { Console.Out.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -87,10 +81,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal Type m_Type0, m_Type1, m_Type2;
+		internal Type m_Type0;
 
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 }

@@ -89,7 +89,7 @@ namespace UnityEngine
 					asset = new Texture2D(IntAttr(e, "width", 64), IntAttr(e, "height", 64)) { name = e.GetAttribute("name") };
 					break;
 				case "AudioClip":
-					AudioClip clip = new AudioClip { name = e.GetAttribute("name"), m_Frequency = IntAttr(e, "frequency", 44100) };
+					AudioClip clip = new AudioClip { name = e.GetAttribute("name") };
 					clip.m_Length = e.HasAttribute("length") ? float.Parse(e.GetAttribute("length"), CultureInfo.InvariantCulture) : 0;
 					asset = clip;
 					break;
@@ -105,21 +105,6 @@ namespace UnityEngine
 			}
 			m_Loaded[name] = asset;
 			return asset;
-		}
-
-		/// Frees the bundle; with unloadAllLoadedObjects the assets loaded from it are destroyed too.
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-			if (unloadAllLoadedObjects)
-			{
-				foreach (Object asset in m_Loaded.Values)
-				{
-					DestroyImmediate(asset);
-				}
-			}
-			m_Loaded.Clear();
-			m_Entries.Clear();
-			m_Destroyed = true;
 		}
 
 		/// Builds a prefab template (no Awake until instantiated) from a <GameObject> element of the bundle format.
@@ -399,9 +384,7 @@ namespace UnityEngine
 				if (type == typeof(Vector3)) return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
 				if (type == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
 				if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1);
-				if (type == typeof(Color32)) return new Color32((byte)n[0], (byte)n[1], (byte)n[2], n.Length > 3 ? (byte)n[3] : (byte)255);
 				if (type == typeof(Quaternion)) return n.Length == 4 ? new Quaternion(n[0], n[1], n[2], n[3]) : Quaternion.Euler(n[0], n[1], n[2]);
-				if (type == typeof(Bounds)) return new Bounds(new Vector3(n[0], n[1], n[2]), new Vector3(n[3], n[4], n[5]));
 				throw new NotSupportedException("no text form for " + type.Name);
 			}
 

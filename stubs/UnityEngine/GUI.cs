@@ -6,16 +6,12 @@ namespace UnityEngine
 {
 	public enum ScaleMode
 	{
-		StretchToFill = 0,
-		ScaleAndCrop = 1,
 		ScaleToFit = 2,
 	}
 
 	public class GUIStyle
 	{
 		public string name = "";
-		public float fixedWidth;
-		public float fixedHeight;
 	}
 
 	/// A skin: the builtin styles plus custom ones found by name.
@@ -49,13 +45,8 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption
 	{
-		internal string m_Kind;
-		internal float m_Value;
-
-		internal GUILayoutOption(string kind, float value)
+		internal GUILayoutOption()
 		{
-			m_Kind = kind;
-			m_Value = value;
 		}
 	}
 
@@ -68,8 +59,6 @@ namespace UnityEngine
 		internal static Rect s_Area;
 
 		public static Color color = Color.white;
-		public static bool enabled = true;
-		public static int depth;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 
 		public static GUISkin skin
@@ -88,8 +77,6 @@ namespace UnityEngine
 		{
 			s_Skin = null;
 			color = Color.white;
-			enabled = true;
-			depth = 0;
 			matrix = Matrix4x4.identity;
 			s_Area = new Rect(0, 0, Screen.width, Screen.height);
 		}
@@ -101,7 +88,7 @@ namespace UnityEngine
 			s_PendingPresses.Clear();
 		}
 
-		internal static Simulation.GuiItem Record(string kind, Rect position, string text, Texture image, GUIStyle style)
+		internal static void Record(string kind, Rect position, string text, Texture image)
 		{
 			Simulation.GuiItem item = new Simulation.GuiItem
 			{
@@ -109,60 +96,30 @@ namespace UnityEngine
 				Rect = position,
 				Text = text,
 				Texture = image,
-				Style = style == null ? null : style.name,
-				Color = color,
-				Enabled = enabled,
-				Depth = depth,
 			};
 			s_Record.Add(item);
-			return item;
 		}
 
 		/// True once when the driver has a pending press for a button with exactly this label.
-		internal static bool DoButton(Rect position, string text, GUIStyle style)
+		internal static bool DoButton(Rect position, string text)
 		{
-			Simulation.GuiItem item = Record("Button", position, text, null, style);
-			if (enabled && s_PendingPresses.Remove(text ?? ""))
-			{
-				item.Pressed = true;
-				return true;
-			}
-			return false;
-		}
-
-		public static bool Button(Rect position, string text)
-		{
-			return DoButton(position, text, skin.button);
-		}
-
-		public static bool Button(Rect position, string text, GUIStyle style)
-		{
-			return DoButton(position, text, style);
-		}
-
-		public static void Label(Rect position, string text)
-		{
-			Record("Label", position, text, null, skin.label);
-		}
-
-		public static void Label(Rect position, string text, GUIStyle style)
-		{
-			Record("Label", position, text, null, style);
+			Record("Button", position, text, null);
+			return s_PendingPresses.Remove(text ?? "");
 		}
 
 		public static void Box(Rect position, string text)
 		{
-			Record("Box", position, text, null, skin.box);
+			Record("Box", position, text, null);
 		}
 
 		public static void Box(Rect position, string text, GUIStyle style)
 		{
-			Record("Box", position, text, null, style);
+			Record("Box", position, text, null);
 		}
 
 		public static void DrawTexture(Rect position, Texture image)
 		{
-			Record("Texture", position, image == null ? null : image.name, image, null);
+			Record("Texture", position, image == null ? null : image.name, image);
 		}
 
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
@@ -188,9 +145,7 @@ namespace UnityEngine
 		}
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
 		public static void FlexibleSpace() { }
@@ -198,19 +153,17 @@ namespace UnityEngine
 
 		public static void Label(string text, params GUILayoutOption[] options)
 		{
-			GUI.Record("Label", GUI.s_Area, text, null, GUI.skin.label);
+			GUI.Record("Label", GUI.s_Area, text, null);
 		}
 
 		public static bool Button(string text, params GUILayoutOption[] options)
 		{
-			return GUI.DoButton(GUI.s_Area, text, GUI.skin.button);
+			return GUI.DoButton(GUI.s_Area, text);
 		}
 
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
-		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption("MaxWidth", maxWidth); }
-		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption("MinHeight", minHeight); }
-		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption("MaxHeight", maxHeight); }
+		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(); }
+		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(); }
+		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(); }
 	}
 
 	public static class GUIUtility

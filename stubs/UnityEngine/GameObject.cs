@@ -12,10 +12,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_Template;
 		[NonSerialized] private Transform m_Transform;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			m_Name = name;
@@ -30,11 +26,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return m_Transform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public int layer { get; set; }
@@ -93,16 +84,6 @@ namespace UnityEngine
 			}
 		}
 
-		public AudioSource audio
-		{
-			get { return GetComponent<AudioSource>(); }
-		}
-
-		public Renderer renderer
-		{
-			get { return GetComponent<Renderer>(); }
-		}
-
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType.IsAbstract || componentType.IsInterface || !typeof(Component).IsAssignableFrom(componentType))
@@ -116,12 +97,9 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
 				{
-					if (t != null && GetComponent(t) == null)
-					{
-						AddComponent(t);
-					}
+					AddComponent(req.m_Type0);
 				}
 			}
 			Component c = Engine.CreateComponent(this, componentType);
@@ -155,66 +133,9 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> found = new List<Component>();
-			Engine.Collect(this, type, false, true, found);
-			return found.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return Engine.CollectAs<T>(this, false, true);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			List<Component> found = new List<Component>();
-			Engine.Collect(this, type, true, false, found);
-			return found.Count > 0 ? found[0] : null;
-		}
-
-		public T GetComponentInChildren<T>()
-		{
-			return (T)(object)GetComponentInChildren(typeof(T));
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return Engine.CollectAs<T>(this, true, includeInactive);
-		}
-
-		/// Finds an active GameObject by name, or by path ("Parent/Child") from a root.
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Engine.SceneObjects())
-			{
-				if (!go.activeInHierarchy)
-				{
-					continue;
-				}
-				if (name.IndexOf('/') < 0)
-				{
-					if (go.m_Name == name)
-					{
-						return go;
-					}
-				}
-				else if (go.m_Transform.m_Parent == null)
-				{
-					string path = name.TrimStart('/');
-					int slash = path.IndexOf('/');
-					if (path.Substring(0, slash) == go.m_Name)
-					{
-						Transform t = go.m_Transform.Find(path.Substring(slash + 1));
-						if (t != null && t.m_GameObject.activeInHierarchy)
-						{
-							return t.m_GameObject;
-						}
-					}
-				}
-			}
-			return null;
 		}
 	}
 
@@ -238,22 +159,6 @@ namespace UnityEngine
 			set { m_GameObject.name = value; }
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
-		public Renderer renderer
-		{
-			get { return m_GameObject.renderer; }
-		}
-
-		public AudioSource audio
-		{
-			get { return m_GameObject.audio; }
-		}
-
 		public Component GetComponent(Type type)
 		{
 			return m_GameObject.GetComponent(type);
@@ -262,31 +167,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return m_GameObject.GetComponent<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_GameObject.GetComponents(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return m_GameObject.GetComponents<T>();
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return m_GameObject.GetComponentInChildren(type);
-		}
-
-		public T GetComponentInChildren<T>()
-		{
-			return m_GameObject.GetComponentInChildren<T>();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return m_GameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 	}
 
@@ -340,11 +220,6 @@ namespace UnityEngine
 
 		public void CancelInvoke()
 		{
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

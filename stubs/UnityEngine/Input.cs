@@ -15,12 +15,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
-		Menu = 319,
 	}
 
 	public struct Touch
@@ -74,8 +69,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && s_MouseUp[button]; }
 
 		/// A key press from the driver is down and released within the one frame that follows it.
-		public static bool GetKey(KeyCode key) { return s_KeysThisFrame.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return s_KeysThisFrame.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_KeysThisFrame.Contains(key); }
 
 		internal static void Clear()

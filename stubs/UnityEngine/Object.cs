@@ -23,11 +23,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		public override string ToString()
 		{
 			return (m_Name ?? "") + " (" + GetType().FullName + ")";
@@ -95,11 +90,6 @@ namespace UnityEngine
 		public static void DestroyObject(Object obj)
 		{
 			Destroy(obj);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	/// Runs frames and plays the device: screen, platform, network, touches, mouse, keys and GUI button presses.
+	/// Runs frames and plays the device: screen, network, touches, keys and GUI button presses.
 	public static class Simulation
 	{
 		/// One thing an OnGUI call drew in the last frame. Kind is "Label", "Box", "Button" or "Texture".
@@ -14,22 +14,11 @@ namespace UnityEngine
 			public string Text;
 			public Rect Rect;
 			public Texture Texture;
-			public string Style;
-			public Color Color;
-			public bool Enabled;
-			public int Depth;
-			public bool Pressed;
 
 			public override string ToString()
 			{
 				return Kind + " \"" + Text + "\" " + Rect;
 			}
-		}
-
-		/// The fixed frame step in seconds (1/30).
-		public static float FrameTime
-		{
-			get { return Engine.FrameStep; }
 		}
 
 		/// Destroys every object and restores the defaults: Android, not the editor, 480x800, online, time 0, no input.
@@ -50,7 +39,6 @@ namespace UnityEngine
 			Screen.s_Width = 480;
 			Screen.s_Height = 800;
 			Debug.s_IsDebugBuild = false;
-			Random.s_Generator = new System.Random(0);
 			PlayerPrefs.Unload();
 			AndroidJavaClass.s_Registry.Clear();
 		}
@@ -71,40 +59,14 @@ namespace UnityEngine
 			}
 		}
 
-		public static RuntimePlatform Platform
-		{
-			get { return Application.s_Platform; }
-			set { Application.s_Platform = value; }
-		}
-
-		public static bool IsEditor
-		{
-			get { return Application.s_IsEditor; }
-			set { Application.s_IsEditor = value; }
-		}
-
-		public static bool IsDebugBuild
-		{
-			get { return Debug.s_IsDebugBuild; }
-			set { Debug.s_IsDebugBuild = value; }
-		}
-
 		public static NetworkReachability InternetReachability
 		{
-			get { return Application.s_Reachability; }
 			set { Application.s_Reachability = value; }
-		}
-
-		public static int ScreenWidth
-		{
-			get { return Screen.s_Width; }
-			set { Screen.s_Width = value; }
 		}
 
 		public static int ScreenHeight
 		{
 			get { return Screen.s_Height; }
-			set { Screen.s_Height = value; }
 		}
 
 		/// True once Application.Quit has been called.
@@ -131,37 +93,16 @@ namespace UnityEngine
 			Queue(Input.EventKind.Up, false, fingerId, float.NaN, float.NaN);
 		}
 
-		public static void MouseDown(int button, float x, float y)
-		{
-			Queue(Input.EventKind.Down, true, button, x, y);
-		}
-
-		public static void MouseMove(float x, float y)
-		{
-			Queue(Input.EventKind.Move, true, 0, x, y);
-		}
-
-		public static void MouseUp(int button)
-		{
-			Queue(Input.EventKind.Up, true, button, float.NaN, float.NaN);
-		}
-
-		/// A key pressed and released: GetKeyDown, GetKey and GetKeyUp are true during the next frame.
+		/// A key pressed and released: GetKeyUp is true during the next frame.
 		public static void PressKey(KeyCode key)
 		{
 			Input.s_PendingKeys.Add(key);
 		}
 
-		/// The next GUI.Button/GUILayout.Button drawn with exactly this label returns true (once).
+		/// The next GUILayout.Button drawn with exactly this label returns true (once).
 		public static void PressButton(string label)
 		{
 			GUI.s_PendingPresses.Add(label ?? "");
-		}
-
-		/// Forgets button presses that no button has taken.
-		public static void ClearButtonPresses()
-		{
-			GUI.s_PendingPresses.Clear();
 		}
 
 		private static void Queue(Input.EventKind kind, bool mouse, int id, float x, float y)

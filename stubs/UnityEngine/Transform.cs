@@ -21,71 +21,12 @@ namespace UnityEngine
 
 		public Vector3 localScale
 		{
-			get { return m_LocalScale; }
 			set { m_LocalScale = value; }
 		}
 
 		public Quaternion localRotation
 		{
-			get { return m_LocalRotation; }
 			set { m_LocalRotation = value; }
-		}
-
-		internal Vector3 lossyScale
-		{
-			get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
-		}
-
-		public Quaternion rotation
-		{
-			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
-		}
-
-		public Vector3 position
-		{
-			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-			set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
-		}
-
-		internal Vector3 TransformPoint(Vector3 p)
-		{
-			return position + rotation * Vector3.Scale(lossyScale, p);
-		}
-
-		internal Vector3 InverseTransformPoint(Vector3 p)
-		{
-			Vector3 s = lossyScale;
-			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
-			return new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
-		}
-
-		public void Rotate(Vector3 eulerAngles)
-		{
-			m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle));
-		}
-
-		/// Setting the parent keeps the world position, rotation and scale, as Unity does.
-		public Transform parent
-		{
-			get { return m_Parent; }
-			set
-			{
-				Vector3 pos = position;
-				Quaternion rot = rotation;
-				Vector3 scale = lossyScale;
-				SetParentInternal(value);
-				position = pos;
-				rotation = rot;
-				Vector3 ps = m_Parent == null ? Vector3.one : m_Parent.lossyScale;
-				m_LocalScale = new Vector3(ps.x != 0 ? scale.x / ps.x : 0, ps.y != 0 ? scale.y / ps.y : 0, ps.z != 0 ? scale.z / ps.z : 0);
-				Engine.RefreshTree(m_GameObject);
-			}
 		}
 
 		internal void SetParentInternal(Transform newParent)
@@ -99,11 +40,6 @@ namespace UnityEngine
 			{
 				newParent.m_Children.Add(this);
 			}
-		}
-
-		public int childCount
-		{
-			get { return m_Children.Count; }
 		}
 
 		public Transform GetChild(int index)
