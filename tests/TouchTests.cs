@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ElreviaPlayer;
 using UnityEngine;
 using Xunit;
 
@@ -18,21 +19,12 @@ public class TouchTests
 		return heard;
 	}
 
-	// Touch positions have their origin at the bottom left, touch bounds at the top left.
-	private static void Touch(float x, float y)
-	{
-		Simulation.TouchDown(0, x, Simulation.ScreenHeight - y);
-		Simulation.Step();
-		Simulation.TouchUp(0);
-		Simulation.Run(0.1f);
-	}
-
 	[Fact]
 	public void TouchDownAndUpInsideActivatesTheButton()
 	{
 		TouchButton button;
 		List<ButtonEventTypes> heard = Button(out button);
-		Touch(140, 220);
+		BootScene.Tap(140, 220);
 		Assert.Equal(new[] { ButtonEventTypes.DOWN, ButtonEventTypes.UP, ButtonEventTypes.ACTIVATED }, heard);
 		Assert.Equal(ButtonState.Idle, button.ButtonState);
 	}
@@ -42,10 +34,10 @@ public class TouchTests
 	{
 		TouchButton button;
 		List<ButtonEventTypes> heard = Button(out button);
-		Touch(140, 260);
-		Touch(90, 220);
+		BootScene.Tap(140, 260);
+		BootScene.Tap(90, 220);
 		button.InteractiveEnabled = false;
-		Touch(140, 220);
+		BootScene.Tap(140, 220);
 		Assert.Empty(heard);
 	}
 
