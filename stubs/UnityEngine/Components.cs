@@ -3,9 +3,39 @@ using System;
 
 namespace UnityEngine
 {
+	public enum CameraClearFlags
+	{
+		Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4
+	}
+
+	/// Keeps its settings; the viewport (rect, pixelRect) is the whole 480x800 screen unless set.
 	public class Camera : Behaviour
 	{
 		public int cullingMask = -1;
+		public bool orthographic;
+		public float orthographicSize = 400;
+		public float depth;
+		public float far = 1000;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		[NonSerialized] private Rect m_PixelRect = new Rect(0, 0, Screen.width, Screen.height);
+
+		public Rect pixelRect
+		{
+			get { return m_PixelRect; }
+			set { m_PixelRect = value; }
+		}
+
+		/// The viewport in screen fractions.
+		public Rect rect
+		{
+			get { return new Rect(m_PixelRect.x / Screen.width, m_PixelRect.y / Screen.height, m_PixelRect.width / Screen.width, m_PixelRect.height / Screen.height); }
+		}
+
+		/// A world point on screen, for an orthographic view of the screen in pixels centred on the origin.
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			return new Vector3(position.x + Screen.width / 2f, position.y + Screen.height / 2f, position.z);
+		}
 
 		/// The first enabled camera of an active object tagged or named "MainCamera", else the first enabled camera.
 		public static Camera main
@@ -39,8 +69,10 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		[SerializeField] internal float m_Length;
+		[SerializeField] internal int m_Frequency = 44100;
 
 		public float length { get { return m_Length; } }
+		public int frequency { get { return m_Frequency; } }
 	}
 
 	/// Keeps the playing state; a clip with a length stops by itself after that much simulated time unless it loops.
@@ -48,6 +80,8 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
+		public float volume = 1;
+		public int timeSamples;
 		[NonSerialized] private bool m_Playing;
 		[NonSerialized] private float m_StartTime;
 		[NonSerialized] private float m_PausedAt = -1;
@@ -69,6 +103,12 @@ namespace UnityEngine
 			m_StartTime = m_PausedAt >= 0 ? Time.time - m_PausedAt : Time.time;
 			m_PausedAt = -1;
 			m_Playing = true;
+		}
+
+		public void Stop()
+		{
+			m_Playing = false;
+			m_PausedAt = -1;
 		}
 
 		public void Pause()
@@ -119,5 +159,45 @@ namespace UnityEngine
 		internal string m_Text = "";
 
 		public string text { get { return m_Text; } }
+	}
+
+	public class Font : Object
+	{
+	}
+
+	public enum PlayMode
+	{
+		StopSameLayer, StopAll
+	}
+
+	public class AnimationClip : Object
+	{
+		[SerializeField] internal float m_Length;
+
+		public float length { get { return m_Length; } }
+	}
+
+	/// A legacy animation component: keeps whether it plays.
+	public class Animation : Behaviour
+	{
+		public AnimationClip clip;
+		[NonSerialized] internal bool m_Playing;
+
+		public bool Play(PlayMode mode)
+		{
+			m_Playing = true;
+			return true;
+		}
+	}
+
+	/// The legacy particle emitter: counts what it emits.
+	public class ParticleEmitter : Component
+	{
+		[NonSerialized] internal int m_Emitted;
+
+		public void Emit()
+		{
+			m_Emitted++;
+		}
 	}
 }

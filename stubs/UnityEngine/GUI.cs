@@ -12,6 +12,7 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public string name = "";
+		public float fixedWidth;
 	}
 
 	/// A skin: the builtin styles plus custom ones found by name.

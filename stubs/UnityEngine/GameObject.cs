@@ -28,6 +28,11 @@ namespace UnityEngine
 			get { return m_Transform; }
 		}
 
+		public GameObject gameObject
+		{
+			get { return this; }
+		}
+
 		public int layer { get; set; }
 
 		public string tag { get; set; } = "Untagged";
@@ -137,6 +142,58 @@ namespace UnityEngine
 		{
 			return Engine.CollectAs<T>(this, false, true);
 		}
+
+		public T[] GetComponentsInChildren<T>()
+		{
+			return Engine.CollectAs<T>(this, true, false);
+		}
+
+		/// Calls the method of that name (public or not, no parameters) on every behaviour of the object.
+		public void SendMessage(string methodName)
+		{
+			foreach (Component c in new List<Component>(m_Components))
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null && IsAlive(mb))
+				{
+					Engine.Send(mb, methodName);
+				}
+			}
+		}
+
+		public AudioSource audio
+		{
+			get { return GetComponent<AudioSource>(); }
+		}
+
+		/// An active object by name, or by path ("a/b") from a root object.
+		public static GameObject Find(string name)
+		{
+			string[] parts = name.Split(new char[] { '/' }, 2);
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (IsAlive(go) && go.transform.m_Parent == null && go.activeInHierarchy)
+				{
+					if (go.name == parts[0] && parts.Length == 1)
+					{
+						return go;
+					}
+					Transform t = parts.Length == 1 ? null : (go.name == parts[0] ? go.transform.Find(parts[1]) : null);
+					if (t != null && t.gameObject.activeInHierarchy)
+					{
+						return t.gameObject;
+					}
+				}
+			}
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (parts.Length == 1 && IsAlive(go) && go.name == name && go.activeInHierarchy)
+				{
+					return go;
+				}
+			}
+			return null;
+		}
 	}
 
 	public class Component : Object
@@ -167,6 +224,22 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return m_GameObject.GetComponent<T>();
+		}
+
+		public T[] GetComponentsInChildren<T>()
+		{
+			return m_GameObject.GetComponentsInChildren<T>();
+		}
+
+		public string tag
+		{
+			get { return m_GameObject.tag; }
+			set { m_GameObject.tag = value; }
+		}
+
+		public Renderer renderer
+		{
+			get { return m_GameObject.GetComponent<Renderer>(); }
 		}
 	}
 

@@ -62,6 +62,9 @@ namespace UnityEngine
 		}
 
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-9f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
@@ -105,6 +108,28 @@ namespace UnityEngine
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			return Euler(new Vector3(x, y, z));
+		}
+
+		/// The Euler angles in degrees (0..360) of the rotation, in Unity's z, x, y order.
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				double sinX = 2.0 * (w * x - y * z);
+				double ex = Math.Abs(sinX) >= 1 ? Math.PI / 2 * Math.Sign(sinX) : Math.Asin(sinX);
+				double ey = Math.Atan2(2.0 * (w * y + x * z), 1 - 2.0 * (x * x + y * y));
+				double ez = Math.Atan2(2.0 * (w * z + x * y), 1 - 2.0 * (x * x + z * z));
+				return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+			}
+		}
+
+		private static float Degrees(double radians)
+		{
+			double d = radians * 180.0 / Math.PI;
+			d = d % 360.0;
+			if (d < 0) d += 360.0;
+			if (d > 359.9995) d = 0;
+			return (float)d;
 		}
 
 		private static Quaternion AxisAngle(float ax, float ay, float az, float degrees)
@@ -164,7 +189,20 @@ namespace UnityEngine
 			this.a = a;
 		}
 
+		public Color(float r, float g, float b) : this(r, g, b, 1)
+		{
+		}
+
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
+		public static Color black { get { return new Color(0, 0, 0, 1); } }
+		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
+		public static Color red { get { return new Color(1, 0, 0, 1); } }
+		public static Color green { get { return new Color(0, 1, 0, 1); } }
+		public static Color yellow { get { return new Color(1, 0.92f, 0.016f, 1); } }
+
+		public static Color operator *(Color c, float d) { return new Color(c.r * d, c.g * d, c.b * d, c.a * d); }
+		public static Color operator /(Color c, float d) { return new Color(c.r / d, c.g / d, c.b / d, c.a / d); }
+		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
 
 		public override string ToString()
 		{
@@ -211,10 +249,36 @@ namespace UnityEngine
 		}
 	}
 
+	public struct Color32
+	{
+		public byte r, g, b, a;
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+	}
+
+	/// Layers by name: "Default" is 0, any other name gets the next free layer.
 	[Serializable]
 	public struct LayerMask
 	{
 		[SerializeField] private int m_Mask;
+		private static System.Collections.Generic.List<string> s_Names = new System.Collections.Generic.List<string> { "Default" };
+
+		public int value { get { return m_Mask; } }
+
+		public static int NameToLayer(string layerName)
+		{
+			if (!s_Names.Contains(layerName))
+			{
+				s_Names.Add(layerName);
+			}
+			return s_Names.IndexOf(layerName);
+		}
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int mask) { return new LayerMask { m_Mask = mask }; }
@@ -222,11 +286,35 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float PI = (float)Math.PI;
+
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int i) { return Math.Abs(i); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Min(float a, float b) { return Math.Min(a, b); }
+		public static int Min(int a, int b) { return Math.Min(a, b); }
+		public static float Max(float a, float b) { return Math.Max(a, b); }
+		public static int Max(int a, int b) { return Math.Max(a, b); }
+		public static float Max(params float[] values) { float m = values[0]; foreach (float v in values) m = Math.Max(m, v); return m; }
+		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
 	}
 
-	/// Only named (by a script's using alias); no member is used.
+	/// Random numbers from a fixed seed, reset by Simulation.Reset, so that runs repeat.
 	public static class Random
 	{
+		internal static System.Random s_Random = new System.Random(1);
+
+		/// A number in [0, 1].
+		public static float value
+		{
+			get { return (float)s_Random.NextDouble(); }
+		}
 	}
 }

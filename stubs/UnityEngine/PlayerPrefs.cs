@@ -81,6 +81,8 @@ namespace UnityEngine
 		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
+		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
+		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 

@@ -24,7 +24,7 @@ public class ActionEvent : StateEvent {
         Action = action;
         ActionArgs = null;
 
-        (this as StateEvent).Args = element;
+        Args = element;
     }
     /// <summary>
     /// Initializes a new instance of the ActionEvent class.
@@ -39,7 +39,7 @@ public class ActionEvent : StateEvent {
         Action = action;
         ActionArgs = actionArgs;
 
-        (this as StateEvent).Args = element;
+        Args = element;
     }
 
     /// <summary>

@@ -2,4 +2,5 @@ public enum ButtonState
 {
 	Idle,
 	Pressed,
+	MOUSE_OVER,
 };

@@ -5,4 +5,5 @@ public enum ElreviaAssetPacks
 	[TEvent("medium", null, ElreviaAssetPacks.medium)]medium,
 	[TEvent("small", null, ElreviaAssetPacks.small)]small,
 	unknown,
+	BINGO,
 };

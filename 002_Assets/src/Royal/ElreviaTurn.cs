@@ -1,0 +1,4 @@
+// A turn of the game, as ElreviaTurnEvent carries it.
+public class ElreviaTurn
+{
+}
