@@ -57,6 +57,28 @@ namespace ElreviaPlayer
 						sb.AppendLine("text " + go.name + ": " + text.text);
 					}
 				}
+				foreach (SpriteRoot sprite in go.GetComponents<SpriteRoot>())
+				{
+					if (sprite.IsDrawn)
+					{
+						sb.AppendLine("sprite " + PathOf(go) + (sprite.PlayingAnim >= 0 ? " (anim " + sprite.PlayingAnim + ")" : "") + At(go));
+					}
+				}
+				TextMesh mesh = go.GetComponent<TextMesh>();
+				if (mesh != null && mesh.renderer.enabled && !string.IsNullOrEmpty(mesh.text))
+				{
+					sb.AppendLine("text " + PathOf(go) + At(go) + ": " + mesh.text.Replace("\n", " / "));
+				}
+				AudioSource audio = go.GetComponent<AudioSource>();
+				if (audio != null && audio.isPlaying)
+				{
+					sb.AppendLine("sound " + PathOf(go) + ": playing");
+				}
+				NumberDisplay number = go.GetComponent<NumberDisplay>();
+				if (number != null && number.enabled && number.Visible)
+				{
+					sb.AppendLine("number " + PathOf(go) + ": " + number.Value);
+				}
 			}
 			foreach (Simulation.GuiItem item in Simulation.GuiRecord)
 			{
@@ -71,6 +93,24 @@ namespace ElreviaPlayer
 				sb.AppendLine("web: " + line);
 			}
 			return sb.ToString();
+		}
+
+		// Where the object is on screen, in pixels from the top left.
+		private static string At(GameObject go)
+		{
+			Vector3 p = go.transform.position;
+			return " @" + Math.Round(UnityEngine.Screen.width / 2f + p.x) + "," + Math.Round(UnityEngine.Screen.height / 2f - p.y);
+		}
+
+		// The object's name with those of its parents below the root (the state or the camera).
+		private static string PathOf(GameObject go)
+		{
+			string path = go.name;
+			for (Transform t = go.transform.parent; t != null && t.parent != null; t = t.parent)
+			{
+				path = t.name + "/" + path;
+			}
+			return path;
 		}
 
 		// Touches the centre of the touch bounds of the active object of that name (false when there is none).
@@ -93,6 +133,20 @@ namespace ElreviaPlayer
 		{
 			Simulation.TouchDown(0, x, Simulation.ScreenHeight - y);
 			Simulation.Step();
+			Simulation.TouchUp(0);
+			Simulation.Run(0.1f);
+		}
+
+		// Drags a finger from one screen point to another (top-left origin) over ten frames, then lifts it.
+		public static void Drag(float x1, float y1, float x2, float y2)
+		{
+			Simulation.TouchDown(0, x1, Simulation.ScreenHeight - y1);
+			Simulation.Step();
+			for (int i = 1; i <= 10; i++)
+			{
+				Simulation.TouchMove(0, x1 + (x2 - x1) * i / 10f, Simulation.ScreenHeight - (y1 + (y2 - y1) * i / 10f));
+				Simulation.Step();
+			}
 			Simulation.TouchUp(0);
 			Simulation.Run(0.1f);
 		}

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ElreviaPlayer
 {
 	// dotnet run --project Player -- [--server URL] [--data DIR] [--offline]
-	// then one command a line: wait S | tap NAME | tap X Y | press LABEL | back | screen | quit
+	// then one command a line: wait S | tap NAME | tap X Y | drag X1 Y1 X2 Y2 | press LABEL | back | screen | quit
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -53,6 +53,10 @@ namespace ElreviaPlayer
 							Console.WriteLine("> nothing to tap named " + rest);
 						}
 						break;
+					case "drag":
+						string[] p = rest.Split(' ');
+						BootScene.Drag(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2]), float.Parse(p[3]));
+						break;
 					case "press":
 						BootScene.Press(rest);
 						break;
@@ -65,7 +69,7 @@ namespace ElreviaPlayer
 					case "quit":
 						return 0;
 					default:
-						Console.WriteLine("> commands: wait S | tap NAME | tap X Y | press LABEL | back | screen | quit");
+						Console.WriteLine("> commands: wait S | tap NAME | tap X Y | drag X1 Y1 X2 Y2 | press LABEL | back | screen | quit");
 						break;
 				}
 			}

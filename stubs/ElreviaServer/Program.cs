@@ -1,5 +1,6 @@
 // Command line of the Elrevia challenge server and asset host stand-in:
 // dotnet run --project stubs/ElreviaServer -- --port N [--assets DIR] [--data DIR]   (runs until killed or Ctrl+C)
+// A challenges.json in the data folder replaces the built-in daily challenges.
 using System;
 using System.Threading;
 

@@ -111,13 +111,22 @@ namespace ElreviaServer
 			return Path.Combine(Directory.GetCurrentDirectory(), "AssetBundles", Pack);
 		}
 
+		// The built-in daily challenges, or the challenges.json of the data folder when it has one.
 		private JArray LoadChallenges()
 		{
 			string text;
-			using (Stream s = typeof(Server).Assembly.GetManifestResourceStream("challenges.json"))
-			using (StreamReader r = new StreamReader(s))
+			string own = DataDir == null ? null : Path.Combine(DataDir, "challenges.json");
+			if (own != null && File.Exists(own))
 			{
-				text = r.ReadToEnd();
+				text = File.ReadAllText(own);
+			}
+			else
+			{
+				using (Stream s = typeof(Server).Assembly.GetManifestResourceStream("challenges.json"))
+				using (StreamReader r = new StreamReader(s))
+				{
+					text = r.ReadToEnd();
+				}
 			}
 			JArray list = JArray.Parse(text);
 			if (list.Count == 0) { throw new InvalidDataException("challenges.json holds no challenge"); }

@@ -48,7 +48,7 @@ public class Sprite2D : PackedSprite, IDisplayObject2D
 	public virtual bool Visible
 	{
 		get { return mVisible; }
-		set { mVisible = value; Hide(!value); }
+		set { mVisible = value; enabled = value; Hide(!value); }
 	}
 	public void Layout(int width, int height)
 	{
