@@ -24,6 +24,8 @@ namespace ElreviaPlayer
 
 			SDCActivity._Instance = new SDCActivity { ServerUrl = serverUrl };
 			AndroidJavaClass.Register(camera.GetComponent<ElreviaStateMachine>().packageName + ".SDCActivity", typeof(SDCActivity));
+			AndroidJavaClass.Register(YuMeSDK.ClassName, typeof(YuMeSDK));
+			AndroidJavaClass.Register(BrightRollSDK.ClassName, typeof(BrightRollSDK));
 
 			UnityEngine.Object.Instantiate(camera);
 
@@ -37,6 +39,20 @@ namespace ElreviaPlayer
 			StringBuilder sb = new StringBuilder();
 			GameStateMachine machine = SingletonMonoBehaviour<GameStateMachine>._Instance;
 			sb.AppendLine("state: " + (machine != null && machine.CurrentState != null ? machine.CurrentState.GetType().Name : "none"));
+			// a number display's digits show as its number
+			System.Collections.Generic.HashSet<SpriteRoot> digits = new System.Collections.Generic.HashSet<SpriteRoot>();
+			foreach (GameObject go in Simulation.GameObjects)
+			{
+				foreach (NumberDisplay number in go.GetComponents<NumberDisplay>())
+				{
+					digits.UnionWith(number.digits);
+					ShadowNumberDisplay shadow = number as ShadowNumberDisplay;
+					if (shadow != null)
+					{
+						digits.UnionWith(shadow.shadowDigits);
+					}
+				}
+			}
 			foreach (GameObject go in Simulation.GameObjects)
 			{
 				if (!go.activeInHierarchy)
@@ -59,7 +75,7 @@ namespace ElreviaPlayer
 				}
 				foreach (SpriteRoot sprite in go.GetComponents<SpriteRoot>())
 				{
-					if (sprite.IsDrawn)
+					if (sprite.IsDrawn && !digits.Contains(sprite))
 					{
 						sb.AppendLine("sprite " + PathOf(go) + (sprite.PlayingAnim >= 0 ? " (anim " + sprite.PlayingAnim + ")" : "") + At(go));
 					}
@@ -77,7 +93,7 @@ namespace ElreviaPlayer
 				NumberDisplay number = go.GetComponent<NumberDisplay>();
 				if (number != null && number.enabled && number.Visible)
 				{
-					sb.AppendLine("number " + PathOf(go) + ": " + number.Value);
+					sb.AppendLine("number " + PathOf(go) + At(go) + ": " + number.Value);
 				}
 			}
 			foreach (Simulation.GuiItem item in Simulation.GuiRecord)

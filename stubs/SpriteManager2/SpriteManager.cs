@@ -61,6 +61,7 @@ public class SpriteRoot : MonoBehaviour
 
 	public void StopAnim()
 	{
+		mPlayingAnim = -1;
 	}
 
 	// the sprite's frame in its atlas (the whole of a placeholder image)

@@ -6,6 +6,7 @@
 //     <TextAsset name="layouts"><![CDATA[ ...any text... ]]></TextAsset>
 //     <Texture2D name="logo" width="480" height="200"/>          a blank placeholder image
 //     <AudioClip name="theme" length="30" frequency="44100"/>    a silent placeholder clip
+//     <AnimationClip name="glimmer" length="1"/>                 an animation that only has a length
 //     <GameObject name="MainMenuState" active="true" layer="0" tag="Untagged"
 //                 localPosition="0,0,0" localScale="1,1,1" localEulerAngles="0,0,0">   a prefab
 //       <Component type="MainMenuState" enabled="true">       class name: global namespace, any loaded assembly, or UnityEngine
@@ -92,6 +93,11 @@ namespace UnityEngine
 					AudioClip clip = new AudioClip { name = e.GetAttribute("name") };
 					clip.m_Length = e.HasAttribute("length") ? float.Parse(e.GetAttribute("length"), CultureInfo.InvariantCulture) : 0;
 					asset = clip;
+					break;
+				case "AnimationClip":
+					AnimationClip animation = new AnimationClip { name = e.GetAttribute("name") };
+					animation.m_Length = e.HasAttribute("length") ? float.Parse(e.GetAttribute("length"), CultureInfo.InvariantCulture) : 0;
+					asset = animation;
 					break;
 				case "GameObject":
 					PrefabReader reader = new PrefabReader(this);

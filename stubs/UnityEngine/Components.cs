@@ -144,13 +144,20 @@ namespace UnityEngine
 		public virtual int height { get { return m_Height; } }
 	}
 
-	/// A blank placeholder image of a given size.
+	/// A blank placeholder image of a given size; it keeps the pixels set on it.
 	public class Texture2D : Texture
 	{
+		[NonSerialized] private System.Collections.Generic.Dictionary<int, Color> m_Pixels = new System.Collections.Generic.Dictionary<int, Color>();
+
 		public Texture2D(int width, int height)
 		{
 			m_Width = width;
 			m_Height = height;
+		}
+
+		public void SetPixel(int x, int y, Color color)
+		{
+			m_Pixels[y * m_Width + x] = color;
 		}
 	}
 

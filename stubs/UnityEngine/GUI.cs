@@ -6,6 +6,7 @@ namespace UnityEngine
 {
 	public enum ScaleMode
 	{
+		StretchToFill = 0,
 		ScaleToFit = 2,
 	}
 

@@ -161,6 +161,21 @@ namespace UnityEngine
 			}
 		}
 
+		/// Calls the method of that name taking one parameter on every behaviour of the object that has one.
+		public void SendMessage(string methodName, object value)
+		{
+			foreach (Component c in new List<Component>(m_Components))
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				System.Reflection.MethodInfo m = mb == null || !IsAlive(mb) ? null : mb.GetType().GetMethod(methodName,
+					System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new Type[] { value.GetType() }, null);
+				if (m != null)
+				{
+					m.Invoke(mb, new object[] { value });
+				}
+			}
+		}
+
 		public AudioSource audio
 		{
 			get { return GetComponent<AudioSource>(); }

@@ -52,11 +52,6 @@ public class LocalEventDispatcher : IEventDispatcher, IGenericEventDispatcher<TE
     private List<float> DelayedEventsDelay { get { return mDelayedEventsDelay; } set { mDelayedEventsDelay = value; } }
     public virtual bool Enable { get { return mEnable; } set { mEnable = value; } }
 
-    ~LocalEventDispatcher()
-    {
-        EventSystem.RemoveAllEventListenersFor(this);
-    }
-
     public virtual void AddEventListener(Enum type, EventListenerCallback listener) { AddEventListener(type, listener, null); }
     public virtual void AddEventListener(Enum type, EventListenerCallback listener, object args)
     {

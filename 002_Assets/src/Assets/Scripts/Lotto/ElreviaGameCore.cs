@@ -1156,8 +1156,8 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 				SlingosByTurn[i] = 0;
 		}
 		CurrentTime = MaxTime;
-		CurrentTurn = 1;
 		MaxTurn = MaxTurns;
+		CurrentTurn = 1;
 		CurrentScore = 0;
 		Matches = 0;
 		Slingos = 0;

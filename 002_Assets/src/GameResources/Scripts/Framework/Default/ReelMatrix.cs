@@ -1,6 +1,6 @@
 public class ReelMatrix
 {
-    public static readonly string VALUE = "ReelMatrix.VALUE";
+    public static readonly string VALUE = "VALUE";
 
     private ReelState[] mMatrix;
 
