@@ -19,17 +19,8 @@ public class GameplayTests : IDisposable
 	// Signs in, plays the challenge and waits until the card is dealt and the first spin can start.
 	private ElreviaGameCore StartGame()
 	{
-		string data = Harness.NewDataDir();
-		File.WriteAllText(Path.Combine(data, "challenges.json"), "[{ \"score\": 5000, \"powerups\": [], \"rewards\": {} }]");
-		mServer.Start(0, null, data);
-		Harness.Boot(mServer.BaseUrl);
-		Simulation.Run(4.0f);
-		BootScene.Press("Sign in");
-		Simulation.Run(3.0f);
-		Assert.True(BootScene.Tap("PlayChallengeButton"));
-		Simulation.Run(12.0f);
-		Assert.Equal("GameplayState", Harness.CurrentStateName);
-		return (ElreviaGameCore)UnityEngine.Object.FindObjectOfType(typeof(ElreviaGameCore));
+		Harness.SignIn(mServer, "{ \"score\": 5000, \"powerups\": [], \"rewards\": {} }");
+		return Harness.PlayChallenge();
 	}
 
 	// The cells that the reels now show, not yet daubed.

@@ -68,6 +68,29 @@ public static class Harness
 			"<AssetBundle>\n  <Texture2D name=\"menuBackground\" width=\"480\" height=\"800\"/>\n  <Texture2D name=\"menuLogo\" width=\"480\" height=\"240\"/>\n  <GameObject name=\"MainMenuState\">\n    <Component type=\"PlainState\"/>\n    <GameObject name=\"" + contentName + "\"/>\n  </GameObject>\n</AssetBundle>\n");
 	}
 
+	// Starts the server stand-in with that challenge (JSON) on every day, signs a new player in: ends on the main menu.
+	public static string SignIn(ElreviaServer.Server server, string challenge, string serverData = null)
+	{
+		serverData = serverData ?? NewDataDir();
+		File.WriteAllText(Path.Combine(serverData, "challenges.json"), "[" + challenge + "]");
+		server.Start(0, null, serverData);
+		string data = Boot(server.BaseUrl);
+		Simulation.Run(4.0f);
+		BootScene.Press("Sign in");
+		Simulation.Run(3.0f);
+		Assert.Equal("MainMenuState", CurrentStateName);
+		return data;
+	}
+
+	// PLAY CHALLENGE, and the game core once the card is dealt.
+	public static ElreviaGameCore PlayChallenge()
+	{
+		Assert.True(BootScene.Tap("PlayChallengeButton"));
+		Simulation.Run(12.0f);
+		Assert.Equal("GameplayState", CurrentStateName);
+		return (ElreviaGameCore)UnityEngine.Object.FindObjectOfType(typeof(ElreviaGameCore));
+	}
+
 	public static void Dispatch(TEvent e)
 	{
 		SingletonMonoBehaviour<EventSystem>.Instance.DispatchEvent(e);

@@ -20,15 +20,7 @@ public class MenuTests : IDisposable
 	// Signs in on a first run against a server whose every day's challenge offers these power-ups; ends on the main menu.
 	private string ToMainMenu(params string[] powerups)
 	{
-		File.WriteAllText(Path.Combine(mServerData, "challenges.json"),
-			"[{ \"score\": 25000, \"powerups\": [" + string.Join(",", powerups.Select(p => "\"" + p + "\"")) + "], \"rewards\": { \"coins\": \"150\" } }]");
-		mServer.Start(0, null, mServerData);
-		string data = Harness.Boot(mServer.BaseUrl);
-		Simulation.Run(4.0f);
-		BootScene.Press("Sign in");
-		Simulation.Run(3.0f);
-		Assert.Equal("MainMenuState", Harness.CurrentStateName);
-		return data;
+		return Harness.SignIn(mServer, "{ \"score\": 25000, \"powerups\": [" + string.Join(",", powerups.Select(p => "\"" + p + "\"")) + "], \"rewards\": {} }", mServerData);
 	}
 
 	// The buttons the current screen shows, by name.

@@ -29,6 +29,7 @@ public class YuMeSDKInterface : SingletonMonoEventDispatcher<YuMeSDKInterface>
 	public enum YuMeAdState
 	{
 		Initialized,
+		IDLE = Initialized,
 		Prefetching,
 		Ready,
 		NotReady,

@@ -96,12 +96,23 @@ public class ElreviaJsonClient : JSONClient<ElreviaJsonClient>, IEventSystemCust
 			{
 				continue;
 			}
+			// a listener for one message type gets the event with only the messages of that type
+			TEvent delivered = e;
+			int colon = key.IndexOf(':');
+			ElreviaJSONEvent json = e as ElreviaJSONEvent;
+			if (colon >= 0 && json != null)
+			{
+				ElreviaJSONEvent only = new ElreviaJSONEvent(json.JSONEventType,
+					json.Messages.FindAll(message => TEventAttribute.GetName(message.MessageType) == key.Substring(colon + 1)).ToArray());
+				only.Error = json.Error;
+				delivered = only;
+			}
 			foreach (EventListenerCallback callback in Listeners[key].ToArray())
 			{
 				called = true;
 				try
 				{
-					callback(e);
+					callback(delivered);
 				}
 				catch (Exception ex)
 				{
