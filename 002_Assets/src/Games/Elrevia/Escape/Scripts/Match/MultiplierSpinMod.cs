@@ -12,7 +12,6 @@ public class MultiplierSpinMod:DefaultSpin
     public override string Name
     {
         get { return mName; }
-        private set { mName = value; }
     }
     private Multipliers Plug
     {
