@@ -132,12 +132,23 @@ namespace ElreviaPlayer
 		// Touches the centre of the touch bounds of the active object of that name (false when there is none).
 		public static bool Tap(string name)
 		{
+			if (!Hold(name))
+			{
+				return false;
+			}
+			Release();
+			return true;
+		}
+
+		// Puts a finger down on the centre of the touch bounds of the active object of that name and keeps it there.
+		public static bool Hold(string name)
+		{
 			foreach (GameObject go in Simulation.GameObjects)
 			{
 				TouchObject touch = go.activeInHierarchy && go.name == name ? go.GetComponent<TouchObject>() : null;
 				if (touch != null)
 				{
-					Tap(touch.TouchBounds.x + touch.TouchBounds.width / 2, touch.TouchBounds.y + touch.TouchBounds.height / 2);
+					Hold(touch.TouchBounds.x + touch.TouchBounds.width / 2, touch.TouchBounds.y + touch.TouchBounds.height / 2);
 					return true;
 				}
 			}
@@ -147,8 +158,19 @@ namespace ElreviaPlayer
 		// Touches a screen point, with the origin at the top left as in touch bounds: down, then up.
 		public static void Tap(float x, float y)
 		{
+			Hold(x, y);
+			Release();
+		}
+
+		// Puts a finger down on a screen point (top-left origin) and keeps it there.
+		public static void Hold(float x, float y)
+		{
 			Simulation.TouchDown(0, x, Simulation.ScreenHeight - y);
-			Simulation.Step();
+			Simulation.Run(0.1f);
+		}
+
+		public static void Release()
+		{
 			Simulation.TouchUp(0);
 			Simulation.Run(0.1f);
 		}

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ElreviaPlayer
 {
 	// dotnet run --project Player -- [--server URL] [--data DIR] [--offline]
-	// then one command a line: wait S | tap NAME | tap X Y | drag X1 Y1 X2 Y2 | press LABEL | back | screen | quit
+	// then one command a line: wait S | tap NAME | tap X Y | hold NAME | hold X Y | release | drag X1 Y1 X2 Y2 | press LABEL | back | screen | quit
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -53,6 +53,20 @@ namespace ElreviaPlayer
 							Console.WriteLine("> nothing to tap named " + rest);
 						}
 						break;
+					case "hold":
+						string[] at = rest.Split(' ');
+						if (at.Length == 2 && float.TryParse(at[0], out x) && float.TryParse(at[1], out y))
+						{
+							BootScene.Hold(x, y);
+						}
+						else if (!BootScene.Hold(rest))
+						{
+							Console.WriteLine("> nothing to hold named " + rest);
+						}
+						break;
+					case "release":
+						BootScene.Release();
+						break;
 					case "drag":
 						string[] p = rest.Split(' ');
 						BootScene.Drag(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2]), float.Parse(p[3]));
@@ -69,7 +83,7 @@ namespace ElreviaPlayer
 					case "quit":
 						return 0;
 					default:
-						Console.WriteLine("> commands: wait S | tap NAME | tap X Y | drag X1 Y1 X2 Y2 | press LABEL | back | screen | quit");
+						Console.WriteLine("> commands: wait S | tap NAME | tap X Y | hold NAME | hold X Y | release | drag X1 Y1 X2 Y2 | press LABEL | back | screen | quit");
 						break;
 				}
 			}

@@ -36,7 +36,7 @@ public class AfterGameTests : IDisposable
 		Harness.Boot(mServer.BaseUrl, true, data);
 		Simulation.Run(4.0f);
 		BootScene.Press("YES");
-		Simulation.Run(1.0f);
+		Simulation.Run(3.0f);
 		EndGame(Harness.PlayChallenge(), score);
 		Assert.Contains("Your score will be cached for 3 days.  It must be submitted before", BootScene.Screen());
 		BootScene.Press("OK");

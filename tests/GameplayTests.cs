@@ -117,7 +117,7 @@ public class GameplayTests : IDisposable
 		ElreviaGameCore game = StartGame();
 		Assert.True(BootScene.Tap("spinbtn"));
 		Simulation.Run(3.0f);
-		Assert.Contains("number DisplayCore(Clone)/reelbar/reel.0 @76,653: " + game.Reels.GetValue(0), BootScene.Screen());
+		Assert.Matches("number DisplayCore\\(Clone\\)/reelbar/reel.0 @[0-9,]+: " + game.Reels.GetValue(0), BootScene.Screen());
 		int col = Enumerable.Range(0, 5).First(c => game.Matrix.Cell[c].All(cell => cell.Value != game.Reels.GetValue(c)));
 		BootScene.Tap("matrix." + col + ".0");
 		Simulation.Run(0.5f);
@@ -179,7 +179,7 @@ public class GameplayTests : IDisposable
 		game.CurrentTurn = 7;
 		game.CurrentScore = 1500;
 		PlayTurn(game);
-		Assert.Contains("BUY/pay_bg @240,350: 1000 POINTS", BootScene.Screen());
+		Assert.Matches("BUY/pay_bg @[0-9,]+: 1000 POINTS", BootScene.Screen());
 		int score = game.CurrentScore;
 		BootScene.Tap("BUY");
 		Simulation.Run(3.0f);

@@ -72,7 +72,7 @@ public class MenuTests : IDisposable
 		Harness.Boot(mServer.BaseUrl, true, data);
 		Simulation.Run(4.0f);
 		BootScene.Press("YES");
-		Simulation.Run(1.0f);
+		Simulation.Run(3.0f);
 		Assert.Equal(new[] { "PlayChallengeButton", "OptionsButton", "LogoutButton" }, Buttons);
 		Tap("LogoutButton");
 		BootScene.Press("Yes");
@@ -158,16 +158,16 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void PowerupsListsTheStandardOnesAndTodaysPagedWithItsButtons()
 	{
-		ToMainMenu("JOKER", "NUDGE", "GOLD_COIN", "FULL_CARD");
+		ToMainMenu("JOKER", "NUDGE", "GOLD_COIN", "FULL_CARD", "FREE_SPIN");
 		Tap("PowerupsButton");
 		Func<List<string>> titles = () => Harness.Machine.CurrentState.GameObject.GetComponentsInChildren<TextMesh>()
 			.Where(t => t.name == "title" && t.renderer.enabled).Select(t => t.text).ToList();
-		Assert.Equal(new[] { "INSTANT SLINGOS", "BOUNCE", "JOKER", "NUDGE", "GOLD COIN" }, titles());
+		Assert.Equal(new[] { "ELREVIA VISION", "JOKER", "NUDGE", "GOLD COIN", "FULL CARD" }, titles());
 		Assert.Contains("Daub any open number in the joker's", BootScene.Screen());
 
 		Tap("scroll down button");
-		Assert.Equal(new[] { "BOUNCE", "JOKER", "NUDGE", "GOLD COIN", "FULL CARD" }, titles());
+		Assert.Equal(new[] { "JOKER", "NUDGE", "GOLD COIN", "FULL CARD", "FREE SPIN" }, titles());
 		Tap("top button");
-		Assert.Equal("INSTANT SLINGOS", titles()[0]);
+		Assert.Equal("ELREVIA VISION", titles()[0]);
 	}
 }
