@@ -208,4 +208,247 @@ public class PowerupTests : IDisposable
 		int[] cell0 = PlainCell(0);
 		Assert.Equal(1, mGame.GetMatchReel(cell0[0], cell0[1]));
 	}
+
+	// The SCORE_CHANGE amounts plugins hand the game from now on.
+	private static List<int> ScoreChanges()
+	{
+		List<int> heard = new List<int>();
+		SingletonMonoBehaviour<EventSystem>.Instance.AddEventListener(ElreviaEventTypes.SCORE_CHANGE, e => heard.Add((int)((ElreviaEvent)e).ElreviaArgs));
+		return heard;
+	}
+
+	// Marks daubed every cell of the list but the last, whose number is set to that of a reel showing a number; taps it.
+	private void CompleteWith(params int[][] cells)
+	{
+		foreach (int[] cell in cells.Take(cells.Length - 1))
+		{
+			mGame.TriggerMatch(cell[0], cell[1], -1);
+		}
+		int[] last = cells.Last();
+		int reel = Enumerable.Range(0, 5).First(c => mGame.Reels.GetState(c) == "VALUE" && mGame.Reels.GetEnable(c));
+		mGame.Matrix.Cell[last[0]][last[1]].State = "";
+		if (last[0] == reel)
+		{
+			mGame.Matrix.Cell[last[0]][last[1]].Value = mGame.Reels.GetValue(reel);
+		}
+		else
+		{
+			// the cell is in another column: its reel shows its number
+			mGame.Reels.SetState(last[0], "VALUE");
+			mGame.Reels.SetEnable(last[0], true);
+			mGame.Matrix.Cell[last[0]][last[1]].Value = mGame.Reels.GetValue(last[0]);
+		}
+		Tap(last[0], last[1]);
+	}
+
+	[Theory]
+	[InlineData("GOLD_COIN", 1000)]
+	[InlineData("XTRA_COIN", 1000)]
+	[InlineData("PLATINUM_COIN", 5000)]
+	public void ACoinOnAReelAddsItsBonus(string coin, int bonus)
+	{
+		Play(coin);
+		List<int> heard = ScoreChanges();
+		int reel = SpinUntil(coin);
+		Assert.Equal(Enumerable.Repeat(bonus, ReelsShowing(coin).Count()), heard);
+		Assert.True(mGame.CurrentScore >= bonus * heard.Count);
+	}
+
+	[Fact]
+	public void AMultiplierMultipliesTheMatchesOfItsSpinOnly()
+	{
+		Play("MULTIPLIER");
+		int factor = 0;
+		for (int turn = 0; turn < 8 && factor == 0; turn++)
+		{
+			Assert.True(BootScene.Tap("spinbtn"));
+			Simulation.Run(3.0f);
+			factor = Enumerable.Range(0, 5).Select(c => mGame.Reels.GetState(c) ?? "").Where(st => st.StartsWith("MULTIPLIER_")).Sum(st => int.Parse(st.Substring(11)));
+			if (factor == 0)
+			{
+				DaubAll();
+			}
+		}
+		Assert.InRange(factor, 2, 3);
+		int score = mGame.CurrentScore;
+		int reel = Enumerable.Range(0, 5).First(c => mGame.Reels.GetState(c) == "VALUE");
+		int[] cell = PlainCell(reel);
+		mGame.Matrix.Cell[cell[0]][cell[1]].Value = mGame.Reels.GetValue(reel);
+		Tap(cell[0], cell[1]);
+		Assert.Equal(score + 200 * factor, mGame.CurrentScore);
+
+		DaubAll();
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		if (!Enumerable.Range(0, 5).Any(c => (mGame.Reels.GetState(c) ?? "").StartsWith("MULTIPLIER_")))
+		{
+			score = mGame.CurrentScore;
+			reel = Enumerable.Range(0, 5).First(c => mGame.Reels.GetState(c) == "VALUE");
+			cell = PlainCell(reel);
+			mGame.Matrix.Cell[cell[0]][cell[1]].Value = mGame.Reels.GetValue(reel);
+			Tap(cell[0], cell[1]);
+			Assert.Equal(score + 200, mGame.CurrentScore);
+		}
+	}
+
+	[Fact]
+	public void ACompletedPatternPaysItsValue()
+	{
+		Play("PATTERNS");
+		List<int> heard = ScoreChanges();
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		CompleteWith(new[] { 0, 0 }, new[] { 4, 0 }, new[] { 0, 4 }, new[] { 4, 4 }, new[] { 2, 2 });
+		Simulation.Run(1.0f);
+		Assert.Equal(new[] { 3000 }, heard);
+	}
+
+	[Fact]
+	public void AFullCardPaysItsValueLessItsDecayPerSpin()
+	{
+		Play("FULL_CARD");
+		List<int> heard = ScoreChanges();
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		DaubAll();
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		int turn = mGame.CurrentTurn;
+		CompleteWith(Enumerable.Range(0, 25).Select(i => new[] { i % 5, i / 5 }).OrderBy(c => c[0] == 2 && c[1] == 2 ? 1 : 0).ToArray());
+		Simulation.Run(20.0f);
+		Assert.Equal(new[] { 6000 - 100 * turn }, heard);
+		Assert.True(mGame.GameOver);
+	}
+
+	[Fact]
+	public void BounceAddsRicochetLines()
+	{
+		Play("BOUNCE");
+		List<string> heard = new List<string>();
+		SingletonMonoBehaviour<EventSystem>.Instance.AddEventListener(SolutionEventTypes.INIT, e => heard.Add(((SolutionEvent)e).Solution.Name));
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		CompleteWith(new[] { 0, 4 }, new[] { 1, 3 }, new[] { 3, 3 }, new[] { 4, 4 }, new[] { 2, 2 });
+		Simulation.Run(2.0f);
+		Assert.Equal(new[] { "RICOCHET 1" }, heard);
+	}
+
+	[Fact]
+	public void ADevilStealsFlatOrPercentAndProtectionKeepsDevilsAway()
+	{
+		DevilCherub.KILL_DEVILS = false;
+		Play("DEVIL_CHERUB");
+		for (int turn = 0; turn < 10 && !ReelsShowing("DEVIL").Any(); turn++)
+		{
+			mGame.CurrentScore = 6000;
+			Assert.True(BootScene.Tap("spinbtn"));
+			Simulation.Run(3.0f);
+			if (!ReelsShowing("DEVIL").Any())
+			{
+				mGame.Reels.SetEnable(0, false);
+				DaubAll();
+			}
+		}
+		Assert.Single(ReelsShowing("DEVIL"));
+		Simulation.Run(4.0f);
+		Assert.Contains(mGame.CurrentScore, new[] { 5500, 5400 });
+		mServer.Dispose();
+
+		mServer = new ElreviaServer.Server();
+		Play("DEVIL_CHERUB", "DEVIL_PROT");
+		for (int turn = 0; turn < 6; turn++)
+		{
+			Assert.True(BootScene.Tap("spinbtn"));
+			Simulation.Run(3.0f);
+			Assert.Empty(ReelsShowing("DEVIL"));
+			DaubAll();
+		}
+		DevilCherub.KILL_DEVILS = false;
+	}
+
+	[Fact]
+	public void ADevilImpsPrizeDecaysEachSpinUntilASuperJokerDaubsIt()
+	{
+		Play("DEVIL_IMP", "SUPER_JOKER");
+		List<int> heard = ScoreChanges();
+		int[] imp = Cells(cell => mGame.Matrix.Cell[cell[0]][cell[1]].Value == 0).Single();
+		int spins = 0;
+		int reel = -1;
+		while (reel < 0)
+		{
+			Assert.True(BootScene.Tap("spinbtn"));
+			Simulation.Run(3.0f);
+			spins++;
+			reel = ReelsShowing("SUPER_JOKER").DefaultIfEmpty(-1).First();
+			if (reel < 0)
+			{
+				DaubAll();
+			}
+		}
+		Tap(imp[0], imp[1]);
+		Assert.Equal(new[] { 2000 - 100 * (spins - 1) }, heard);
+	}
+
+	[Fact]
+	public void ExtraSpinsRaiseTheSpinCountUpToTheirMaximum()
+	{
+		Play("EXTRA_SPIN");
+		int max = mGame.MaxTurn;
+		SpinUntil("EXTRA_SPIN");
+		int landed = ReelsShowing("EXTRA_SPIN").Count();
+		Simulation.Run(1.0f);
+		Assert.Equal(max + landed, mGame.MaxTurn);
+		for (int turn = 0; turn < 6; turn++)
+		{
+			DaubAll();
+			Assert.True(BootScene.Tap("spinbtn"));
+			Simulation.Run(3.0f);
+		}
+		Assert.InRange(mGame.MaxTurn, max + landed, max + 2);
+	}
+
+	[Fact]
+	public void AFreeSpinIsTakenFromTheSpinBuyDialogAtNoCost()
+	{
+		Play("FREE_SPIN");
+		SpinUntil("FREE_SPIN");
+		Simulation.Run(1.0f);
+		int free = FreeSpin.AVAILABLE_FREE;
+		Assert.InRange(free, 1, 2);
+		Assert.Contains("text DisplayCore(Clone)/freespins/text @415,770: " + free, BootScene.Screen());
+		DaubAll();
+		mGame.CurrentTurn = 7;
+		mGame.CurrentScore = 1500;
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		DaubAll();
+		Assert.Contains(": FREE SPIN", BootScene.Screen());
+		int score = mGame.CurrentScore;
+		Assert.True(BootScene.Tap("FREE_SPIN"));
+		Simulation.Run(3.0f);
+		Assert.Equal(8, mGame.CurrentTurn);
+		Assert.Equal(score, mGame.CurrentScore);
+		Assert.Equal(free - 1, FreeSpin.AVAILABLE_FREE);
+	}
+
+	[Fact]
+	public void AllFreeOffersTheLastSpinsFree()
+	{
+		Play("ALL_FREE");
+		mGame.CurrentTurn = 6;
+		mGame.CurrentScore = 1500;
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		DaubAll();
+		Assert.DoesNotContain("FREE_SPIN_ALL", BootScene.Screen());
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		DaubAll();
+		Assert.Contains("spinbuy/FREE_SPIN_ALL", BootScene.Screen());
+		int score = mGame.CurrentScore;
+		Assert.True(BootScene.Tap("FREE_SPIN_ALL"));
+		Simulation.Run(3.0f);
+		Assert.Equal(8, mGame.CurrentTurn);
+		Assert.Equal(score, mGame.CurrentScore);
+	}
 }
