@@ -8,7 +8,8 @@ namespace ElreviaPlayer
 	// Builds the boot scene from BootScene.xml as the Unity player does at start, and reads what the phone shows.
 	public static class BootScene
 	{
-		public static void Build(string serverUrl, string dataDir, bool offline)
+		// Builds the scene of that name (Player/NAME.xml): the "Main Camera", then the objects its "Scene" text lists.
+		public static void Build(string serverUrl, string dataDir, bool offline, string sceneName = "BootScene")
 		{
 			Simulation.Reset(dataDir, AppContext.BaseDirectory);
 			if (offline)
@@ -16,20 +17,22 @@ namespace ElreviaPlayer
 				Simulation.InternetReachability = NetworkReachability.NotReachable;
 			}
 
-			AssetBundle scene = new WWW("file://" + Path.Combine(AppContext.BaseDirectory, "BootScene.xml")).assetBundle;
+			AssetBundle scene = new WWW("file://" + Path.Combine(AppContext.BaseDirectory, sceneName + ".xml")).assetBundle;
 			GameObject camera = (GameObject)scene.Load("Main Camera");
-			GUISkin skin = new GUISkin { customStyles = new GUIStyle[] { new GUIStyle { name = "Overlay" } } };
-			camera.GetComponent<ConfirmationPopup>().m_Skin = skin;
-			camera.GetComponent<ElreviaStateMachine>().defaultSkin = skin;
 
 			SDCActivity._Instance = new SDCActivity { ServerUrl = serverUrl };
-			AndroidJavaClass.Register(camera.GetComponent<ElreviaStateMachine>().packageName + ".SDCActivity", typeof(SDCActivity));
+			AndroidJavaClass.Register(camera.GetComponent<GameStateMachine>().packageName + ".SDCActivity", typeof(SDCActivity));
 			AndroidJavaClass.Register(YuMeSDK.ClassName, typeof(YuMeSDK));
 			AndroidJavaClass.Register(BrightRollSDK.ClassName, typeof(BrightRollSDK));
 
 			UnityEngine.Object.Instantiate(camera);
+			TextAsset objects = scene.Load("Scene") as TextAsset;
+			foreach (string name in objects == null ? new string[0] : objects.text.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				UnityEngine.Object.Instantiate(scene.Load(name.Trim()));
+			}
 
-			// the EventSystem made the JSON client on the camera's first Awake; its setting is the server's URL
+			// the EventSystem made the JSON client on the first Awake that needed it; its setting is the server's URL
 			SingletonMonoBehaviour<ElreviaJsonClient>.Instance.postUrl = serverUrl + "json";
 		}
 
@@ -77,7 +80,7 @@ namespace ElreviaPlayer
 				{
 					if (sprite.IsDrawn && !digits.Contains(sprite))
 					{
-						sb.AppendLine("sprite " + PathOf(go) + (sprite.PlayingAnim >= 0 ? " (anim " + sprite.PlayingAnim + ")" : "") + At(go));
+						sb.AppendLine("sprite " + PathOf(go) + (sprite.PlayingAnim >= 0 ? " (anim " + sprite.PlayingAnim + ")" : "") + Turned(go) + At(go));
 					}
 				}
 				TextMesh mesh = go.GetComponent<TextMesh>();
@@ -103,12 +106,24 @@ namespace ElreviaPlayer
 				{
 					sb.AppendLine("gui " + item.Kind.ToLowerInvariant() + ": " + what);
 				}
+				else if (item.Kind == "Box")
+				{
+					sb.AppendLine("gui box @" + item.Rect.x + "," + item.Rect.y + " " + item.Rect.width + "x" + item.Rect.height);
+				}
 			}
 			foreach (string line in SDCActivity._Instance.Screen)
 			{
 				sb.AppendLine("web: " + line);
 			}
 			return sb.ToString();
+		}
+
+		// The object's scale and turn when it has them.
+		private static string Turned(GameObject go)
+		{
+			Vector3 scale = go.transform.lossyScale;
+			float turn = go.transform.rotation.eulerAngles.z;
+			return (scale.x != 1 || scale.y != 1 ? " (scale " + Math.Round(scale.x, 2) + ")" : "") + (turn != 0 ? " (turned " + Math.Round(turn) + ")" : "");
 		}
 
 		// Where the object is on screen, in pixels from the top left.

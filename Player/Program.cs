@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ElreviaPlayer
 {
-	// dotnet run --project Player -- [--server URL] [--data DIR] [--offline]
+	// dotnet run --project Player -- [--server URL] [--data DIR] [--offline] [--scene NAME]
 	// then one command a line: wait S | tap NAME | tap X Y | hold NAME | hold X Y | release | drag X1 Y1 X2 Y2 | press LABEL | back | screen | quit
 	public static class Program
 	{
@@ -13,6 +13,7 @@ namespace ElreviaPlayer
 			string server = "http://127.0.0.1:5080/";
 			string data = Path.GetFullPath("elrevia-data");
 			bool offline = false;
+			string scene = "BootScene";
 			for (int i = 0; i < args.Length; i++)
 			{
 				switch (args[i])
@@ -20,13 +21,14 @@ namespace ElreviaPlayer
 					case "--server": server = args[++i].TrimEnd('/') + "/"; break;
 					case "--data": data = Path.GetFullPath(args[++i]); break;
 					case "--offline": offline = true; break;
+					case "--scene": scene = args[++i]; break;
 					default:
-						Console.Error.WriteLine("usage: Player [--server URL] [--data DIR] [--offline]");
+						Console.Error.WriteLine("usage: Player [--server URL] [--data DIR] [--offline] [--scene NAME]");
 						return 2;
 				}
 			}
 
-			BootScene.Build(server, data, offline);
+			BootScene.Build(server, data, offline, scene);
 			Simulation.Step();
 
 			string line;

@@ -35,6 +35,11 @@ public class SDCActivity
 		return mAdsEnabled;
 	}
 
+	public void setAdsEnabled(bool enabled)
+	{
+		mAdsEnabled = enabled;
+	}
+
 	// Called by WebLoginMediator each frame: loads the url when loadRequest is set, shows or hides the view.
 	public void updateWebView(string url, bool loadRequest, bool visible)
 	{

@@ -12,9 +12,14 @@ public class YuMeSDK
 		return sInstance;
 	}
 
-	// No playlist can be fetched: the ad stays not ready.
+	// No playlist can be fetched: the SDK tells the wrapper object (UnitySendMessage) that no ad is ready.
 	public bool prefetchAd()
 	{
+		UnityEngine.GameObject wrapper = UnityEngine.GameObject.Find("YuMeSDKInterface");
+		if (wrapper != null)
+		{
+			wrapper.SendMessage("AdNotReady", "");
+		}
 		return false;
 	}
 

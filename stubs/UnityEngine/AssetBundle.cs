@@ -7,6 +7,7 @@
 //     <Texture2D name="logo" width="480" height="200"/>          a blank placeholder image
 //     <AudioClip name="theme" length="30" frequency="44100"/>    a silent placeholder clip
 //     <AnimationClip name="glimmer" length="1"/>                 an animation that only has a length
+//     <GUISkin name="skin" styles="Overlay,Title"/>              a GUI skin with those custom styles
 //     <GameObject name="MainMenuState" active="true" layer="0" tag="Untagged"
 //                 localPosition="0,0,0" localScale="1,1,1" localEulerAngles="0,0,0">   a prefab
 //       <Component type="MainMenuState" enabled="true">       class name: global namespace, any loaded assembly, or UnityEngine
@@ -93,6 +94,14 @@ namespace UnityEngine
 					AudioClip clip = new AudioClip { name = e.GetAttribute("name") };
 					clip.m_Length = e.HasAttribute("length") ? float.Parse(e.GetAttribute("length"), CultureInfo.InvariantCulture) : 0;
 					asset = clip;
+					break;
+				case "GUISkin":
+					List<GUIStyle> styles = new List<GUIStyle>();
+					foreach (string styleName in e.GetAttribute("styles").Split(','))
+					{
+						styles.Add(new GUIStyle { name = styleName.Trim() });
+					}
+					asset = new GUISkin { name = e.GetAttribute("name"), customStyles = styles.ToArray() };
 					break;
 				case "AnimationClip":
 					AnimationClip animation = new AnimationClip { name = e.GetAttribute("name") };

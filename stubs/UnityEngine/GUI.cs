@@ -62,6 +62,8 @@ namespace UnityEngine
 
 		public static Color color = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
+		/// A disabled GUI draws its controls but a button does not react.
+		public static bool enabled = true;
 
 		public static GUISkin skin
 		{
@@ -80,6 +82,7 @@ namespace UnityEngine
 			s_Skin = null;
 			color = Color.white;
 			matrix = Matrix4x4.identity;
+			enabled = true;
 			s_Area = new Rect(0, 0, Screen.width, Screen.height);
 		}
 
@@ -107,6 +110,17 @@ namespace UnityEngine
 		{
 			Record("Button", position, text, null);
 			return s_PendingPresses.Remove(text ?? "");
+		}
+
+		public static bool Button(Rect position, string text)
+		{
+			Record("Button", position, text, null);
+			return enabled && s_PendingPresses.Remove(text ?? "");
+		}
+
+		public static void Label(Rect position, string text)
+		{
+			Record("Label", position, text, null);
 		}
 
 		public static void Box(Rect position, string text)

@@ -242,8 +242,9 @@ public class ElreviaChallengeManager : SingletonMonoEventDispatcher<ElreviaChall
 		root.AppendChild(enabled);
 		root.AppendChild(all);
 
+		// every power-up of the stored challenges, whether or not Init ran (the cheat menu runs as a scene of its own)
 		List<string> names = new List<string>();
-		foreach (ElreviaMatchConfiguration configuration in mConfigurations)
+		foreach (ElreviaMatchConfiguration configuration in Load<ElreviaMatchConfiguration>(CHALLENGES_KEY))
 		{
 			foreach (string name in configuration.Powerups)
 			{
