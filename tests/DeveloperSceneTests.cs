@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using ElreviaPlayer;
+using UnityEngine;
+using Xunit;
+
+// The developer scenes the Player starts with its scene option: the cheat menu and the JSON test screens.
+public class DeveloperSceneTests : IDisposable
+{
+	private ElreviaServer.Server mServer = new ElreviaServer.Server();
+
+	public void Dispose()
+	{
+		mServer.Dispose();
+	}
+
+	[Fact]
+	public void TheCheatMenuSavesThePowerupsThatTheNextGameLoads()
+	{
+		string serverData = Harness.NewDataDir();
+		string data = Harness.SignIn(mServer, "{ \"score\": 500, \"powerups\": [\"PLATINUM_COIN\"], \"rewards\": {} }", serverData);
+
+		BootScene.Build(mServer.BaseUrl, data, false, "MenuCheats");
+		Simulation.Run(2.0f);
+		Assert.Contains("text Cheats/label @20,365: Cheats Enabled", BootScene.Screen());
+		Assert.Matches("text FPSDisplay\\(Clone\\): [0-9]+", BootScene.Screen());
+		Assert.True(BootScene.Tap("ADS"));
+		Assert.False(SDCActivity._Instance.getAdsEnabled());
+		Assert.True(BootScene.Tap("Cheats"));
+		Assert.True(BootScene.Tap("PLATINUM_COIN"));
+		Assert.Equal(1, PlayerPrefs.GetInt("PPK_CHEATS_ENABLED"));
+		Assert.Equal("PLATINUM_COIN", PlayerPrefs.GetString("PPK_CHEAT_POWERUPS"));
+
+		// today's challenge no longer offers it: the cheat configuration does
+		mServer.Dispose();
+		mServer = new ElreviaServer.Server();
+		File.WriteAllText(Path.Combine(serverData, "challenges.json"), "[{ \"score\": 500, \"powerups\": [], \"rewards\": {} }]");
+		mServer.Start(0, null, serverData);
+		Harness.Boot(mServer.BaseUrl, false, data);
+		Simulation.Run(6.0f);
+		Harness.PlayChallenge();
+		Assert.NotNull(GameObject.Find("PLATINUM_COIN"));
+	}
+
+	[Fact]
+	public void AJsonTestScreenSendsItsRequestAndLogsTheReply()
+	{
+		string data = Harness.SignIn(mServer, "{ \"score\": 500, \"powerups\": [], \"rewards\": {} }");
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			BootScene.Build(mServer.BaseUrl, data, false, "ElreviaJSONUserLBTestScript");
+			Simulation.Run(0.5f);
+			Assert.Contains("gui button: Send", BootScene.Screen());
+			BootScene.Press("Send");
+			Simulation.Run(1.0f);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		string text = log.ToString();
+		Assert.Contains("\"USER_LB\":{\"rec_count\":10,\"offset\":0,\"msg_type\":\"USER_LB\"}", text);
+		Assert.Contains("[ ElreviaJSONUserAuthMessage ]", text);
+		Assert.Contains("[ ElreviaJSONUserLBMessage ]", text);
+	}
+}
