@@ -100,8 +100,7 @@ public class AfterGameTests : IDisposable
 	[Fact]
 	public void AGuestScoreIsNeitherSubmittedNorCached()
 	{
-		File.WriteAllText(Path.Combine(mServerData, "challenges.json"), "[" + Challenge + "]");
-		mServer.Start(0, null, mServerData);
+		Harness.StartServer(mServer, Challenge, mServerData);
 		Harness.Boot(mServer.BaseUrl);
 		Simulation.Run(4.0f);
 		BootScene.Press("Cancel");

@@ -34,8 +34,7 @@ public class DeveloperSceneTests : IDisposable
 		// today's challenge no longer offers it: the cheat configuration does
 		mServer.Dispose();
 		mServer = new ElreviaServer.Server();
-		File.WriteAllText(Path.Combine(serverData, "challenges.json"), "[{ \"score\": 500, \"powerups\": [], \"rewards\": {} }]");
-		mServer.Start(0, null, serverData);
+		Harness.StartServer(mServer, "{ \"score\": 500, \"powerups\": [], \"rewards\": {} }", serverData);
 		Harness.Boot(mServer.BaseUrl, false, data);
 		Simulation.Run(6.0f);
 		Harness.PlayChallenge();

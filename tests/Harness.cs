@@ -68,12 +68,17 @@ public static class Harness
 			"<AssetBundle>\n  <Texture2D name=\"menuBackground\" width=\"480\" height=\"800\"/>\n  <Texture2D name=\"menuLogo\" width=\"480\" height=\"240\"/>\n  <GameObject name=\"MainMenuState\">\n    <Component type=\"PlainState\"/>\n    <GameObject name=\"" + contentName + "\"/>\n  </GameObject>\n</AssetBundle>\n");
 	}
 
-	// Starts the server stand-in with that challenge (JSON) on every day, signs a new player in: ends on the main menu.
-	public static string SignIn(ElreviaServer.Server server, string challenge, string serverData = null)
+	// Starts the server stand-in with that challenge (JSON) on every day.
+	public static void StartServer(ElreviaServer.Server server, string challenge, string serverData)
 	{
-		serverData = serverData ?? NewDataDir();
 		File.WriteAllText(Path.Combine(serverData, "challenges.json"), "[" + challenge + "]");
 		server.Start(0, null, serverData);
+	}
+
+	// Starts the server stand-in with that challenge on every day, signs a new player in: ends on the main menu.
+	public static string SignIn(ElreviaServer.Server server, string challenge, string serverData = null)
+	{
+		StartServer(server, challenge, serverData ?? NewDataDir());
 		string data = Boot(server.BaseUrl);
 		Simulation.Run(4.0f);
 		BootScene.Press("Sign in");

@@ -82,8 +82,7 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void TheFirstVisitOffersToSubmitTheCachedScores()
 	{
-		File.WriteAllText(Path.Combine(mServerData, "challenges.json"), "[{ \"score\": 25000, \"powerups\": [], \"rewards\": {} }]");
-		mServer.Start(0, null, mServerData);
+		Harness.StartServer(mServer, "{ \"score\": 25000, \"powerups\": [], \"rewards\": {} }", mServerData);
 		Harness.Boot(mServer.BaseUrl);
 		ElreviaChallengeManager.Instance.Scores = new ElreviaMatchScore[] { new ElreviaMatchScore(1200, 25000) };
 		ElreviaChallengeManager.Instance.Save();
