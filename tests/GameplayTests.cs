@@ -71,19 +71,19 @@ public class GameplayTests : IDisposable
 		Assert.Equal(2, game.CurrentTurn);
 		Assert.Equal(200 * game.Matrix.Cell.Sum(column => column.Count(cell => cell.State == "MATCH")), game.CurrentScore);
 
-		int turns = 1;
-		while (Harness.CurrentStateName == "GameplayState" && turns < 20)
+		while (game.CurrentTurn < 7)
 		{
-			if (BootScene.Screen().Contains("BUY/pay_bg"))
-			{
-				BootScene.Tap("BUY");
-				Simulation.Run(3.0f);
-			}
 			PlayTurn(game);
-			turns++;
 		}
+		// after the 7th spin a spin is offered for the score it costs; CASH OUT ends the game with the score it has
+		game.CurrentScore += 1000;
+		PlayTurn(game);
+		Assert.Contains("CASH OUT", BootScene.Screen());
+		int score = game.CurrentScore;
+		BootScene.Tap("PASS");
+		Simulation.Run(1.0f);
 		Assert.True(game.GameOver);
-		Assert.InRange(game.CurrentTurn, 8, 11);
+		Assert.Equal(score, game.CurrentScore);
 		Simulation.Run(15.0f);
 		Assert.Equal("GameplaySummaryState", Harness.CurrentStateName);
 		Assert.Equal(1, PlayerPrefs.GetInt("STATISTIC.GAMES_PLAYED"));

@@ -53,6 +53,10 @@ public class MenuTests : IDisposable
 		Assert.Equal(new[] { "PlayChallengeButton", "OptionsButton", "PowerupsButton", "LoginButton" }, Buttons);
 		Assert.Contains("GameModeLabel @475,0: GUEST / Mode", BootScene.Screen());
 
+		// a cancelled login leaves the menu answering, in guest mode
+		Tap("LoginButton");
+		BootScene.Press("Cancel");
+		Assert.Equal(new[] { "PlayChallengeButton", "OptionsButton", "PowerupsButton", "LoginButton" }, Buttons);
 		Tap("LoginButton");
 		Assert.Contains("web: Sign in", BootScene.Screen());
 		BootScene.Press("Sign in");
@@ -101,6 +105,9 @@ public class MenuTests : IDisposable
 		ToMainMenu();
 		PlayerPrefs.SetInt("STATISTIC.GAMES_PLAYED", 3);
 		AudioSource theme = Camera.main.GetComponent<AudioSource>();
+		// NO on the quit question leaves the menu answering
+		BootScene.Back();
+		BootScene.Press("NO");
 		Tap("OptionsButton");
 		Assert.Equal("OptionsState", Harness.CurrentStateName);
 

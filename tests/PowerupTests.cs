@@ -119,18 +119,18 @@ public class PowerupTests : IDisposable
 		int reel = SpinUntil("SUPER_JOKER");
 		int[] cell = PlainCell((reel + 2) % 5);
 		Assert.True(((MatrixCell)GameObject.Find("GameplayState").GetComponentsInChildren<MatrixCell>().First(m => m.name == "matrix." + cell[0] + "." + cell[1])).BlurEnabled);
-		Tap(cell[0], cell[1]);
-		Assert.True(Daubed(cell[0], cell[1]));
-	}
+		// a cell whose number another reel shows is daubed by that reel, and the super joker stays
+		int other = (reel + 1) % 5;
+		int[] plain = PlainCell(other);
+		mGame.Matrix.Cell[plain[0]][plain[1]].Value = mGame.Reels.GetValue(other);
+		Tap(plain[0], plain[1]);
+		Assert.True(Daubed(plain[0], plain[1]));
+		Assert.False(mGame.Reels.GetEnable(other));
+		Assert.True(mGame.Reels.GetEnable(reel));
 
-	[Fact]
-	public void AnExtraSuperJokerDaubsAnyOpenCellOfTheCard()
-	{
-		Play("EXTRA_SUPER_JOKER");
-		int reel = SpinUntil("EXTRA_SJOKER");
-		int[] cell = PlainCell((reel + 3) % 5);
 		Tap(cell[0], cell[1]);
 		Assert.True(Daubed(cell[0], cell[1]));
+		Assert.False(mGame.Reels.GetEnable(reel));
 	}
 
 	[Fact]

@@ -39,20 +39,19 @@ public class StateMachineTests
 	}
 
 	[Fact]
-	public void BackOnTheLastScreenAsksToQuitAndNoGoesToTheMainMenu()
+	public void BackOnTheLastScreenAsksToQuitAndNoStaysThere()
 	{
-		string data = Harness.Boot(offline: true);
-		Harness.WriteStatesBundle(Path.Combine(data, "AssetBundles", "medium"), "Menu");
+		Harness.Boot(offline: true);
 		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE, Harness.PlainStatePrefab("A")));
 		Simulation.Run(0.2f);
+		GameObject asked = Harness.Machine.CurrentState.GameObject;
 
 		BootScene.Back();
 		Assert.Contains("gui label: Are you sure you wish to quit?", BootScene.Screen());
 		BootScene.Press("NO");
 		Simulation.Run(0.2f);
 		Assert.False(Harness.Machine.ConfirmationPopup.Visible);
-		Assert.Equal("MainMenuState", Harness.CurrentStateName);
-		Assert.NotNull(Harness.Machine.CurrentState.GameObject.transform.Find("Menu"));
+		Assert.Same(asked, Harness.Machine.CurrentState.GameObject);
 		Assert.False(Simulation.QuitRequested);
 	}
 

@@ -6,6 +6,12 @@ public class Sprite2D : PackedSprite, IDisplayObject2D
 {
 	private bool mVisible = true;
 
+	// A sprite made disabled starts hidden.
+	protected virtual void Awake()
+	{
+		mVisible = enabled;
+	}
+
 	public Transform Transform
 	{
 		get { return transform; }

@@ -65,12 +65,6 @@ public class Sprite2DButton : MovieClip
 		get { return Sprite.Height; }
 	}
 
-	public override bool Visible
-	{
-		get { return Sprite.Visible; }
-		set { Sprite.Visible = value; }
-	}
-
 	// Touch bounds are in screen pixels from the top left; the sprite's position is from the screen's centre, y up.
 	private void ConfigureTouchBound()
 	{

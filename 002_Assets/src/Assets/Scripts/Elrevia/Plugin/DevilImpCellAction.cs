@@ -129,7 +129,7 @@ if(Plugin.StealPercent)
 stealValue = Mathf.FloorToInt(((float)stealValue/100f) * Game.CurrentScore);
 
 }
-DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, (object)stealValue));
+DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, (object)(-stealValue)));
 Transform t = cell.Transform;
 
 if(t != null)

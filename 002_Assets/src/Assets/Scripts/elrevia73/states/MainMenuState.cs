@@ -467,6 +467,10 @@ public class MainMenuState : ElreviaMenuState
                             OnEnterGuestmodeConfirmed);
             popup.Visible = true;
         }
+        else
+        {
+            EnableControls();
+        }
     }
         
     private void OnEnterGuestmodeConfirmed(bool confirmed)

@@ -1,12 +1,12 @@
 using UnityEngine;
 
-// The plain match: an open cell matches the number on its column's reel. It weighs least, so the plugins' match
-// modules are tried before it.
+// The plain match: an open cell matches the number on its column's reel. It weighs more than the plugins' match
+// modules (config "matchweight"), so a number a reel shows is daubed by that reel before a joker claims the cell.
 public class DefaultMatch : IMatchModule
 {
 	public int Weight
 	{
-		get { return 0; }
+		get { return 1000; }
 	}
 
 	public int Match(int column, int row, IElreviaGameCore game)

@@ -407,7 +407,6 @@ public abstract class GameStateMachine : SingletonMonoEventDispatcher< GameState
 		}
 		else
 		{
-			DispatchEvent( new GameStateMachineEvent( GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState" ) );
 			ConfirmationPopup.Visible = false;
 			CurrentState.OnExitCancelled();
 		}
