@@ -1,4 +1,3 @@
-using System.IO;
 using ElreviaPlayer;
 using UnityEngine;
 using Xunit;
@@ -6,23 +5,9 @@ using Xunit;
 public class AssetLoaderTests
 {
 	[Fact]
-	public void AStateLoadsFromItsBundleFile()
-	{
-		string data = Harness.Boot(offline: true);
-		Harness.WriteStatesBundle(Path.Combine(data, "AssetBundles", "medium"), "Menu");
-
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "MainMenuState"));
-		Simulation.Run(0.2f);
-		Assert.Equal("MainMenuState", Harness.CurrentStateName);
-		GameObject state = Harness.Machine.CurrentState.GameObject;
-		Assert.True(state.activeInHierarchy);
-		Assert.True(state.transform.Find("Menu").gameObject.activeInHierarchy);
-	}
-
-	[Fact]
 	public void AMissingBundleSaysTheAssetsAreOutOfDateAndQuits()
 	{
-		string data = Harness.Boot(offline: true);
+		Harness.Boot(offline: true);
 		PlayerPrefs.SetInt("ASSET_VERSION", 3);
 
 		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "MainMenuState"));

@@ -20,6 +20,8 @@ public class GameplayTests : IDisposable
 	private ElreviaGameCore StartGame()
 	{
 		Harness.SignIn(mServer, "{ \"score\": 5000, \"powerups\": [], \"rewards\": {} }");
+		// the same card and spins every run
+		UnityEngine.Random.seed = 1;
 		return Harness.PlayChallenge();
 	}
 

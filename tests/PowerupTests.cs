@@ -20,6 +20,8 @@ public class PowerupTests : IDisposable
 	private ElreviaGameCore Play(params string[] powerups)
 	{
 		Harness.SignIn(mServer, "{ \"score\": 500, \"powerups\": [" + string.Join(",", powerups.Select(p => "\"" + p + "\"")) + "], \"rewards\": {} }");
+		// the same card and spins every run
+		UnityEngine.Random.seed = 1;
 		mGame = Harness.PlayChallenge();
 		return mGame;
 	}

@@ -1,4 +1,3 @@
-using System.IO;
 using ElreviaPlayer;
 using UnityEngine;
 using Xunit;

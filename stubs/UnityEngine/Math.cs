@@ -306,10 +306,15 @@ namespace UnityEngine
 		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
 	}
 
-	/// Random numbers from a fixed seed, reset by Simulation.Reset, so that runs repeat.
+	/// Random numbers, seeded anew at each start (Simulation.Reset); setting seed makes a run repeat.
 	public static class Random
 	{
-		internal static System.Random s_Random = new System.Random(1);
+		internal static System.Random s_Random = new System.Random();
+
+		public static int seed
+		{
+			set { s_Random = new System.Random(value); }
+		}
 
 		/// A number in [0, 1].
 		public static float value

@@ -31,7 +31,7 @@ namespace UnityEngine
 			Engine.QuitMessageSent = false;
 			Input.Clear();
 			GUI.Reset();
-			Random.s_Random = new System.Random(1);
+			Random.s_Random = new System.Random();
 			Application.s_Platform = RuntimePlatform.Android;
 			Application.s_IsEditor = false;
 			Application.s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
