@@ -8,7 +8,8 @@ namespace ElreviaPlayer
 	// Builds the boot scene from BootScene.xml as the Unity player does at start, and reads what the phone shows.
 	public static class BootScene
 	{
-		// Builds the scene of that name (Player/NAME.xml): the "Main Camera", then the objects its "Scene" text lists.
+		// Builds the scene of that name (Player/NAME.xml): the "Main Camera" when it has one, then the objects its "Scene"
+		// text lists. The activity is the app's of the camera's state machine.
 		public static void Build(string serverUrl, string dataDir, bool offline, string sceneName = "BootScene")
 		{
 			Simulation.Reset(dataDir, AppContext.BaseDirectory);
@@ -21,18 +22,21 @@ namespace ElreviaPlayer
 			GameObject camera = (GameObject)scene.Load("Main Camera");
 
 			SDCActivity._Instance = new SDCActivity { ServerUrl = serverUrl };
-			AndroidJavaClass.Register(camera.GetComponent<GameStateMachine>().packageName + ".SDCActivity", typeof(SDCActivity));
 			AndroidJavaClass.Register(YuMeSDK.ClassName, typeof(YuMeSDK));
 			AndroidJavaClass.Register(BrightRollSDK.ClassName, typeof(BrightRollSDK));
-
-			UnityEngine.Object.Instantiate(camera);
+			if (camera != null)
+			{
+				AndroidJavaClass.Register(camera.GetComponent<GameStateMachine>().packageName + ".SDCActivity", typeof(SDCActivity));
+				UnityEngine.Object.Instantiate(camera);
+			}
 			TextAsset objects = scene.Load("Scene") as TextAsset;
 			foreach (string name in objects == null ? new string[0] : objects.text.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				UnityEngine.Object.Instantiate(scene.Load(name.Trim()));
 			}
 
-			// the EventSystem made the JSON client on the first Awake that needed it; its setting is the server's URL
+			// the EventSystem makes the JSON client (on the first Awake that needed it, or here); its setting is the server's URL
+			_ = SingletonMonoBehaviour<EventSystem>.Instance;
 			SingletonMonoBehaviour<ElreviaJsonClient>.Instance.postUrl = serverUrl + "json";
 		}
 
@@ -96,7 +100,8 @@ namespace ElreviaPlayer
 				NumberDisplay number = go.GetComponent<NumberDisplay>();
 				if (number != null && number.enabled && number.Visible)
 				{
-					sb.AppendLine("number " + PathOf(go) + At(go) + ": " + number.Value);
+					ShadowNumberDisplay shadow = number as ShadowNumberDisplay;
+					sb.AppendLine("number " + PathOf(go) + At(go) + ": " + number.Value + (shadow != null && shadow.ShadowEnabled ? " (glow)" : ""));
 				}
 			}
 			foreach (Simulation.GuiItem item in Simulation.GuiRecord)

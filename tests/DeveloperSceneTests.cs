@@ -36,6 +36,7 @@ public class DeveloperSceneTests : IDisposable
 		mServer = new ElreviaServer.Server();
 		Harness.StartServer(mServer, "{ \"score\": 500, \"powerups\": [], \"rewards\": {} }", serverData);
 		Harness.Boot(mServer.BaseUrl, false, data);
+		Assert.False(SDCActivity._Instance.getAdsEnabled());
 		Simulation.Run(6.0f);
 		Harness.PlayChallenge();
 		Assert.NotNull(GameObject.Find("PLATINUM_COIN"));
@@ -55,12 +56,14 @@ public class DeveloperSceneTests : IDisposable
 			Assert.Contains("gui button: Send", BootScene.Screen());
 			BootScene.Press("Send");
 			Simulation.Run(1.0f);
+			BootScene.Back();
 		}
 		finally
 		{
 			Console.SetOut(console);
 		}
 		string text = log.ToString();
+		Assert.DoesNotContain("Error: ", text);
 		Assert.Contains("\"USER_LB\":{\"rec_count\":10,\"offset\":0,\"msg_type\":\"USER_LB\"}", text);
 		Assert.Contains("[ ElreviaJSONUserAuthMessage ]", text);
 		Assert.Contains("[ ElreviaJSONUserLBMessage ]", text);

@@ -9,10 +9,6 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // A screen with GameState's own behaviour, for the state machine tests.
-public class PlainState : GameState
-{
-}
-
 public static class Harness
 {
 	// A server URL where nothing listens, for runs that never reach the network.

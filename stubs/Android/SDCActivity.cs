@@ -1,8 +1,9 @@
 // Stands in for the app's Android activity <packageName>.SDCActivity (Java), reached by the game through AndroidJavaClass: its "_Instance",
-// version getters, ads flag, and the native web view that shows the Elrevia join page and queues the page's NEW_USER messages for WebLoginMediator.
+// version getters, ads flag (kept in the phone's data folder), and the native web view that shows the Elrevia join page and queues the page's NEW_USER messages for WebLoginMediator.
 // The Player (the device) sets ServerUrl, reads Screen and presses the page's buttons with Press.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -15,9 +16,9 @@ public class SDCActivity
 	private readonly Queue<string> mMessages = new Queue<string>();
 	private readonly List<string> mHistory = new List<string>();
 	private float mLoadPercent;
+	private float mLoadStart;
 	private bool mLoading;
 	private bool mVisible;
-	private bool mAdsEnabled = true;
 
 	public string getApplicationVersion()
 	{
@@ -30,17 +31,26 @@ public class SDCActivity
 		return "0";
 	}
 
+	// The ads flag is kept on the phone (its data folder): ads are on until it is set off.
 	public bool getAdsEnabled()
 	{
-		return mAdsEnabled;
+		return !File.Exists(AdsOffFile);
 	}
 
 	public void setAdsEnabled(bool enabled)
 	{
-		mAdsEnabled = enabled;
+		if (enabled)
+		{
+			File.Delete(AdsOffFile);
+		}
+		else
+		{
+			File.WriteAllText(AdsOffFile, "");
+		}
 	}
 
-	// Called by WebLoginMediator each frame: loads the url when loadRequest is set, shows or hides the view.
+	// Called by WebLoginMediator each frame: loads the url when loadRequest is set, shows or hides the view; a page
+	// takes LoadSeconds to load.
 	public void updateWebView(string url, bool loadRequest, bool visible)
 	{
 		if (loadRequest && !string.IsNullOrEmpty(url))
@@ -53,16 +63,16 @@ public class SDCActivity
 			StartLoad();
 		}
 		mVisible = visible;
-	}
-
-	// Progress of the current page load; each poll advances it, so it reaches 1.0 on the second poll after a load starts.
-	public float GetWebViewLoadPercent()
-	{
 		if (mLoading)
 		{
-			mLoadPercent = Math.Min(1.0f, mLoadPercent + 0.5f);
+			mLoadPercent = Math.Min(1.0f, (UnityEngine.Time.time - mLoadStart) / LoadSeconds);
 			mLoading = mLoadPercent < 1.0f;
 		}
+	}
+
+	// Progress of the current page load, 0 to 1.
+	public float GetWebViewLoadPercent()
+	{
 		return mLoadPercent;
 	}
 
@@ -104,6 +114,12 @@ public class SDCActivity
 	// Where the web view's pages go: the path and query of the url the game loads, on this server (e.g. "http://127.0.0.1:PORT/").
 	public string ServerUrl;
 	private const string ApplicationVersion = "1.0";
+	private const float LoadSeconds = 0.5f;
+
+	private static string AdsOffFile
+	{
+		get { return Path.Combine(UnityEngine.Application.persistentDataPath, "ads-off"); }
+	}
 
 	private bool Loaded { get { return mHistory.Count > 0 && !mLoading && mLoadPercent >= 1.0f; } }
 	private string Url { get { return mHistory.Count > 0 ? mHistory[mHistory.Count - 1] : null; } }
@@ -143,6 +159,7 @@ public class SDCActivity
 	private void StartLoad()
 	{
 		mLoadPercent = 0.0f;
+		mLoadStart = UnityEngine.Time.time;
 		mLoading = true;
 	}
 
