@@ -8,7 +8,6 @@ using Xunit;
 // The engine stand-in is one world per process: the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A screen with GameState's own behaviour, for the state machine tests.
 public static class Harness
 {
 	// A server URL where nothing listens, for runs that never reach the network.
