@@ -9,7 +9,7 @@ namespace ElreviaPlayer
 	public static class BootScene
 	{
 		// Builds the scene of that name (Player/NAME.xml): the "Main Camera" when it has one, then the objects its "Scene"
-		// text lists. The activity is the app's of the camera's state machine.
+		// text lists. The app's activity is there whatever the scene.
 		public static void Build(string serverUrl, string dataDir, bool offline, string sceneName = "BootScene")
 		{
 			Simulation.Reset(dataDir, AppContext.BaseDirectory);
@@ -24,9 +24,9 @@ namespace ElreviaPlayer
 			SDCActivity._Instance = new SDCActivity { ServerUrl = serverUrl };
 			AndroidJavaClass.Register(YuMeSDK.ClassName, typeof(YuMeSDK));
 			AndroidJavaClass.Register(BrightRollSDK.ClassName, typeof(BrightRollSDK));
+			AndroidJavaClass.Register("com.elrevia.slingodailychallenge.SDCActivity", typeof(SDCActivity));
 			if (camera != null)
 			{
-				AndroidJavaClass.Register(camera.GetComponent<GameStateMachine>().packageName + ".SDCActivity", typeof(SDCActivity));
 				UnityEngine.Object.Instantiate(camera);
 			}
 			TextAsset objects = scene.Load("Scene") as TextAsset;

@@ -36,6 +36,7 @@ namespace UnityEngine
 			Application.s_IsEditor = false;
 			Application.s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Application.s_PersistentDataPath = persistentDataPath;
+			System.IO.Directory.CreateDirectory(persistentDataPath); // a phone's data folder is there from the install
 			Application.s_DataPath = dataPath;
 			Screen.s_Width = 480;
 			Screen.s_Height = 800;
