@@ -42,11 +42,15 @@ namespace ElreviaPlayer
 					case "":
 						break;
 					case "wait":
-						Simulation.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+						if (!Number(rest, out x))
+						{
+							goto default;
+						}
+						Simulation.Run(x);
 						break;
 					case "tap":
 						string[] point = rest.Split(' ');
-						if (point.Length == 2 && float.TryParse(point[0], out x) && float.TryParse(point[1], out y))
+						if (point.Length == 2 && Number(point[0], out x) && Number(point[1], out y))
 						{
 							BootScene.Tap(x, y);
 						}
@@ -57,7 +61,7 @@ namespace ElreviaPlayer
 						break;
 					case "hold":
 						string[] at = rest.Split(' ');
-						if (at.Length == 2 && float.TryParse(at[0], out x) && float.TryParse(at[1], out y))
+						if (at.Length == 2 && Number(at[0], out x) && Number(at[1], out y))
 						{
 							BootScene.Hold(x, y);
 						}
@@ -71,7 +75,12 @@ namespace ElreviaPlayer
 						break;
 					case "drag":
 						string[] p = rest.Split(' ');
-						BootScene.Drag(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2]), float.Parse(p[3]));
+						float x2, y2;
+						if (p.Length != 4 || !Number(p[0], out x) || !Number(p[1], out y) || !Number(p[2], out x2) || !Number(p[3], out y2))
+						{
+							goto default;
+						}
+						BootScene.Drag(x, y, x2, y2);
 						break;
 					case "press":
 						BootScene.Press(rest);
@@ -94,6 +103,11 @@ namespace ElreviaPlayer
 				Console.WriteLine("> the application quit");
 			}
 			return 0;
+		}
+
+		static bool Number(string word, out float value)
+		{
+			return float.TryParse(word, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
 		}
 	}
 }
