@@ -66,4 +66,51 @@ public class StateMachineTests
 		BootScene.Press("YES");
 		Assert.True(Simulation.QuitRequested);
 	}
+
+	// Back past two copies of one screen, and a reset under a screen that refuses the back key, both end on the
+	// first screen.
+	[Fact]
+	public void BackAndResetReturnToTheFirstScreen()
+	{
+		string[] pushed = { "B", "C" };
+		Harness.Boot(offline: true);
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE, Harness.PlainStatePrefab("A")));
+		Simulation.Run(0.2f);
+		GameObject first = Harness.Machine.CurrentState.GameObject;
+		foreach (string name in pushed)
+		{
+			Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, Harness.PlainStatePrefab(name)));
+			Simulation.Run(0.1f);
+		}
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.BACK));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.BACK));
+		Simulation.Run(0.1f);
+		Assert.Same(first, Harness.Machine.CurrentState.GameObject);
+		Assert.True(first.activeSelf);
+
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, Harness.PlainStatePrefab("D")));
+		Simulation.Run(0.1f);
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, Harness.Prefab("<GameObject name=\"E\"><Component type=\"RefusingBackState\"/></GameObject>")));
+		Simulation.Run(0.1f);
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.RESET));
+		Simulation.Run(0.1f);
+		Assert.Same(first, Harness.Machine.CurrentState.GameObject);
+		Assert.True(first.activeSelf);
+	}
+}
+
+// A screen that refuses the back key, as the game screen does (it opens its pause menu instead). It gives up after
+// many refusals, so that a machine that keeps asking fails the test instead of hanging it.
+public class RefusingBackState : GameState
+{
+	private int mRefusals;
+
+	public override bool OnBack(bool button)
+	{
+		if (++mRefusals > 100)
+		{
+			throw new System.InvalidOperationException("asked to go back " + mRefusals + " times");
+		}
+		return false;
+	}
 }

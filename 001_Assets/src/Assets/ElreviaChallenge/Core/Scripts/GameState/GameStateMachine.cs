@@ -260,7 +260,8 @@ public abstract class GameStateMachine : SingletonMonoEventDispatcher< GameState
 	private void OnBack( TEvent e )
 	{
 		GameStateMachineEvent gsme = e as GameStateMachineEvent;
-		if( !CurrentState.OnBack( gsme.Key == TEventAttribute.GetName( GameStateMachineEventTypes.BACK_BUTTON ) ) )
+		// a screen may refuse a back action, not a reset, which goes back to the first screen
+		if( gsme.Key != TEventAttribute.GetName( GameStateMachineEventTypes.RESET ) && !CurrentState.OnBack( gsme.Key == TEventAttribute.GetName( GameStateMachineEventTypes.BACK_BUTTON ) ) )
 		{
 			Debug.Log( ":::: EARLY RETURN:" );
 			return;
@@ -284,7 +285,7 @@ public abstract class GameStateMachine : SingletonMonoEventDispatcher< GameState
 		
 		IGameState prev = CurrentState;
 		CurrentState.OnExit();
-		PreloadedStates.Add( CurrentState.GameObject.name, StateStack.Pop() );
+		PreloadedStates[ CurrentState.GameObject.name ] = StateStack.Pop();
 		if( CurrentState != null)
 		{
 			CurrentState.OnPop( prev );
