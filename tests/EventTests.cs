@@ -76,4 +76,31 @@ public class EventTests
 		Simulation.Run(0.6f);
 		Assert.Equal(new[] { "local DOWN", "local TAP_BEGAN" }, heard);
 	}
+
+	// A local listener gives another dispatcher its first listener and takes its own last one away: the dispatchers
+	// after it still run in that frame, and its own has no listener left.
+	[Fact]
+	public void LocalDispatchersGainAndLoseListenersWhileTheyRun()
+	{
+		Simulation.Reset(Harness.NewDataDir(), Harness.NewDataDir());
+		LocalEventDispatcher first = new LocalEventDispatcher();
+		LocalEventDispatcher added = new LocalEventDispatcher();
+		LocalEventDispatcher last = new LocalEventDispatcher();
+		List<string> heard = new List<string>();
+		EventListenerCallback once = null;
+		once = e =>
+		{
+			heard.Add("first");
+			added.AddEventListener(ButtonEventTypes.UP, u => heard.Add("added"));
+			first.RemoveEventListener(ButtonEventTypes.DOWN, once);
+		};
+		first.AddEventListener(ButtonEventTypes.DOWN, once);
+		last.AddEventListener(ButtonEventTypes.DOWN, e => heard.Add("last"));
+
+		first.DispatchEvent(new ButtonEvent(ButtonEventTypes.DOWN, null));
+		last.DispatchEvent(new ButtonEvent(ButtonEventTypes.DOWN, null));
+		Simulation.Step();
+		Assert.Equal(new[] { "first", "last" }, heard);
+		Assert.False(first.HasEventListener(ButtonEventTypes.DOWN));
+	}
 }

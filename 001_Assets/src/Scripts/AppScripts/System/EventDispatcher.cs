@@ -137,6 +137,11 @@ public class LocalEventDispatcher : IEventDispatcher, IGenericEventDispatcher<TE
             {
                 listenersList.Remove(listener);
 
+                if (listenersList.Count == 0)
+                {
+                    Listeners.Remove(key);
+                }
+
                 if(Listeners.Count == 0)
                 {
                     EventSystem.RemoveLocalDispatcherProcessCallback(ProcessEvents);

@@ -74,7 +74,7 @@ public sealed class EventSystem : SingletonMonoBehaviour<EventSystem>
             }
         }
 
-        foreach (LocalDispatcherProcessCallback callback in LocalDispatcherProcessCallbacks)
+        foreach (LocalDispatcherProcessCallback callback in LocalDispatcherProcessCallbacks.ToArray())
         {
             callback();
         }
@@ -221,6 +221,11 @@ public sealed class EventSystem : SingletonMonoBehaviour<EventSystem>
             if (listenersList.Contains(listener))
             {
                 listenersList.Remove(listener);
+
+                if (listenersList.Count == 0)
+                {
+                    Listeners.Remove(attribute.Name);
+                }
             }
         }
     }
