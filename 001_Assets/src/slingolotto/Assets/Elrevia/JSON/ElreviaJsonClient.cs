@@ -62,14 +62,22 @@ public class ElreviaJsonClient : JSONClient<ElreviaJsonClient>, IEventSystemCust
 		if (Listeners.ContainsKey(key))
 		{
 			Listeners[key].Remove(listener);
+			if (Listeners[key].Count == 0)
+			{
+				Listeners.Remove(key);
+			}
 		}
 	}
 
 	public void RemoveAllCustomEventListenersFor(object inst)
 	{
-		foreach (List<EventListenerCallback> list in Listeners.Values)
+		foreach (string key in new List<string>(Listeners.Keys))
 		{
-			list.RemoveAll(callback => callback.Target == inst);
+			Listeners[key].RemoveAll(callback => callback.Target == inst);
+			if (Listeners[key].Count == 0)
+			{
+				Listeners.Remove(key);
+			}
 		}
 	}
 
