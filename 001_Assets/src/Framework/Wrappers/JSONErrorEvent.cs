@@ -15,11 +15,10 @@ public class JSONErrorEvent : JSONEvent
 	{
 		Error = error;
 	}
-	private string mError;
 	public new string Error
 	{
-		get { return mError; }
-		protected set { mError = value; }
+		get { return base.Error; }
+		protected set { base.Error = value; }
 	}
 	public override string Serialize()
 	{
