@@ -20,7 +20,7 @@ public class ElreviaJSONScoreSubmissionMessage : ElreviaJSONBaseMessage
 	public ElreviaJSONScoreSubmissionMessage(ElreviaMatchScore[] matches) : base(ElreviaJSONMessageTypes.SCORE_SUBMIT)
 	{
 		// New list to not copy pointers of matches
-		mScoreList = new List<ElreviaMatchScore>();
+		mScoreList = new List<ElreviaMatchScore>(matches);
 	}
 
 	private ElreviaJSONScoreSubmissionMessage(ElreviaMatchScore[] matches, ElreviaMatchScore[] results) : base(ElreviaJSONMessageTypes.SCORE_SUBMIT)
