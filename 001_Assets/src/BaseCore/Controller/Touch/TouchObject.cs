@@ -27,6 +27,10 @@ public class TouchObject : MonoEventDispatcher, IScreenInteractiveObject, ITouch
 		{
 			TouchEventDispatcher = new TouchTouchEventDispatcher(this);
 		}
+		else
+		{
+			TouchEventDispatcher = new MousePointerEventDispatcher(this);
+		}
 		InteractiveEnabled = true;
 	}
 	protected virtual void OnDisable()
