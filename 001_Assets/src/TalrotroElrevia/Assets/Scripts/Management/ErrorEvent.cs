@@ -94,7 +94,7 @@ public class ErrorEvent : TextEvent
 	
 	public override TEvent Clone ()
 	{
-		return new ErrorEvent(this.ErrorEventType, this.Bubbles, this.Cancelable,this.Text);
+		return new ErrorEvent(this.ErrorEventType, this.Bubbles, this.Cancelable,this.Text, this.ErrorID);
 	}
 	
 	public override string ToString ()
