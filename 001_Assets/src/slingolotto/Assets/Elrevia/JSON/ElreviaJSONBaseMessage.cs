@@ -90,7 +90,7 @@ public abstract class ElreviaJSONBaseMessage : ICloneable
 		Assembly[] assemblies = appDomain.GetAssemblies();
 		foreach (Assembly assembly in assemblies)
 		{
-			if (assembly.GlobalAssemblyCache)
+			if (!assembly.GlobalAssemblyCache)
 			{
 				Type[] allTypes = assembly.GetTypes();
 				foreach (Type t in allTypes)
