@@ -128,7 +128,7 @@ public class GameStateMachineEvent : TEvent
 
 	protected override string GetParamString()
 	{
-		return "statePrefab=" + StatePrefab + " bundlePath=" + BundlePath + " prefabName=" + PrefabName + " LoadSuccessCallback=" + LoadSuccessCallback + "  loadSuccessCallback=" + LoadSuccessCallback + " " + base.GetParamString();
+		return "statePrefab=" + StatePrefab + " bundlePath=" + BundlePath + " prefabName=" + PrefabName + " LoadSuccessCallback=" + LoadSuccessCallback + " LoadFailedCallback=" + LoadFailedCallback + " " + base.GetParamString();
 	}
 
 	#endregion
