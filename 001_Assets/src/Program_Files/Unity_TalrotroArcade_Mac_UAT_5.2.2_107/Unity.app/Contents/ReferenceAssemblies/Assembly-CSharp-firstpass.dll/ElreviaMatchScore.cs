@@ -164,7 +164,7 @@ public class ElreviaMatchScore : ICloneable
 	#region ICloneable implementation
 	public object Clone ()
 	{
-		return new ElreviaMatchScore(this.Date, this.Score, this.ChallengeScore, this.Rewards);
+		return new ElreviaMatchScore(this.Date, this.Score, this.ChallengeScore, this.Rewards) { BeatChallenge = this.BeatChallenge, Accepted = this.Accepted };
 	}
 	#endregion
 	#region implemented abstract members of object
