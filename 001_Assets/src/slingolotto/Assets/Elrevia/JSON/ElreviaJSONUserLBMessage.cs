@@ -76,7 +76,7 @@ public class ElreviaJSONUserLBMessage : ElreviaJSONBaseMessage
     **********************************************************************/
 	public override System.Object Clone()
 	{
-		return new ElreviaJSONUserLBMessage(this.Count, this.Offset, this.PlayerEntries);
+		return new ElreviaJSONUserLBMessage(this.Count, this.Offset, this.PlayerEntries) { Total = this.Total, PlayerRank = this.PlayerRank };
 	}
 
 	public override string ToString()
