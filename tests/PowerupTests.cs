@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ElreviaPlayer;
 using UnityEngine;
@@ -19,7 +20,21 @@ public class PowerupTests : IDisposable
 
 	private ElreviaGameCore Play(params string[] powerups)
 	{
-		Harness.SignIn(mServer, "{ \"score\": 500, \"powerups\": [" + string.Join(",", powerups.Select(p => "\"" + p + "\"")) + "], \"rewards\": {} }");
+		return PlayWithConfig(null, null, powerups);
+	}
+
+	// The same with that text of the gameplay config replaced in the bundle the phone downloaded, the game started again.
+	private ElreviaGameCore PlayWithConfig(string text, string edited, params string[] powerups)
+	{
+		string data = Harness.SignIn(mServer, "{ \"score\": 500, \"powerups\": [" + string.Join(",", powerups.Select(p => "\"" + p + "\"")) + "], \"rewards\": {} }");
+		if (text != null)
+		{
+			string states = Path.Combine(data, "AssetBundles", "medium", "states.unity3d");
+			Assert.Contains(text, File.ReadAllText(states));
+			File.WriteAllText(states, File.ReadAllText(states).Replace(text, edited));
+			Harness.Boot(mServer.BaseUrl, false, data);
+			Simulation.Run(8.0f);
+		}
 		// the same card and spins every run
 		UnityEngine.Random.seed = 1;
 		mGame = Harness.PlayChallenge();
@@ -335,11 +350,9 @@ public class PowerupTests : IDisposable
 		Assert.Equal(new[] { "RICOCHET 1" }, heard);
 	}
 
-	[Fact]
-	public void ADevilStealsFlatOrPercentAndProtectionKeepsDevilsAway()
+	// Spins with a score of 6000 until a devil lands, and lets it steal.
+	private void SpinUntilDevil()
 	{
-		DevilCherub.KILL_DEVILS = false;
-		Play("DEVIL_CHERUB");
 		for (int turn = 0; turn < 10 && !ReelsShowing("DEVIL").Any(); turn++)
 		{
 			mGame.CurrentScore = 6000;
@@ -353,6 +366,14 @@ public class PowerupTests : IDisposable
 		}
 		Assert.Single(ReelsShowing("DEVIL"));
 		Simulation.Run(4.0f);
+	}
+
+	[Fact]
+	public void ADevilStealsFlatOrPercentAndProtectionKeepsDevilsAway()
+	{
+		DevilCherub.KILL_DEVILS = false;
+		Play("DEVIL_CHERUB");
+		SpinUntilDevil();
 		Assert.Contains(mGame.CurrentScore, new[] { 5500, 5400 });
 		mServer.Dispose();
 
@@ -366,6 +387,20 @@ public class PowerupTests : IDisposable
 			DaubAll();
 		}
 		DevilCherub.KILL_DEVILS = false;
+	}
+
+	[Fact]
+	public void ADevilWithoutStealAmountsInTheConfigStealsNothingAndTheGameGoesOn()
+	{
+		DevilCherub.KILL_DEVILS = false;
+		PlayWithConfig("<param name=\"devilsteal\" value=\"\"><amount type=\"percent\" value=\"10\" weight=\"1\"/><amount type=\"flat\" value=\"500\" weight=\"2\"/></param>", "", "DEVIL_CHERUB");
+		SpinUntilDevil();
+		Assert.Equal(6000, mGame.CurrentScore);
+		int turn = mGame.CurrentTurn;
+		DaubAll();
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		Assert.Equal(turn + 1, mGame.CurrentTurn);
 	}
 
 	[Fact]

@@ -102,6 +102,7 @@ public class DevilCherub : MonoEventDispatcher, IPlugin, ISpriteManaged
 		Game = null;
 		ElreviaPlugin = new DCPlugin(this);
 		DCQueue = new Queue<Dictionary<string, object>>();
+		StealTable = new List<KeyValuePair<string, float>>();
 
 		// trigger default
 		AllDone = true;
