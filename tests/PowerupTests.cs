@@ -403,10 +403,14 @@ public class PowerupTests : IDisposable
 		Assert.Equal(turn + 1, mGame.CurrentTurn);
 	}
 
-	[Fact]
-	public void ADevilImpsPrizeDecaysEachSpinUntilASuperJokerDaubsIt()
+	// A flat decay of 100 and one of 5 percent of the prize take the same each spin, from the first spin on.
+	[Theory]
+	[InlineData("name=\"decayvalue\" value=\"100\"")]
+	[InlineData("name=\"decayvalue\" value=\"5\" type=\"percent\"")]
+	public void ADevilImpsPrizeDecaysEachSpinUntilASuperJokerDaubsIt(string decay)
 	{
-		Play("DEVIL_IMP", "SUPER_JOKER");
+		PlayWithConfig("name=\"decayvalue\" value=\"100\"", decay, "DEVIL_IMP", "SUPER_JOKER");
+		Assert.Equal(2000, ((DevilImpPlugin)GameObject.Find("DEVIL_IMP").GetComponent(typeof(DevilImpPlugin))).MatchValue);
 		List<int> heard = ScoreChanges();
 		int[] imp = Cells(cell => mGame.Matrix.Cell[cell[0]][cell[1]].Value == 0).Single();
 		int spins = 0;

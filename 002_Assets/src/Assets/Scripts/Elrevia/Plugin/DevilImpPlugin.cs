@@ -53,7 +53,7 @@ return mMatchValue;
 }
 if(DecayPercent)
 {
-return Mathf.Max(0, mMatchValue/(DecayValue*Spin));
+return Mathf.Max(0, mMatchValue - mMatchValue*DecayValue*Spin/100);
 }
 return Mathf.Max(0, mMatchValue - DecayValue*Spin);
 }
@@ -163,8 +163,8 @@ private void OnStartGame(TEvent e) {
 ElreviaEvent evt = e as ElreviaEvent;
 Spin = 0;
 
-int x = Mathf.FloorToInt(UnityEngine.Random.value * evt.Game.Matrix.Width);
-int y = Mathf.FloorToInt(UnityEngine.Random.value * evt.Game.Matrix.Height);
+int x = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * evt.Game.Matrix.Width), evt.Game.Matrix.Width - 1);
+int y = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * evt.Game.Matrix.Height), evt.Game.Matrix.Height - 1);
 string key = "matrix." + x + "." + y;
 string val = "DEVIL_IMP";
 evt.Game.Matrix.Cell[x][y].Value = GameMatrix.EMPTY_VALUE;
