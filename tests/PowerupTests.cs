@@ -203,6 +203,21 @@ public class PowerupTests : IDisposable
 	}
 
 	[Fact]
+	public void AHighlightInvokedWithoutArgumentsRestoresItsCell()
+	{
+		Play("SUPER_JOKER");
+		MatrixCell cell = GameObject.Find("GameplayState").GetComponentsInChildren<MatrixCell>().First(m => m.name == "matrix.0.0");
+		foreach (IActionElement action in new IActionElement[] { new HighlightAction(Color.yellow, Color.green), new VisionAction() })
+		{
+			action.Attach(cell);
+			action.Invoke(true);
+			Assert.True(cell.BlurEnabled);
+			action.Invoke();
+			Assert.False(cell.BlurEnabled);
+		}
+	}
+
+	[Fact]
 	public void VisionHighlightsTheCellsThatCanBeDaubedAndTheStrongestMatchModuleWins()
 	{
 		Play("JOKER", "SUPER_JOKER");

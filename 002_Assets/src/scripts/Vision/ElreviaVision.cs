@@ -453,7 +453,7 @@ public class VisionAction : IActionElement, ISpriteManaged
     }
 
     public void Invoke(object args) {
-        bool negate = (bool)args;
+        bool negate = args != null && (bool)args;
         if(negate) {
             Target.Configure(ElreviaVision.TEXT_COLOR, ElreviaVision.GLOW_COLOR, true);
         } else {

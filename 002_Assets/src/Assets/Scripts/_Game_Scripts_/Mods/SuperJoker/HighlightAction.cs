@@ -64,7 +64,7 @@ public class HighlightAction : IActionElement, ISpriteManaged
 	}
 	public void Invoke(object args)
 	{
-		if ((bool)args)
+		if (args != null && (bool)args)
 			Target.Configure(TextColor, GlowColor, true);
 		else
 			Target.Configure(PreviousColor, GlowColor, false);
