@@ -323,16 +323,19 @@ public class PowerupTests : IDisposable
 		}
 	}
 
-	[Fact]
-	public void ACompletedPatternPaysItsValue()
+	// A pattern's value loses its decay each spin; a pattern written without a decay, as in the plugin's sample, keeps it.
+	[Theory]
+	[InlineData(" decay=\"100\"", 100)]
+	[InlineData("", 0)]
+	public void ACompletedPatternPaysItsValueLessItsDecayPerSpin(string decay, int perSpin)
 	{
-		Play("PATTERNS");
+		PlayWithConfig(" decay=\"100\"", decay, "PATTERNS");
 		List<int> heard = ScoreChanges();
 		Assert.True(BootScene.Tap("spinbtn"));
 		Simulation.Run(3.0f);
 		CompleteWith(new[] { 0, 0 }, new[] { 4, 0 }, new[] { 0, 4 }, new[] { 4, 4 }, new[] { 2, 2 });
 		Simulation.Run(1.0f);
-		Assert.Equal(new[] { 3000 }, heard);
+		Assert.Equal(new[] { 3000 - perSpin * mGame.CurrentTurn }, heard);
 	}
 
 	[Fact]

@@ -273,7 +273,7 @@ public class PatternsPlugin : MonoEventDispatcher, IPlugin, ISpriteManaged
             ++Matches;
             break;
         }
-        if (Matches != Pattern.Count)
+        if (Pattern.Count == 0 || Matches != Pattern.Count)
         {
             return;
         }
@@ -286,7 +286,7 @@ public class PatternsPlugin : MonoEventDispatcher, IPlugin, ISpriteManaged
             DispatchEvent(new SoundEvent(SoundEventTypes.PLAY, SoundID), p * 0.40f);
         }
 
-        DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, Value));
+        DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, GetPatternValue()));
 
         for (i = 0; i < Pattern.Count; i++)
         {
@@ -461,12 +461,16 @@ public class PatternsPlugin : MonoEventDispatcher, IPlugin, ISpriteManaged
 
     private void RandomPattern()
     {
-        int r = Mathf.FloorToInt(UnityEngine.Random.value * (float)PatternXml.Count);
+        if (PatternXml.Count == 0)
+        {
+            return;
+        }
+        int r = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * (float)PatternXml.Count), PatternXml.Count - 1);
         XmlElement element = PatternXml[r] as XmlElement;
         int iValue = 0;
         int iDecay = 0;
         if ((int.TryParse(element.GetAttribute("value"), out iValue) &&
-              int.TryParse(element.GetAttribute("decay"), out iDecay)) == false)
+              (element.HasAttribute("decay") == false || int.TryParse(element.GetAttribute("decay"), out iDecay))) == false)
         {
             RandomPattern();
             return;
