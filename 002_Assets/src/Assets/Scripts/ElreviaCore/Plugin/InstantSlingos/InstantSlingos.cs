@@ -267,7 +267,7 @@ public class InstantSlingos : MonoEventDispatcher, IPlugin, ISpriteManaged, IMat
 			col2 = ElreviaQueue.ElementAt(i);
 			if (col2 == col)
 			{
-				for (int j = 0; j < game.Reels.Width; j++)
+				for (int j = 0; j < game.Matrix.Height; j++)
 				{
 					//sloppy with collisions
 					if (game.Matrix.Cell[col2][j].State != "MATCHED")

@@ -281,7 +281,7 @@ public class Multipliers : MonoEventDispatcher, IPlugin, ISpriteManaged
 
         for (i = 0; i < MultiplierFactors.Count; i++)
         {
-            int ridx = Mathf.FloorToInt(UnityEngine.Random.value * MultiplierFactors.Count);
+            int ridx = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * MultiplierFactors.Count), MultiplierFactors.Count - 1);
             MultiplierFactor tmp = MultiplierFactors[i];
             MultiplierFactors[i] = MultiplierFactors[ridx];
             MultiplierFactors[ridx] = tmp;
@@ -289,7 +289,7 @@ public class Multipliers : MonoEventDispatcher, IPlugin, ISpriteManaged
 
         for (i = 0; i < MultiplierFactors.Count; i++)
         {
-            if (count <= MultiplierFactors[i].Weight) return MultiplierFactors[i].Value;
+            if (count < MultiplierFactors[i].Weight) return MultiplierFactors[i].Value;
 
             count -= MultiplierFactors[i].Weight;
         }
