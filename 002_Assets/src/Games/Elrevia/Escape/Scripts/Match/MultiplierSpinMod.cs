@@ -7,6 +7,7 @@ public class MultiplierSpinMod:DefaultSpin
         base()
     {
         Plug = plug;
+        mName = GetType().Name;
     }
     #region Properties
     public override string Name

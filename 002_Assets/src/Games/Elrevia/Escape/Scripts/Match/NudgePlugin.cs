@@ -156,7 +156,6 @@ public class NudgePlugin : MonoEventDispatcher, IPlugin, ISpriteManaged, IMatchM
 
     private void OnReelSet(TEvent e)
     {
-        NudgeDelay = .25f;
         if (NoMatch)
         {
         }
