@@ -421,7 +421,7 @@ public class PowerupTests : IDisposable
 		Assert.Equal(turn + 1, mGame.CurrentTurn);
 	}
 
-	// A flat decay of 100 and one of 5 percent of the prize take the same each spin, from the first spin on.
+	// A flat decay of 100 and one of 5 percent of the 2000 prize take the same for each spin ended (none before the first).
 	[Theory]
 	[InlineData("name=\"decayvalue\" value=\"100\"")]
 	[InlineData("name=\"decayvalue\" value=\"5\" type=\"percent\"")]
