@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using ElreviaPlayer;
 using UnityEngine;
 using Xunit;
@@ -21,6 +22,36 @@ public class GameplayTests : IDisposable
 	{
 		Harness.SignIn(mServer, "{ \"score\": 5000, \"powerups\": [], \"rewards\": {} }");
 		// the same card and spins every run
+		UnityEngine.Random.seed = 1;
+		return Harness.PlayChallenge();
+	}
+
+	// Signs in to a server whose gameplay config has each pattern (a regular expression) replaced by the text after it,
+	// and plays the challenge with those power-ups.
+	private ElreviaGameCore StartGame(string powerups, params string[] edits)
+	{
+		DirectoryInfo root = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!File.Exists(Path.Combine(root.FullName, "Assembly-CSharp.csproj")))
+		{
+			root = root.Parent;
+		}
+		string assets = Harness.NewDataDir();
+		foreach (string file in Directory.GetFiles(Path.Combine(root.FullName, "AssetBundles", "medium")))
+		{
+			string text = File.ReadAllText(file);
+			for (int i = 0; i < edits.Length; i += 2)
+			{
+				text = Regex.Replace(text, edits[i], edits[i + 1], RegexOptions.Singleline);
+			}
+			File.WriteAllText(Path.Combine(assets, Path.GetFileName(file)), text);
+		}
+		string serverData = Harness.NewDataDir();
+		File.WriteAllText(Path.Combine(serverData, "challenges.json"), "[{ \"score\": 5000, \"powerups\": [" + powerups + "], \"rewards\": {} }]");
+		mServer.Start(0, assets, serverData);
+		Harness.Boot(mServer.BaseUrl);
+		Simulation.Run(4.0f);
+		BootScene.Press("Sign in");
+		Simulation.Run(3.0f);
 		UnityEngine.Random.seed = 1;
 		return Harness.PlayChallenge();
 	}
@@ -196,5 +227,18 @@ public class GameplayTests : IDisposable
 		Simulation.Run(3.0f);
 		Assert.True(game.GameOver);
 		Assert.DoesNotContain("BUY A SPIN", BootScene.Screen());
+	}
+
+	[Fact]
+	public void AConfigWithoutSpinConfigOrRevealPatternsDealsSpinsAndEndsTheGame()
+	{
+		ElreviaGameCore game = StartGame("", "<spinconfig>.*?</spinconfig>", "", "<reveal>.*?</reveal>", "");
+		Assert.Contains("number DisplayCore(Clone)/matrix/matrix.0.0 @76,430: " + game.Matrix.Cell[0][0].Value, BootScene.Screen());
+		PlayTurn(game);
+		Assert.Equal(2, game.CurrentTurn);
+		game.CurrentTime = 1;
+		Simulation.Run(20.0f);
+		Assert.True(game.GameOver);
+		Assert.Equal("GameplaySummaryState", Harness.CurrentStateName);
 	}
 }

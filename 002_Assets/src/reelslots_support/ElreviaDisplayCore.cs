@@ -297,6 +297,9 @@ public class ElreviaDisplayCore : DisplayController {
 			}
 		}
 
+		if (Reveal.Count == 0) {
+			Reveal.Add(new List<PatternRevealInstruction>());
+		}
 		Debug.Log("Parsed Reveals!");
 		XmlNodeList parameters = element.GetElementsByTagName(XML_NODE_PARAM);
 		if (parameters.Count > 0) {
@@ -385,7 +388,7 @@ public class ElreviaDisplayCore : DisplayController {
 
 		// Pre-INIT code
 		DispatchEvent(new DisplayEvent(DisplayEventTypes.START));
-		int psn = (int)(Mathf.Floor(Random.value * Reveal.Count));
+		int psn = Mathf.Min((int)(Mathf.Floor(Random.value * Reveal.Count)), Reveal.Count - 1);
 		float revealDelay = 0;
 		CheckRevealPattern(psn, elreviaEvent.Game.Matrix.Width, elreviaEvent.Game.Matrix.Height );
 		for (int i = 0; i < Reveal[psn].Count; i++) {
@@ -660,7 +663,7 @@ public class ElreviaDisplayCore : DisplayController {
 			DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, "reel." + i, "value", GameMatrix.EMPTY_VALUE));
 		}
 
-		int psn = (int)(Mathf.Floor(Random.value * Reveal.Count));
+		int psn = Mathf.Min((int)(Mathf.Floor(Random.value * Reveal.Count)), Reveal.Count - 1);
 		float revealDelay = 0;
 		CheckRevealPattern(psn, GameRef.Matrix.Width, GameRef.Matrix.Height );
 		DispatchEvent(new SoundEvent(SoundEventTypes.PLAY, "GAME_OVER"));

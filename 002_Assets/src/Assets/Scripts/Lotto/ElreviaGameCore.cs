@@ -1080,6 +1080,10 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 			{
 				SpinManager = new SpinManager(spinconfig[0]);
 			}
+			else
+			{
+				SpinManager = new SpinManager();
+			}
 		}catch(Exception e){Debug.Log(e.ToString());
 			SpinManager = new SpinManager();
 		}
