@@ -241,4 +241,19 @@ public class GameplayTests : IDisposable
 		Assert.True(game.GameOver);
 		Assert.Equal("GameplaySummaryState", Harness.CurrentStateName);
 	}
+
+	[Fact]
+	public void APluginLoadsOnAnyOfItsConditionsAndPluginsMayShareAPriority()
+	{
+		// the joker loads for its second condition; the super joker's UIRESOLUTION priority (its match weight) is vision's
+		ElreviaGameCore game = StartGame("\"JOKER\", \"SUPER_JOKER\"",
+			"id=\"JOKER\"><loadcondition value=\"JOKER\"/>", "id=\"JOKER\"><loadcondition value=\"NUDGE\"/><loadcondition value=\"JOKER\"/>",
+			"(id=\"SUPER_JOKER\">.*?\"matchweight\" value=)\"10\"", "$1\"1\"");
+		Assert.NotNull(GameObject.Find("JOKER"));
+		bool processed = false;
+		SingletonMonoBehaviour<EventSystem>.Instance.AddEventListener(ElreviaEventTypes.REELSPROCESSED, e => processed = true);
+		Assert.True(BootScene.Tap("spinbtn"));
+		Simulation.Run(3.0f);
+		Assert.True(processed);
+	}
 }

@@ -116,7 +116,7 @@ public class PluginManager : EventDispatcher, ISpriteManaged
 			
 			string id = conditionElement.GetAttribute(XML_ATTRIBUTE_VALUE);
 			
-			return Config.Contains(id);
+			if(Config.Contains(id)) { return true; }
 		}
 
 		return false;

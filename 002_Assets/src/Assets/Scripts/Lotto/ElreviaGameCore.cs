@@ -755,19 +755,24 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 	private void EnqueuePluginProcessing(string state)
 	{
 		bool wasrunning = ActionManager.Running;
-		SortedDictionary<int, IElreviaAction> actions = new SortedDictionary<int, IElreviaAction>();
+		SortedDictionary<int, List<IElreviaAction>> actions = new SortedDictionary<int, List<IElreviaAction>>();
 		for (int i = 0; i < Plugins.Count; i++) {
 				IElreviaPlugin ip = Plugins[i].GetModuleByName("slingoplugin") as IElreviaPlugin;
 				if (ip != null) {
 						IElreviaAction act = ip.GetStateProcessAction(state);
 						int pri = ip.GetStateProcessPriority(state);
 						if (act != null) {
-								actions.Add(pri, act);
+								if (!actions.ContainsKey(pri)) {
+										actions.Add(pri, new List<IElreviaAction>());
+								}
+								actions[pri].Add(act);
 						}
 				}
 		}
-		foreach (IElreviaAction act in actions.Values) {
-				PushElreviaAction(act);
+		foreach (List<IElreviaAction> acts in actions.Values) {
+				foreach (IElreviaAction act in acts) {
+						PushElreviaAction(act);
+				}
 		}
 		ActionManager.Running = wasrunning;
 	}
