@@ -256,4 +256,31 @@ public class GameplayTests : IDisposable
 		Simulation.Run(3.0f);
 		Assert.True(processed);
 	}
+
+	[Fact]
+	public void ReloadedReelsFinishTheirActions()
+	{
+		ElreviaGameCore game = StartGame();
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			// the reloaded reels end the turn as a spin does once their numbers are daubed
+			Harness.Dispatch(new ElreviaEvent(ElreviaEventTypes.RELOAD_REELS));
+			Simulation.Run(3.0f);
+			foreach (string cell in Matching(game))
+			{
+				BootScene.Tap(cell);
+				Simulation.Run(0.5f);
+			}
+			Simulation.Run(2.0f);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Equal(2, game.CurrentTurn);
+		Assert.Single(Regex.Matches(log.ToString(), ">>> HERE <<<"));
+	}
 }

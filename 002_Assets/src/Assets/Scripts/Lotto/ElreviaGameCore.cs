@@ -779,7 +779,7 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 	private bool TestDebug()
 	{
 		Debug.Log (">>> HERE <<<");
-		return false; // finish
+		return true; // finished
 	}
 	private void ResetSolutions()
 	{
