@@ -283,4 +283,15 @@ public class GameplayTests : IDisposable
 		Assert.Equal(2, game.CurrentTurn);
 		Assert.Single(Regex.Matches(log.ToString(), ">>> HERE <<<"));
 	}
+
+	[Fact]
+	public void AnActionEventReachesItsBroadcastListenersWhenNoElementListensForIt()
+	{
+		StartGame();
+		List<string> heard = new List<string>();
+		SingletonMonoBehaviour<EventSystem>.Instance.AddEventListener(ActionEventTypes.INVOKE, e => heard.Add(((ActionEvent)e).Element));
+		Harness.Dispatch(new ActionEvent(ActionEventTypes.INVOKE, "nothing", "SHOW"));
+		Simulation.Step();
+		Assert.Contains("nothing", heard);
+	}
 }

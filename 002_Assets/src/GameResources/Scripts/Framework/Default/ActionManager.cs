@@ -145,9 +145,12 @@ public class ActionManager : IEventSystemCustomHandler
     {
         ActionEvent evt = e as ActionEvent;
 
-        foreach (EventListenerCallback callback in Listeners[evt.ActionEventType][evt.Element])
+        if (Listeners.ContainsKey(evt.ActionEventType) && Listeners[evt.ActionEventType].ContainsKey(evt.Element))
         {
-            callback((TEvent)evt);
+            foreach (EventListenerCallback callback in Listeners[evt.ActionEventType][evt.Element])
+            {
+                callback((TEvent)evt);
+            }
         }
 
         if (BroadcastListeners.ContainsKey(evt.ActionEventType))
