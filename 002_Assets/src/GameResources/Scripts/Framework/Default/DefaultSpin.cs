@@ -58,7 +58,7 @@ public class DefaultSpin : EventDispatcher, ISpinModule
 	public virtual void Spin(int idx, IElreviaGameCore game)
 	{
 		GameMatrix matrix = game.Matrix;
-		int value = 1 + idx * matrix.ColumnSpan + Mathf.FloorToInt(Random.value * matrix.UseSpan);
+		int value = 1 + idx * matrix.ColumnSpan + Mathf.Min(Mathf.FloorToInt(Random.value * matrix.UseSpan), matrix.UseSpan - 1);
 		game.Reels.SetValue(idx, value);
 		game.Reels.SetState(idx, ReelMatrix.VALUE);
 	}

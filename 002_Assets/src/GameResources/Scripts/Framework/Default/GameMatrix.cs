@@ -84,7 +84,7 @@ public class GameMatrix
 
             for (int row = 0; row < Height; row++)
             {
-                int index = Mathf.FloorToInt(UnityEngine.Random.value * rows.Count);
+                int index = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * rows.Count), rows.Count - 1);
                 int current = rows[index];
                 rows.RemoveAt(index);
 
