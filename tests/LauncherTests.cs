@@ -90,6 +90,33 @@ public class LauncherTests : IDisposable
 	}
 
 	[Fact]
+	public void NoToTheQuitQuestionCarriesTheLaunchOnOnce()
+	{
+		string data = FirstRun();
+		mServer.Dispose();
+		Harness.Boot("http://localhost:1/", false, data);
+		Simulation.Run(3.5f);
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			BootScene.Back();
+			BootScene.Press("YES");
+			BootScene.Back();
+			Assert.Contains("gui label: Are you sure you wish to quit?", BootScene.Screen());
+			BootScene.Press("NO");
+			Simulation.Run(12.0f);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.DoesNotContain("Error: ", log.ToString());
+		Assert.Equal("Menu", MainMenuContent);
+	}
+
+	[Fact]
 	public void OfflineWithNothingStoredSaysTheNetworkIsRequired()
 	{
 		Harness.Boot(mServer.BaseUrl, true);

@@ -187,8 +187,6 @@ public class SDCLauncherState : GameState
     
     LoadingOverlay overlay = GameStateMachine.Instance.LoadingOverlay;
     overlay.StartDownloading();
-    
-    StartCoroutine(AssetDownloadCoroutine(ReceivedMessageEvent));
   }
 
   private void OnAssetMessageReceived(TEvent e)
