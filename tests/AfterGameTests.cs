@@ -139,6 +139,34 @@ public class AfterGameTests : IDisposable
 		Assert.Equal("ScoreSubmissionResultsState", Harness.CurrentStateName);
 		Assert.Contains("sprite fail", BootScene.Screen());
 		Assert.Empty(ElreviaChallengeManager.Instance.Scores);
+
+		// back in the options, which still offer the offline scores: the list opens empty
+		BootScene.Back();
+		BootScene.Back();
+		BootScene.Tap("OfflineScoresButton");
+		Simulation.Run(1.0f);
+		Assert.Equal("CachedScoreState", Harness.CurrentStateName);
+		Assert.DoesNotContain("Slot 0/score", BootScene.Screen());
+	}
+
+	[Fact]
+	public void ResultsPagedFromRewardsToNoneAndBackShowEachResultsOwnRewards()
+	{
+		Harness.StartServer(mServer, Challenge, mServerData);
+		Harness.Boot(mServer.BaseUrl);
+		ElreviaChallengeManager.Instance.Scores = new ElreviaMatchScore[] { new ElreviaMatchScore(800, 500), new ElreviaMatchScore(300, 500), new ElreviaMatchScore(700, 500) };
+		ElreviaChallengeManager.Instance.Save();
+		Simulation.Run(4.0f);
+		BootScene.Press("Sign in");
+		Simulation.Run(3.0f);
+		BootScene.Press("Yes");
+		Simulation.Run(1.0f);
+		Assert.Contains("Rewards / coins : 50 / badge : Star", BootScene.Screen());
+		BootScene.Tap("NextChallengeButton");
+		Assert.Contains("Score: 300", BootScene.Screen());
+		Assert.DoesNotContain("Rewards", BootScene.Screen());
+		BootScene.Tap("NextChallengeButton");
+		Assert.Contains("Rewards / coins : 50 / badge : Star", BootScene.Screen());
 	}
 
 	[Fact]

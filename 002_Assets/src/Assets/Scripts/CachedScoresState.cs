@@ -75,7 +75,7 @@ public class CachedScoresState : ElreviaMenuState
 			}
 		}
 
-		if(list != null) Entries.Add(i, list);
+		if(list != null || i == 0) Entries.Add(i, list != null ? list : new List<ElreviaMatchScore>());
 
 		Current = Entries[0];
 		TotalEntries = ElreviaChallengeManager.Instance.Scores.Length;

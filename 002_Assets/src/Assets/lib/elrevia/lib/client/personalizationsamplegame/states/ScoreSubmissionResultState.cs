@@ -199,7 +199,7 @@ public class ScoreSubmissionResultState : ElreviaMenuState
                     DateLabel.Visible = true;
                     ScoreLabel.Visible = true;
                     ChallengeScoreLabel.Visible = true;
-                    RewardLabel.Visible = true;
+                    RewardLabel.Visible = CurrentResult.Rewards.Count > 0;
                     ConfirmButton.Visible = ConfirmButton.InteractiveEnabled;
                     PageLabel.Visible = (Results != null && Results.Length > 1);
                     PreviousChallengeButton.Visible = PreviousChallengeButton.InteractiveEnabled;
@@ -379,7 +379,7 @@ public class ScoreSubmissionResultState : ElreviaMenuState
         usedSpace += Mathf.Max(FailGraphic.Height, SuccessGraphic.Height);
         string text = RewardLabel.Text.text;
         
-        int lines = 1;
+        int lines = text.Split('\n').Length - 1;
         while(available - usedSpace > 0)
         {
             usedSpace -= RewardLabel.Height;
@@ -504,6 +504,7 @@ public class ScoreSubmissionResultState : ElreviaMenuState
     {
         CurrentPage--;
         CurrentPage = Mathf.Max(0, CurrentPage);
+        CurrentRewardIndex = 0;
         RefreshElements();
     }
     
@@ -511,6 +512,7 @@ public class ScoreSubmissionResultState : ElreviaMenuState
     {
         CurrentPage++;
         CurrentPage = Mathf.Min(Results.Length, CurrentPage);
+        CurrentRewardIndex = 0;
         RefreshElements();
     }
     
