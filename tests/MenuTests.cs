@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Xml;
 using ElreviaPlayer;
 using UnityEngine;
 using Xunit;
@@ -175,5 +177,19 @@ public class MenuTests : IDisposable
 		Assert.Equal(new[] { "JOKER", "NUDGE", "GOLD COIN", "FULL CARD", "FREE SPIN" }, titles());
 		Tap("top button");
 		Assert.Equal("ELREVIA VISION", titles()[0]);
+	}
+
+	[Fact]
+	public void APowerupDescriptionWithAWordWiderThanItsSlotKeepsTheWord()
+	{
+		ToMainMenu("JOKER");
+		Tap("PowerupsButton");
+		Type type = typeof(MainMenuState).Assembly.GetType("ElreviaPowerUpSlot");
+		Component shown = UnityEngine.Object.FindObjectOfType(type) as Component;
+		Component slot = UnityEngine.Object.Instantiate(shown) as Component;
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml("<param name=\"tooltip\"><title>RULES</title><description>www.slingodailychallenge.elrevia.com/powerups has the rules</description></param>");
+		Assert.True(Task.Run(() => type.GetMethod("LoadConfig").Invoke(slot, new object[] { shown.transform.Find("icon").gameObject, doc.DocumentElement })).Wait(5000));
+		Assert.StartsWith("www.slingodailychallenge.elrevia.com/powerups\n", slot.transform.Find("description").GetComponent<TextMesh>().text);
 	}
 }

@@ -68,7 +68,7 @@ public class ElreviaCachedScoreSlot : MonoBehaviour, IDisplayObject2D
 	/// <value>The Y position.</value>
 	public virtual float Y
 	{
-		get{ return Background.Transform.position.y; }
+		get{ return Background.Transform.localPosition.y; }
 		set
 		{ 
 			Vector3 position = Background.Transform.localPosition;

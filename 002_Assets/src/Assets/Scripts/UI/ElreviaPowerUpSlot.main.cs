@@ -51,7 +51,7 @@ internal class ElreviaPowerUpSlot : MonoBehaviour, IDisplayObject2D
 	/// <value>The X position.</value>
 	public float X
 	{
-		get{ return Transform.position.x; }
+		get{ return Transform.localPosition.x; }
 		set
 		{ 
 			Vector3 position = Transform.localPosition;
@@ -67,7 +67,7 @@ internal class ElreviaPowerUpSlot : MonoBehaviour, IDisplayObject2D
 	/// <value>The Y position.</value>
 	public float Y
 	{
-		get{ return Transform.position.y; }
+		get{ return Transform.localPosition.y; }
 		set
 		{ 
 			Vector3 position = Transform.localPosition;
@@ -191,7 +191,7 @@ internal class ElreviaPowerUpSlot : MonoBehaviour, IDisplayObject2D
 			if (offset > -1) 
 			{
 				Desciption.Text.text = description.Substring(0, offset);
-				if (Desciption.Text.renderer.bounds.size.x > actual) 
+				if (Desciption.Text.renderer.bounds.size.x > actual && description[positon] == ' ') 
 				{
 					description = description.Remove(positon, 1);
 					description = description.Insert(positon, "\n");
