@@ -372,7 +372,7 @@ public class FriendLeaderboardState : ElreviaMenuState
 		
 		list.Sort();
 		
-		Entries.Add( lb.Offset, list );
+		Entries[ lb.Offset ] = list;
 		Current = list;
 		
 		UserRank = lb.PlayerRank;

@@ -87,7 +87,7 @@ public class MainMenuState : ElreviaMenuState
         BackExitPopedUp = false;
 		
 		Debug.Log ("firstTimeToMainMenu: " + firstTimeToMainMenu + "\n" +
-		           "ElreviaChallengeManager.Instance.Scores.Length: " + ElreviaChallengeManager.Instance.Scores.Length);
+		           "ElreviaChallengeManager.Instance.Scores.Length: " + (ElreviaChallengeManager.Instance.Scores != null ? ElreviaChallengeManager.Instance.Scores.Length : 0));
 
         if (firstTimeToMainMenu &&
             (ElreviaChallengeManager.Instance.GameMode == ElreviaGameMode.ONLINE) &&
@@ -100,13 +100,14 @@ public class MainMenuState : ElreviaMenuState
                             "No",
                             OnEnterGameSubmissionConfirm);
             popup.Visible = true;
+            Layout();
             DisableControls();
         }
         else
         {
             EnableControls();
+            Layout();
         }
-        Layout();
     }
 
     public override void OnExitConfirm()

@@ -317,7 +317,7 @@ internal class PowerupsState : ElreviaMenuState {
 				slot.Visible = false;
 			}
 			for (int i = 0, offset = DisplayedIndex; (i < DisplayableCount) && (offset < ActivePowerUps.Count); i += 1, offset += 1) {
-				ActivePowerUps[offset].Y = Mathf.RoundToInt(tGap - (ActivePowerUps[i].Height / 2) + (-i * tX));
+				ActivePowerUps[offset].Y = Mathf.RoundToInt(tGap - (ActivePowerUps[offset].Height / 2) + (-i * tX));
 				ActivePowerUps[offset].Visible = true;
 			}
 		}

@@ -232,7 +232,7 @@ public class OptionsState : ElreviaMenuState
 		
 		if(CachedScoresButton != null)
 		{
-			CachedScoresButton.InteractiveEnabled = true;
+			CachedScoresButton.InteractiveEnabled = SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.Scores.Length > 0;
 		}
 		
 		if(StatisticsButton != null)
