@@ -57,6 +57,10 @@ public class DeveloperSceneTests : IDisposable
 			BootScene.Press("Send");
 			Simulation.Run(1.0f);
 			BootScene.Back();
+			BootScene.Build(mServer.BaseUrl, data, false, "ElreviaJSONAssetListTestGUI");
+			Simulation.Run(0.5f);
+			BootScene.Press("Send");
+			Simulation.Run(1.0f);
 		}
 		finally
 		{
@@ -67,5 +71,6 @@ public class DeveloperSceneTests : IDisposable
 		Assert.Contains("\"USER_LB\":{\"rec_count\":10,\"offset\":0,\"msg_type\":\"USER_LB\"}", text);
 		Assert.Contains("[ ElreviaJSONUserAuthMessage ]", text);
 		Assert.Contains("[ ElreviaJSONUserLBMessage ]", text);
+		Assert.Contains("[ ElreviaJSONAssetMessage ]", text);
 	}
 }

@@ -4,7 +4,7 @@ public class ElreviaJSONAssetListTestGUI : MonoEventDispatcher
 {
 	protected void Start()
 	{
-		AddEventListener(JSONEventTypes.RESPONSE, OnResponse, ElreviaJSONMessageTypes.USER_AUTH);
+		AddEventListener(JSONEventTypes.RESPONSE, OnResponse, ElreviaJSONMessageTypes.ASSET_LIST);
 	}
 	
 	public void OnGUI()
