@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using ElreviaPlayer;
 using UnityEngine;
 using Xunit;
@@ -17,9 +18,11 @@ public class AfterGameTests : IDisposable
 		mServer.Dispose();
 	}
 
-	// Ends the game now with that score; the house-ad stand-in screen shows (ads are on), then the summary.
+	// Ends the game now with that score as the phone's third game: the house-ad stand-in screen shows (ads are on, on
+	// every third game), then the summary.
 	private static void EndGame(ElreviaGameCore game, int score)
 	{
+		PlayerPrefs.SetInt("PRESISTENT.GAMES_PLAYED", 2);
 		game.CurrentScore = score;
 		game.CurrentTime = 1;
 		Simulation.Run(6.0f);
@@ -152,7 +155,8 @@ public class AfterGameTests : IDisposable
 	[Fact]
 	public void ResultsPagedFromRewardsToNoneAndBackShowEachResultsOwnRewards()
 	{
-		Harness.StartServer(mServer, Challenge, mServerData);
+		string rewards = string.Join(", ", Enumerable.Range(1, 14).Select(i => "\"r" + i + "\": \"" + i + "\""));
+		Harness.StartServer(mServer, "{ \"score\": 500, \"powerups\": [], \"rewards\": { " + rewards + " } }", mServerData);
 		Harness.Boot(mServer.BaseUrl);
 		ElreviaChallengeManager.Instance.Scores = new ElreviaMatchScore[] { new ElreviaMatchScore(800, 500), new ElreviaMatchScore(300, 500), new ElreviaMatchScore(700, 500) };
 		ElreviaChallengeManager.Instance.Save();
@@ -161,12 +165,14 @@ public class AfterGameTests : IDisposable
 		Simulation.Run(3.0f);
 		BootScene.Press("Yes");
 		Simulation.Run(1.0f);
-		Assert.Contains("Rewards / coins : 50 / badge : Star", BootScene.Screen());
+		Assert.Contains("Rewards / r1 : 1 / r2 : 2 /", BootScene.Screen());
+		BootScene.Tap("NextResultButton");
+		Assert.Contains("Rewards / r2 : 2 / r3 : 3 /", BootScene.Screen());
 		BootScene.Tap("NextChallengeButton");
 		Assert.Contains("Score: 300", BootScene.Screen());
 		Assert.DoesNotContain("Rewards", BootScene.Screen());
 		BootScene.Tap("NextChallengeButton");
-		Assert.Contains("Rewards / coins : 50 / badge : Star", BootScene.Screen());
+		Assert.Contains("Rewards / r1 : 1 / r2 : 2 /", BootScene.Screen());
 	}
 
 	[Fact]
