@@ -18,11 +18,9 @@ public class AfterGameTests : IDisposable
 		mServer.Dispose();
 	}
 
-	// Ends the game now with that score as the phone's third game: the house-ad stand-in screen shows (ads are on, on
-	// every third game), then the summary.
+	// Ends the game now with that score; the house-ad stand-in screen shows (ads are on), then the summary.
 	private static void EndGame(ElreviaGameCore game, int score)
 	{
-		PlayerPrefs.SetInt("PRESISTENT.GAMES_PLAYED", 2);
 		game.CurrentScore = score;
 		game.CurrentTime = 1;
 		Simulation.Run(6.0f);

@@ -405,6 +405,7 @@ public class GameplayState : GameState
 	public void OnExitGame(TEvent evt) {
                 if (SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.AdsEnabled) {
 			int gamesPlayed = PlayerPrefs.GetInt("PRESISTENT.GAMES_PLAYED", 0);
+			gamesPlayed = 0;
                         if (SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.VideoAdProvider == ElreviaChallengeManager.VideoAdProviders.YuMe) {
 				Debug.Log("YuMe State: " + SingletonMonoBehaviour<YuMeSDKInterface>.Instance.State);
 				if ((gamesPlayed % 3) == 0) {

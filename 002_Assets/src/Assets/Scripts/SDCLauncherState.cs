@@ -187,6 +187,11 @@ public class SDCLauncherState : GameState
     
     LoadingOverlay overlay = GameStateMachine.Instance.LoadingOverlay;
     overlay.StartDownloading();
+    
+    if (ReceivedMessageEvent != null)
+    {
+      StartCoroutine(AssetDownloadCoroutine(ReceivedMessageEvent));
+    }
   }
 
   private void OnAssetMessageReceived(TEvent e)

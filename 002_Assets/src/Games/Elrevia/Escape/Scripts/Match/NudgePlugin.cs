@@ -156,6 +156,7 @@ public class NudgePlugin : MonoEventDispatcher, IPlugin, ISpriteManaged, IMatchM
 
     private void OnReelSet(TEvent e)
     {
+        NudgeDelay = .25f;
         if (NoMatch)
         {
         }
