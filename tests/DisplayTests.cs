@@ -1,11 +1,70 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
 using ElreviaPlayer;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The 2D layer the screens are built from: sprites, texts and sprite buttons.
 public class DisplayTests
 {
+	// A phone holding the game's own bundles, as the launcher leaves them.
+	private static void Phone()
+	{
+		string data = Harness.NewDataDir();
+		string bundles = Path.Combine(data, "AssetBundles", "medium");
+		Directory.CreateDirectory(bundles);
+		DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj")))
+		{
+			d = d.Parent;
+		}
+		foreach (string f in Directory.GetFiles(Path.Combine(d.FullName, "AssetBundles", "medium")))
+		{
+			File.Copy(f, Path.Combine(bundles, Path.GetFileName(f)));
+		}
+		Simulation.Reset(data, Harness.NewDataDir());
+	}
+
+	private static void Run(IEnumerator routine)
+	{
+		AssetLoader.Instance.StartCoroutine(routine);
+		Simulation.Run(1.0f);
+	}
+
+	private static T Load<T>(string asset) where T : Component
+	{
+		AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD_ASSET, "gameplay.unity3d", asset);
+		Run(AssetLoader.Instance.DoLoadAsset(evt));
+		return ((GameObject)Object.Instantiate(evt.Asset)).GetComponent<T>();
+	}
+
+	private static XmlElement Xml(string xml)
+	{
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml(xml);
+		return doc.DocumentElement;
+	}
+
+	[Fact]
+	public void TheCardTakesItsRowsFromTheConfigAndItsHeightSpreadsThemWithTheSpacersBetween()
+	{
+		Phone();
+		DisplayMatrix matrix = Load<DisplayMatrix>("DisplayMatrix");
+		Run(matrix.LoadConfig(Xml("<element id=\"matrix\"><param name=\"rows\" value=\"3\"/><cell bundle=\"gameplay.unity3d\" asset=\"MatrixCell\"/></element>")));
+		Run(matrix.LoadLayout(Xml("<element id=\"matrix\"><cellspacer><IDisplayObject2D bundle=\"gameplay.unity3d\" asset=\"CellSpacer\"/></cellspacer></element>")));
+		Assert.Equal(3, matrix.Cell[4].Length);
+
+		// three cells of 76 and 4 of padding under each: the card spans -120..120
+		matrix.Height = 240;
+		Assert.Equal(new float[] { -78, 2, 82 }, new[] { matrix.Cell[1][0].Y, matrix.Cell[1][1].Y, matrix.Cell[1][2].Y });
+		Sprite2D spacer = matrix.transform.Find("eSpacer.1.1").GetComponent<Sprite2D>();
+		Assert.Equal(new float[] { -38, 81 }, new[] { spacer.Y, spacer.Height });
+	}
+
 	[Fact]
 	public void ASprite2DButtonClicksOnlyInsideItsSpriteAndWhileInteractive()
 	{

@@ -28,7 +28,7 @@ public class DisplayMatrix : DisplayElement
     private static readonly string XML_ATTRIBUTE_VALUE = "value";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_HOFS = "hofs";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_VOFS = "vofs";
-    private static readonly string XML_ATTRIBUTE_NAME_TYPE_ROWS = "usepsan";
+    private static readonly string XML_ATTRIBUTE_NAME_TYPE_ROWS = "rows";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_COLS = "cols";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_HPAD = "hpad";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_VPAD = "vpad";
@@ -364,7 +364,7 @@ public class DisplayMatrix : DisplayElement
         set
         {
             float cellHeight = this.Cell[0][0].Height;
-            float paddingHeight = value - cellHeight * this.Cell.Length - this.mMatrixToReelVerticalMargin;
+            float paddingHeight = value - cellHeight * this.Cell[0].Length - this.mMatrixToReelVerticalMargin;
             float paddingEach = paddingHeight / this.Cell[0].Length;
 
             this.mMatrixToReelVerticalMargin += Mathf.RoundToInt(paddingEach);
@@ -389,8 +389,8 @@ public class DisplayMatrix : DisplayElement
                     }
                     else if (r == 1)
                     {
-                        Spacers[c][r].Y = newY - (paddingEach + cellHeight);
-                        Spacers[c][r].Height = cellHeight + paddingEach + 100;
+                        Spacers[c][r].Y = newY - (paddingEach + cellHeight)/2;
+                        Spacers[c][r].Height = cellHeight + paddingEach + 1;
                     }
                     else
                     {
