@@ -309,14 +309,14 @@ public class MatrixCell : Cell
 		if (managers.ContainsKey(DisableSprite.tag))
 		{
 			DisableSprite.enabled = true;
-			managers[BGSprite.tag].AddSprite(DisableSprite);
+			managers[DisableSprite.tag].AddSprite(DisableSprite);
 			DisableSprite.Visible = true;
 		}
 		
 		if (managers.ContainsKey(StarSprite.tag))
 		{
 			StarSprite.enabled = true;
-			managers[BGSprite.tag].AddSprite(StarSprite);
+			managers[StarSprite.tag].AddSprite(StarSprite);
 			StarSprite.Visible = true;
 		}
 		
@@ -324,8 +324,8 @@ public class MatrixCell : Cell
 		{
 			GlimmerSprite.Visible = true;
 			GlimmerSprite.managed = true;
-			GlimmerSprite.manager = managers[BGSprite.tag];
-			managers[BGSprite.tag].AddSprite(GlimmerSprite);
+			GlimmerSprite.manager = managers[GlimmerSprite.tag];
+			managers[GlimmerSprite.tag].AddSprite(GlimmerSprite);
 			GlimmerSprite.Visible = false;
 		}
 
