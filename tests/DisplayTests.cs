@@ -50,7 +50,7 @@ public class DisplayTests
 	}
 
 	[Fact]
-	public void TheCardTakesItsRowsFromTheConfigAndItsHeightSpreadsThemWithTheSpacersBetween()
+	public void TheCardAndTheReelsTakeTheRowsAndTheSizeTheyAreGiven()
 	{
 		Phone();
 		DisplayMatrix matrix = Load<DisplayMatrix>("DisplayMatrix");
@@ -63,6 +63,31 @@ public class DisplayTests
 		Assert.Equal(new float[] { -78, 2, 82 }, new[] { matrix.Cell[1][0].Y, matrix.Cell[1][1].Y, matrix.Cell[1][2].Y });
 		Sprite2D spacer = matrix.transform.Find("eSpacer.1.1").GetComponent<Sprite2D>();
 		Assert.Equal(new float[] { -38, 81 }, new[] { spacer.Y, spacer.Height });
+
+		ReelBar reels = Load<ReelBar>("ReelBar");
+		Run(reels.LoadConfig(Xml("<element id=\"reelbar\"><param name=\"cols\" value=\"5\"/><reel bundle=\"gameplay.unity3d\" asset=\"ReelCell\"/></element>")));
+		Run(reels.LoadLayout(Xml("<element id=\"reelbar\"><reelspacer><IDisplayObject2D bundle=\"gameplay.unity3d\" asset=\"ReelSpacer\"/></reelspacer></element>")));
+		reels.Width = 400;
+		Assert.Equal(400, reels.Width);
+	}
+
+	[Fact]
+	public void ACardCellHandsEachSpriteToTheManagerOfItsOwnTag()
+	{
+		Phone();
+		MatrixCell cell = Load<MatrixCell>("MatrixCell");
+		SpriteManager cells = new GameObject("cells").AddComponent<SpriteManager>();
+		SpriteManager effects = new GameObject("effects").AddComponent<SpriteManager>();
+		string[] parts = { "disable", "star", "glimmer" };
+		foreach (string part in parts)
+		{
+			cell.transform.Find(part).tag = "Effects";
+		}
+		Run(cell.SetSpriteManager(new Dictionary<string, SpriteManager> { { "ComponentsSpriteManager", cells }, { "Effects", effects } }));
+		foreach (string part in parts)
+		{
+			Assert.Same(effects, cell.transform.Find(part).GetComponent<Sprite2D>().manager);
+		}
 	}
 
 	[Fact]

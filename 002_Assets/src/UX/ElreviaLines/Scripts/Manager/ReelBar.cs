@@ -187,7 +187,7 @@ public class ReelBar : DisplayElement
 
         AssetLoader loader = AssetLoader.Instance;
         AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.BUNDLE, sBundle, sAsset);
-        loader.StartCoroutine(loader.DoLoadAsset(evt));
+        yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 
         for (int iCol = 0; iCol < this.Spacers.Length; ++iCol)
         {
@@ -216,7 +216,7 @@ public class ReelBar : DisplayElement
     {
         get
         {
-            return Mathf.Abs((this.Reel[0].X - this.Reel[0].Width / 2f) - (this.Reel[this.Reel.Length - 1].X - this.Reel[this.Reel.Length - 1].Width / 2f));
+            return Mathf.Abs((this.Reel[0].X - this.Reel[0].Width / 2f) - (this.Reel[this.Reel.Length - 1].X + this.Reel[this.Reel.Length - 1].Width / 2f));
         }
 
         set

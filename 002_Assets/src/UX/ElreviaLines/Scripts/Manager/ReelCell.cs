@@ -86,10 +86,10 @@ public class ReelCell : DisplayElement, IReelCell
 
     public bool Enable
     {
-        get { return this.mActive; }
+        get { return this.mEnable; }
         set
         {
-            this.mActive = value;
+            this.mEnable = value;
             this.BGSprite.StopAnim();
         }
     }
