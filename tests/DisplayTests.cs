@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 // The 2D layer the screens are built from: sprites, texts and sprite buttons.
 public class DisplayTests
 {
-	// A phone holding the game's own bundles, as the launcher leaves them.
+	// A phone holding the game's own bundles, as the launcher leaves them, and the scene's camera.
 	private static void Phone()
 	{
 		string data = Harness.NewDataDir();
@@ -27,6 +27,7 @@ public class DisplayTests
 			File.Copy(f, Path.Combine(bundles, Path.GetFileName(f)));
 		}
 		Simulation.Reset(data, Harness.NewDataDir());
+		new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
 	}
 
 	private static void Run(IEnumerator routine)
@@ -40,6 +41,12 @@ public class DisplayTests
 		AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD_ASSET, "gameplay.unity3d", asset);
 		Run(AssetLoader.Instance.DoLoadAsset(evt));
 		return ((GameObject)Object.Instantiate(evt.Asset)).GetComponent<T>();
+	}
+
+	private static void Send(TEvent e)
+	{
+		Harness.Dispatch(e);
+		Simulation.Step();
 	}
 
 	private static XmlElement Xml(string xml)
@@ -88,6 +95,28 @@ public class DisplayTests
 		{
 			Assert.Same(effects, cell.transform.Find(part).GetComponent<Sprite2D>().manager);
 		}
+	}
+
+	[Fact]
+	public void TheSpinBuyOfferShowsTheIncludedButtonsOnlyWhereverTheyWereAdded()
+	{
+		Phone();
+		ElreviaGameCore game = new GameObject("game").AddComponent<ElreviaGameCore>();
+		SpinBuyDialog dialog = Load<SpinBuyDialog>("SpinBuyDialog");
+		dialog.ID = "spinbuy";
+		Run(dialog.LoadConfig(Xml("<element id=\"spinbuy\"/>")));
+		// a button asked for a place past the dialog's two (CASH OUT, BUY A SPIN)
+		Send(new ActionEvent(ActionEventTypes.INVOKE, "spinbuy", "ADD_BUTTON", new Dictionary<string, object> {
+			{ "name", "FREE_SPIN" }, { "text", "FREE SPIN" }, { "index", 3 }, { "onShow", null }, { "onClick", (EventListenerCallback)(e => { }) } }));
+		SpinBuyButton free = dialog.transform.Find("FREE_SPIN").GetComponent<SpinBuyButton>();
+		Send(new ElreviaEvent(ElreviaEventTypes.BUY_OFFER, -1, -1, game));
+		dialog.MakeVisibleAndPlaySound();
+		Assert.True(free.Visible);
+
+		Send(new ActionEvent(ActionEventTypes.INVOKE, "spinbuy", "HIDE_BUTTON", "FREE_SPIN"));
+		Assert.False(free.Visible);
+		Send(new ElreviaEvent(ElreviaEventTypes.BUY_OFFER, -1, -1, game));
+		Assert.False(free.Visible);
 	}
 
 	[Fact]

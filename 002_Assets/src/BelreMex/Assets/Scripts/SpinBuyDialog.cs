@@ -297,7 +297,7 @@ public class SpinBuyDialog : DisplayElement
 			
 			foreach(SpinBuyButton b in Button)
 			{
-				if(b.Visible)
+				if(b != null && b.Visible)
 				size = Mathf.Max(b.Width, size);
 			}
 			
@@ -314,7 +314,7 @@ public class SpinBuyDialog : DisplayElement
 			float size = this.DialogBottom.Height;
 			foreach(SpinBuyButton b in Button)
 			{
-				if(b.Visible)
+				if(b != null && b.Visible)
 				size += b.Height;
 			}
 			return size;
@@ -332,10 +332,15 @@ public class SpinBuyDialog : DisplayElement
 			{
 				foreach(SpinBuyButton b in Button)
 				{
-					if (b.IncludedInDialog)
+					if (b != null && b.IncludedInDialog)
 					{
 						b.Visible = true;
 						b.InteractiveEnabled = b.ButtonEnabled;
+					}
+					else if (b != null)
+					{
+						b.Visible = false;
+						b.InteractiveEnabled = false;
 					}
 				}
 			}
@@ -343,6 +348,7 @@ public class SpinBuyDialog : DisplayElement
 			{
 				foreach(SpinBuyButton b in Button)
 				{
+					if (b == null) { continue; }
 					b.Visible = false;
 					b.InteractiveEnabled = false;
 				}
@@ -371,7 +377,8 @@ public class SpinBuyDialog : DisplayElement
 
 		for (int i = 0; i < Button.Count; i++)
 		{
-			Button[i].Visible = true;
+			if (Button[i] == null) { continue; }
+			Button[i].Visible = Button[i].IncludedInDialog;
 			
 			Button[i].Background.GetComponent<Sprite2D>().enabled = true;
 
