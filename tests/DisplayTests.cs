@@ -120,6 +120,28 @@ public class DisplayTests
 	}
 
 	[Fact]
+	public void AFloatingTextLongerThanItsSpritesShowsWhatTheyHold()
+	{
+		Phone();
+		FloatingText text = Load<FloatingText>("FloatingText");
+		text.Init(null, 2);
+		text.SetText("12 3", Color.white);
+		Simulation.Step();
+		Assert.Equal(new float[] { -8, 8 }, new[] { text.transform.Find("digit.0").GetComponent<Sprite2D>().X, text.transform.Find("digit.1").GetComponent<Sprite2D>().X });
+	}
+
+	[Fact]
+	public void AnElementInsideAnotherIsMadeOnceByItsOwnContainer()
+	{
+		Phone();
+		SpinBuyDialog root = Load<SpinBuyDialog>("SpinBuyDialog");
+		Run(root.LoadConfig(Xml("<element><element bundle=\"gameplay.unity3d\" asset=\"SpinBuyDialog\" id=\"outer\">" +
+			"<element bundle=\"gameplay.unity3d\" asset=\"SpinBuyDialog\" id=\"inner\"/></element></element>")));
+		Assert.Single(Simulation.GameObjects, go => go.name == "inner");
+		Assert.Equal(root.transform, root.transform.Find("outer/inner").parent.parent);
+	}
+
+	[Fact]
 	public void ASprite2DButtonClicksOnlyInsideItsSpriteAndWhileInteractive()
 	{
 		Simulation.Reset(Harness.NewDataDir(), Harness.NewDataDir());

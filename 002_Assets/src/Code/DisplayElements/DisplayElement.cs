@@ -156,7 +156,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 		if(node != null && node.NodeType == XmlNodeType.Element)
 		{
 			System.Xml.XmlElement element = node as XmlElement;
-			System.Xml.XmlNodeList childElements = element.GetElementsByTagName(XML_NODE_ELEMENT);
+			System.Xml.XmlNodeList childElements = element.SelectNodes(XML_NODE_ELEMENT);
 			
 			if(childElements.Count > 0)
 			{

@@ -109,13 +109,14 @@ public class FloatingText : MonoEventDispatcher, ISpriteManaged
         
         if(this.Text.IsNull()) { return; }
         
-        // Write out each character for the current text. If character is space,
+        // Write out each character for the current text, as far as the character sprites go. If character is space,
         // then just add to offset and don't draw current character.
 		foreach(char c in this.Text)
 		{
+			if(iHidden >= this.Characters.Length) { break; }
 			int iCharacter = this.SupportedCharacters.IndexOf(c);
 			
-			if(iCharacter > -1 && iHidden < this.Characters.Length)
+			if(iCharacter > -1)
 			{
 				this.Characters[iHidden].enabled = true;
 				this.Characters[iHidden].PlayAnim(iCharacter);
