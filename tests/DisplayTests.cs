@@ -142,6 +142,29 @@ public class DisplayTests
 	}
 
 	[Fact]
+	public void TheClocksTouchBoundsFollowItsSize()
+	{
+		Phone();
+		Timer timer = Load<Timer>("Timer");
+		timer.Width = 120;
+		timer.Height = 60;
+		Assert.Equal(new Rect(180, 370, 120, 60), timer.TouchBounds);
+	}
+
+	[Fact]
+	public void TheSoundVolumeReachesTheSoundsLoadedBeforeAndAfterIt()
+	{
+		Simulation.Reset(Harness.NewDataDir(), Harness.NewDataDir());
+		SoundManager sounds = new GameObject("sounds").AddComponent<SoundManager>();
+		GameObject source = new GameObject("source");
+		source.AddComponent<AudioSource>();
+		Send(new SoundEvent("BEFORE", source));
+		Send(new SoundEvent(SoundEventTypes.VOLUME, null, null, 0.5));
+		Send(new SoundEvent("AFTER", source));
+		Assert.Equal(new[] { 0.5f, 0.5f }, new[] { sounds.transform.Find("BEFORE").GetComponent<AudioSource>().volume, sounds.transform.Find("AFTER").GetComponent<AudioSource>().volume });
+	}
+
+	[Fact]
 	public void ASprite2DButtonClicksOnlyInsideItsSpriteAndWhileInteractive()
 	{
 		Simulation.Reset(Harness.NewDataDir(), Harness.NewDataDir());

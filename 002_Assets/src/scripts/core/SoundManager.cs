@@ -28,6 +28,7 @@ public class SoundManager : MonoEventDispatcher {
         set {
             this.mVolume = value;
             PlayerPrefs.SetFloat("SOUND_VOLUME", value);
+            foreach (AudioSource source in Sounds.Values) source.volume = value;
         }
     }
     private bool Mute {
@@ -131,6 +132,7 @@ public class SoundManager : MonoEventDispatcher {
             asset.name = evt.ID;
             asset.transform.parent = transform;
             Sounds.Add(evt.ID, asset.audio);
+            asset.audio.volume = Volume;
         }
     }
     private void OnSoundVolume(TEvent e) {
@@ -153,7 +155,7 @@ public class SoundManager : MonoEventDispatcher {
 
         if (PausedSounds != null) {
             foreach(AudioSource source in PausedSounds) {
-                source.volume = 1;
+                source.volume = Volume;
             }
         }
     }

@@ -260,6 +260,8 @@ public class Timer : DisplayElement
 			if (this.CanSetHeight)
 			{
 				this.Background.height = value;
+				
+				this.UpdateTouchBounds();
 			}
 		}
 	}
