@@ -179,7 +179,7 @@ public class BubbleBar : DisplayElement
             this.List.Remove(name);
             BubbleIcon icon = this.Objects[name];
             this.Objects.Remove(name);
-            UnityEngine.Object.Destroy(icon);
+            UnityEngine.Object.Destroy(icon.GameObject);
             this.LayoutBubbles();
         }
     }
@@ -260,9 +260,9 @@ public class BubbleBar : DisplayElement
 
     private void LayoutBubbles()
     {
-        if ((this.Index + BubbleBar.MAX_CELLS) >= this.BubbleList.Count)
+        if ((this.Index + BubbleBar.MAX_CELLS) >= this.List.Count)
         {
-            this.Index = this.BubbleList.Count - BubbleBar.MAX_CELLS;
+            this.Index = this.List.Count - BubbleBar.MAX_CELLS;
         }
 
         if (this.Index < 0)
@@ -282,7 +282,7 @@ public class BubbleBar : DisplayElement
             this.LeftArrow.Visible = false;
         }
 
-        if ((this.Index + BubbleBar.MAX_CELLS) < this.BubbleList.Count)
+        if ((this.Index + BubbleBar.MAX_CELLS) < this.List.Count)
         {
             if (this.RightArrow.Visible == false)
             {

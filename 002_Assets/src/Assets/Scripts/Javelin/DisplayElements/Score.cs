@@ -112,6 +112,7 @@ public class Score : DisplayElement
 	            newPulse = 0;
 	            Pulse = 0;
 	        }
+	        Pulse = newPulse;
 	    }
 	    
 	    
@@ -141,10 +142,11 @@ public class Score : DisplayElement
 	        if (LastUpdate <= 0)
 	        {
 	            LastUpdate = UpdateInterval;
+	            int previous = Current;
 	            Current = Updates.Dequeue();
 	            
 	            // Pulse
-	            PulseColor = Current >= 0 ? IncrementColor : DecrementColor;
+	            PulseColor = Current >= previous ? IncrementColor : DecrementColor;
 	            PulseLenth = UpdateInterval * 0.75f;
 	            Pulse = PulseLenth;
 	        }

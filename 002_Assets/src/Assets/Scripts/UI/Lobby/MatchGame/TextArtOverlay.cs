@@ -116,7 +116,7 @@ public class TextArtOverlay : MonoEventDispatcher
     public void UpdateColor()
     {
         Color mask = Color.white;
-        mask.a = Mathf.Lerp(0.25f, 1.0f, (Time.realtimeSinceStartup - FadeStartTime)/Ttl);
+        mask.a = Mathf.Lerp(0.25f, 1.0f, (Time.realtimeSinceStartup - FadeStartTime)/Fade);
         this.Overlay.SetColor(mask);
     }
 
