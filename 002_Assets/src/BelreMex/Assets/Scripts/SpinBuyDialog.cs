@@ -332,12 +332,13 @@ public class SpinBuyDialog : DisplayElement
 			{
 				foreach(SpinBuyButton b in Button)
 				{
-					if (b != null && b.IncludedInDialog)
+					if (b == null) { continue; }
+					if (b.IncludedInDialog)
 					{
 						b.Visible = true;
 						b.InteractiveEnabled = b.ButtonEnabled;
 					}
-					else if (b != null)
+					else
 					{
 						b.Visible = false;
 						b.InteractiveEnabled = false;
