@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using ElreviaPlayer;
 using UnityEngine;
 using Xunit;
@@ -46,10 +45,7 @@ public class DeveloperSceneTests : IDisposable
 	public void AJsonTestScreenSendsItsRequestAndLogsTheReply()
 	{
 		string data = Harness.SignIn(mServer, "{ \"score\": 500, \"powerups\": [], \"rewards\": {} }");
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string text = Harness.Logged(() =>
 		{
 			BootScene.Build(mServer.BaseUrl, data, false, "ElreviaJSONUserLBTestScript");
 			Simulation.Run(0.5f);
@@ -61,12 +57,7 @@ public class DeveloperSceneTests : IDisposable
 			Simulation.Run(0.5f);
 			BootScene.Press("Send");
 			Simulation.Run(1.0f);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		string text = log.ToString();
+		});
 		Assert.DoesNotContain("Error: ", text);
 		Assert.Contains("\"USER_LB\":{\"rec_count\":10,\"offset\":0,\"msg_type\":\"USER_LB\"}", text);
 		Assert.Contains("[ ElreviaJSONUserAuthMessage ]", text);

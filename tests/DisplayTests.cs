@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -17,12 +16,7 @@ public class DisplayTests
 		string data = Harness.NewDataDir();
 		string bundles = Path.Combine(data, "AssetBundles", "medium");
 		Directory.CreateDirectory(bundles);
-		DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj")))
-		{
-			d = d.Parent;
-		}
-		foreach (string f in Directory.GetFiles(Path.Combine(d.FullName, "AssetBundles", "medium")))
+		foreach (string f in Directory.GetFiles(Harness.BundlesDir()))
 		{
 			File.Copy(f, Path.Combine(bundles, Path.GetFileName(f)));
 		}

@@ -30,13 +30,8 @@ public class GameplayTests : IDisposable
 	// and plays the challenge with those power-ups.
 	private ElreviaGameCore StartGame(string powerups, params string[] edits)
 	{
-		DirectoryInfo root = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!File.Exists(Path.Combine(root.FullName, "Assembly-CSharp.csproj")))
-		{
-			root = root.Parent;
-		}
 		string assets = Harness.NewDataDir();
-		foreach (string file in Directory.GetFiles(Path.Combine(root.FullName, "AssetBundles", "medium")))
+		foreach (string file in Directory.GetFiles(Harness.BundlesDir()))
 		{
 			string text = File.ReadAllText(file);
 			for (int i = 0; i < edits.Length; i += 2)
@@ -261,10 +256,7 @@ public class GameplayTests : IDisposable
 	public void ReloadedReelsFinishTheirActions()
 	{
 		ElreviaGameCore game = StartGame();
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string log = Harness.Logged(() =>
 		{
 			// the reloaded reels end the turn as a spin does once their numbers are daubed
 			Harness.Dispatch(new ElreviaEvent(ElreviaEventTypes.RELOAD_REELS));
@@ -275,13 +267,9 @@ public class GameplayTests : IDisposable
 				Simulation.Run(0.5f);
 			}
 			Simulation.Run(2.0f);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		});
 		Assert.Equal(2, game.CurrentTurn);
-		Assert.Single(Regex.Matches(log.ToString(), ">>> HERE <<<"));
+		Assert.Single(Regex.Matches(log, ">>> HERE <<<"));
 	}
 
 	[Fact]

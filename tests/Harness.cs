@@ -20,6 +20,34 @@ public static class Harness
 		return dir;
 	}
 
+	// The game's own bundles: AssetBundles/medium under the repository root (the folder holding Assembly-CSharp.csproj).
+	public static string BundlesDir()
+	{
+		DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj")))
+		{
+			d = d.Parent;
+		}
+		return Path.Combine(d.FullName, "AssetBundles", "medium");
+	}
+
+	// Runs the steps with the console captured and returns what they printed.
+	public static string Logged(Action steps)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			steps();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	// Starts the Player's boot scene and runs its first frame.
 	public static string Boot(string serverUrl = NoServer, bool offline = false, string dataDir = null)
 	{

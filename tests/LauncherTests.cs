@@ -96,10 +96,7 @@ public class LauncherTests : IDisposable
 		mServer.Dispose();
 		Harness.Boot("http://localhost:1/", false, data);
 		Simulation.Run(3.5f);
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string log = Harness.Logged(() =>
 		{
 			BootScene.Back();
 			BootScene.Press("YES");
@@ -107,12 +104,8 @@ public class LauncherTests : IDisposable
 			Assert.Contains("gui label: Are you sure you wish to quit?", BootScene.Screen());
 			BootScene.Press("NO");
 			Simulation.Run(12.0f);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.DoesNotContain("Error: ", log.ToString());
+		});
+		Assert.DoesNotContain("Error: ", log);
 		Assert.Equal("Menu", MainMenuContent);
 	}
 
