@@ -166,7 +166,7 @@ public class DisplayTests
 			"<GameObject name=\"B\"><Component type=\"Sprite2DButton\"/><Component type=\"Sprite2D\"><width>100</width><height>40</height></Component></GameObject>"));
 		Sprite2DButton button = go.GetComponent<Sprite2DButton>();
 		List<string> heard = new List<string>();
-		button.AddEventListener(ButtonEventTypes.CLICK, e => heard.Add("click"));
+		button.AddEventListener(ButtonEventTypes.ACTIVATED, e => heard.Add("click"));
 
 		// centred on screen: 190..290 x 380..420 from the top left
 		BootScene.Tap(240, 400);

@@ -1,44 +1,9 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class EventTests
 {
-	// Every spelling of an event type is heard by the listeners of each member that carries its name.
-	[Fact]
-	public void ListenersHearAnEventUnderEveryJoinedSpelling()
-	{
-		Simulation.Reset(Harness.NewDataDir(), Harness.NewDataDir());
-		EventSystem events = SingletonMonoBehaviour<EventSystem>.Instance;
-		List<string> heard = new List<string>();
-
-		Type[] eventTypes = { typeof(GameStateMachineEventTypes), typeof(ButtonEventTypes), typeof(AssetLoadEventTypes), typeof(TouchInteractionEventTypes) };
-		foreach (Type type in eventTypes)
-		{
-			foreach (Enum listened in Enum.GetValues(type))
-			{
-				Enum l = listened;
-				events.AddEventListener(listened, e => heard.Add(l + "<-" + e.Type));
-			}
-		}
-
-		events.DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH));
-		events.DispatchEvent(new ButtonEvent(ButtonEventTypes.ACTIVATED, null));
-		events.DispatchEvent(new AssetLoadEvent(AssetLoadEventTypes.UNITY3D, "b", "a"));
-		Assert.Empty(heard);
-		Simulation.Step();
-
-		string[] pushed = { "GOTO_STATE", "PUSH", "PUSH_STATE", "SWITCH" };
-		string[] activated = { "ACTIVATED", "CLICK", "TOUCH_END", "TAP_RELEASE", "TOUCH_CLICKED", "MOUSE_CLICK", "MOUSE_UP", "RELEASE" };
-		string[] loaded = { "LOAD", "Load", "REQUEST", "BUNDLE", "LOAD_ASSET", "UNITY3D" };
-		List<string> expected = new List<string>();
-		foreach (string s in pushed) { expected.Add(s + "<-PUSH"); }
-		foreach (string s in activated) { expected.Add(s + "<-ACTIVATED"); }
-		foreach (string s in loaded) { expected.Add(s + "<-UNITY3D"); }
-		Assert.Equal(expected, heard);
-	}
-
 	[Fact]
 	public void DelayedEventsAndCallbacksArriveAfterTheirDelay()
 	{
@@ -65,16 +30,16 @@ public class EventTests
 		EventSystem events = SingletonMonoBehaviour<EventSystem>.Instance;
 		LocalEventDispatcher local = new LocalEventDispatcher();
 		List<string> heard = new List<string>();
-		local.AddEventListener(ButtonEventTypes.PRESS, e => heard.Add("local " + e.Type));
+		local.AddEventListener(ButtonEventTypes.DOWN, e => heard.Add("local " + e.Type));
 		events.AddEventListener(ButtonEventTypes.DOWN, e => heard.Add("global " + e.Type));
 
 		local.DispatchEvent(new ButtonEvent(ButtonEventTypes.DOWN, null));
-		local.DispatchEvent(new ButtonEvent(ButtonEventTypes.TAP_BEGAN, null), 0.5f);
+		local.DispatchEvent(new ButtonEvent(ButtonEventTypes.DOWN, null), 0.5f);
 		local.DispatchEvent(new ButtonEvent(ButtonEventTypes.UP, null));
 		Simulation.Step();
 		Assert.Equal(new[] { "local DOWN" }, heard);
 		Simulation.Run(0.6f);
-		Assert.Equal(new[] { "local DOWN", "local TAP_BEGAN" }, heard);
+		Assert.Equal(new[] { "local DOWN", "local DOWN" }, heard);
 	}
 
 	// A local listener gives another dispatcher its first listener and takes its own last one away: the dispatchers

@@ -37,9 +37,9 @@ public class Arrow : MovieClip
 		mEnable = true;
 		Enable = false; // initial state
 		
-		AddEventListener( ButtonEventTypes.MOUSE_OVER, OnMouseOver );
-		AddEventListener( ButtonEventTypes.MOUSE_OUT, OnMouseOut );
-		AddEventListener( ButtonEventTypes.MOUSE_CLICK, OnMouseClick );
+		AddEventListener( ButtonEventTypes.DOWN, OnMouseOver );
+		AddEventListener( ButtonEventTypes.UP, OnMouseOut );
+		AddEventListener( ButtonEventTypes.ACTIVATED, OnMouseClick );
 	}
 	
 	private void LayoutTouchBounds()

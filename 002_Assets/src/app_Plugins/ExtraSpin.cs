@@ -101,8 +101,8 @@ public class ExtraSpin : MonoEventDispatcher, IPlugin, ISpriteManaged
 
             Icon = Instantiate(BubbleIconPrefab) as BubbleIcon;
             Icon.Transform.parent = this.transform;
-            Icon.AddEventListener(ButtonEventTypes.PRESS, ShowTooltip);
-            Icon.AddEventListener(ButtonEventTypes.RELEASE, HideTooltip);
+            Icon.AddEventListener(ButtonEventTypes.DOWN, ShowTooltip);
+            Icon.AddEventListener(ButtonEventTypes.ACTIVATED, HideTooltip);
         }
 
         DispatchEvent(new SoundEvent("EXTRA_SPIN", SoundEffect.gameObject));

@@ -40,7 +40,7 @@ public class SplashScreenState : GameState {
 		
 		DisplayTimeRemaining = DisplayTime;
 		
-		if (SkipButton) SkipButton.AddEventListener(ButtonEventTypes.TOUCH_END, OnSkip);
+		if (SkipButton) SkipButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnSkip);
 		
 		enabled = true;
 	}

@@ -66,8 +66,8 @@ public class ElreviaVision : MonoEventDispatcher, IPlugin, ISpriteManaged
 		
 		    BubbleIcon = Instantiate(BubbleIconPrefab) as BubbleIcon;
 		    BubbleIcon.Transform.parent = Transform;
-		    BubbleIcon.AddEventListener(ButtonEventTypes.TAP_BEGAN, ShowTooltip);
-		    BubbleIcon.AddEventListener(ButtonEventTypes.TAP_ENDED, HideTooltip);
+		    BubbleIcon.AddEventListener(ButtonEventTypes.DOWN, ShowTooltip);
+		    BubbleIcon.AddEventListener(ButtonEventTypes.UP, HideTooltip);
         }
         
         ElreviaPlugin = new VisionPlugin(this);

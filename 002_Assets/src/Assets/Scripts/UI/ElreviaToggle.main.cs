@@ -55,7 +55,7 @@ public class ElreviaToggle : Sprite2DButton {
 	/// </summary>
 	public void AddToggleListeners()
 	{
-		this.AddEventListener(ButtonEventTypes.TOUCH_END, OnToggle);
+		this.AddEventListener(ButtonEventTypes.ACTIVATED, OnToggle);
 	}
 
     /// <summary>
@@ -63,7 +63,7 @@ public class ElreviaToggle : Sprite2DButton {
 	/// </summary>
 	public void RemoveToggleListeners()
 	{
-		this.RemoveEventListener(ButtonEventTypes.TOUCH_END, OnToggle);
+		this.RemoveEventListener(ButtonEventTypes.ACTIVATED, OnToggle);
 	}
 	
 	/// <summary>

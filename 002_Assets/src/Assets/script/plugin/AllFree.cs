@@ -58,8 +58,8 @@ public class AllFree : MonoEventDispatcher, IPlugin, ISpriteManaged {
 
             Icon = Instantiate(BubbleIconPrefab) as BubbleIcon;
             Icon.Transform.parent = Transform;
-            Icon.AddEventListener(ButtonEventTypes.MOUSE_OVER, ShowTooltip);
-            Icon.AddEventListener(ButtonEventTypes.MOUSE_OUT, HideTooltip);
+            Icon.AddEventListener(ButtonEventTypes.DOWN, ShowTooltip);
+            Icon.AddEventListener(ButtonEventTypes.UP, HideTooltip);
         }
 
         BuyMod = new AllFreeBuyModule();

@@ -43,7 +43,7 @@ public class SpinBuyButton : MovieClip
 		get { return this.mButtonEnabled; }
 		set
 		{
-			if(value == false && this.ButtonState == ButtonState.MOUSE_OVER) this.DispatchEvent(new ButtonEvent(ButtonEventTypes.MOUSE_OUT, this.GameObject));
+			if(value == false && this.ButtonState == ButtonState.MOUSE_OVER) this.DispatchEvent(new ButtonEvent(ButtonEventTypes.UP, this.GameObject));
 			this.mButtonEnabled = value;
             if (value) { Background.RevertToStatic(); } else { Background.PlayAnim(0); }
         }
@@ -89,8 +89,8 @@ public class SpinBuyButton : MovieClip
 		
 		this.ButtonEnabled = true;
 		
-		this.AddEventListener(ButtonEventTypes.MOUSE_OVER, this.OnMouseDown);
-		this.AddEventListener(ButtonEventTypes.MOUSE_OUT, this.OnMouseUp);
+		this.AddEventListener(ButtonEventTypes.DOWN, this.OnMouseDown);
+		this.AddEventListener(ButtonEventTypes.UP, this.OnMouseUp);
     }
 	
 	#endregion

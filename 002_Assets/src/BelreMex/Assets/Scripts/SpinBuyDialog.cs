@@ -173,8 +173,8 @@ public class SpinBuyDialog : DisplayElement
 		b.Configure(name, text, onShow);
 		b.Visible = true;
 		
-		b.AddEventListener(ButtonEventTypes.MOUSE_UP, onClick);
-		b.AddEventListener(ButtonEventTypes.MOUSE_UP, this.OnButtonClicked);
+		b.AddEventListener(ButtonEventTypes.ACTIVATED, onClick);
+		b.AddEventListener(ButtonEventTypes.ACTIVATED, this.OnButtonClicked);
 		
 		return b;
 	}

@@ -108,7 +108,7 @@ public class Timer : DisplayElement
 		this.AlertSpeed = 1.0f;
 		TimerText.renderer.material.SetColor("_Color", Color.white);
 		// subscribe to local events
-		this.AddEventListener(ButtonEventTypes.MOUSE_UP, this.OnPause);
+		this.AddEventListener(ButtonEventTypes.ACTIVATED, this.OnPause);
 		this.AddEventListener(TimerEventTypes.PAUSE,this.OnTimerPause);
 		this.AddEventListener(TimerEventTypes.UNPAUSE,this.OnTimerUnPause);
     }

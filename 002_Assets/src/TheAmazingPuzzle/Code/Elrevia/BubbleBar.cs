@@ -251,8 +251,8 @@ public class BubbleBar : DisplayElement
         this.RightArrow.Y = this.LeftArrow.Y;
         this.RightArrow.X = -this.LeftArrow.X;
 
-        this.RightArrow.AddEventListener(ButtonEventTypes.CLICK, this.OnRightArrowClicked);
-        this.LeftArrow.AddEventListener(ButtonEventTypes.CLICK, this.OnLeftArrowClicked);
+        this.RightArrow.AddEventListener(ButtonEventTypes.ACTIVATED, this.OnRightArrowClicked);
+        this.LeftArrow.AddEventListener(ButtonEventTypes.ACTIVATED, this.OnLeftArrowClicked);
 
         this.LeftArrow.Enable = false;
         this.RightArrow.Enable = false;

@@ -153,33 +153,33 @@ public class FriendLeaderboardState : ElreviaMenuState
 		Sprite2DButton b = Instantiate(TopButtonPrefab) as Sprite2DButton;
 		b.name = "top button";
 		b.Transform.parent = Transform;
-		b.AddEventListener( ButtonEventTypes.ONDOWN, OnGotoTop );
+		b.AddEventListener( ButtonEventTypes.DOWN, OnGotoTop );
 		this.TopButton = b;
 		
 		b = Instantiate(TopButtonPrefab) as Sprite2DButton;
 		b.name = "bottom button";
 		b.Transform.parent = Transform;
 		b.Transform.Rotate(new Vector3( 0, 0, 180 ) );
-		b.AddEventListener( ButtonEventTypes.ONDOWN, OnGotoBottom );
+		b.AddEventListener( ButtonEventTypes.DOWN, OnGotoBottom );
 		this.BottomButton = b;
 		
 		b = Instantiate(PageButtonPrefab) as Sprite2DButton;
 		b.name = "scroll up button";
 		b.Transform.parent = Transform;
-		b.AddEventListener( ButtonEventTypes.ONDOWN, OnScrollUp );
+		b.AddEventListener( ButtonEventTypes.DOWN, OnScrollUp );
 		this.ScrollUpButton = b;
 		
 		b = Instantiate(PageButtonPrefab) as Sprite2DButton;
 		b.name = "scroll down button";
 		b.Transform.parent = Transform;
 		b.Transform.Rotate(new Vector3( 0, 0, 180 ) );
-		b.AddEventListener( ButtonEventTypes.ONDOWN, OnScrollDown );
+		b.AddEventListener( ButtonEventTypes.DOWN, OnScrollDown );
 		this.ScrollDownButton = b;
 		
 		b = Instantiate(MyProfileButtonPrefab) as Sprite2DButton;
 		b.name = "my profile button";
 		b.Transform.parent = Transform;
-		b.AddEventListener( ButtonEventTypes.ONDOWN, OnGotoMe );
+		b.AddEventListener( ButtonEventTypes.DOWN, OnGotoMe );
 		this.MyProfileButton = b;
 	}
 	

@@ -134,8 +134,8 @@ Tooltip.name = "tooltip";
 Tooltip.Hide();
 BubbleIcon = Instantiate(BubbleIconPrefab) as BubbleIcon;
 BubbleIcon.Transform.parent = Transform;
-BubbleIcon.AddEventListener(ButtonEventTypes.CLICK, ShowTooltip);
-BubbleIcon.AddEventListener(ButtonEventTypes.RELEASE_OUTSIDE, HideTooltip);
+BubbleIcon.AddEventListener(ButtonEventTypes.ACTIVATED, ShowTooltip);
+BubbleIcon.AddEventListener(ButtonEventTypes.UP, HideTooltip);
 }
 
 AddEventListener(ElreviaEventTypes.START, OnStartGame);

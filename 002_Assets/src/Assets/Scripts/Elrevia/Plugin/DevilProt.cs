@@ -57,8 +57,8 @@ protected override void Awake()
         Tooltip.Hide();
         BubbleIcon = Instantiate(BubbleIconPrefab) as BubbleIcon;
         BubbleIcon.Transform.parent = Transform;
-        BubbleIcon.AddEventListener(ButtonEventTypes.CLICK, ShowTooltip);
-        BubbleIcon.AddEventListener(ButtonEventTypes.RELEASE_OUTSIDE, HideTooltip);
+        BubbleIcon.AddEventListener(ButtonEventTypes.ACTIVATED, ShowTooltip);
+        BubbleIcon.AddEventListener(ButtonEventTypes.UP, HideTooltip);
     }
 
     // turn off this module, we don't want any activity to occur until LoadConfig is completed and we have all the stuff set

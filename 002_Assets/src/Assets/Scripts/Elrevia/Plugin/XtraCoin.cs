@@ -87,8 +87,8 @@ protected override void Awake()
         Tooltip.Hide();
         BubbleIcon = Instantiate(BubbleIconPrefab) as BubbleIcon;
         BubbleIcon.Transform.parent = Transform;
-        BubbleIcon.AddEventListener(ButtonEventTypes.CLICK, ShowTooltip);
-        BubbleIcon.AddEventListener(ButtonEventTypes.RELEASE_OUTSIDE, HideTooltip);
+        BubbleIcon.AddEventListener(ButtonEventTypes.ACTIVATED, ShowTooltip);
+        BubbleIcon.AddEventListener(ButtonEventTypes.UP, HideTooltip);
     }
 
     DispatchEvent(new SoundEvent("XTRA_COIN", SoundEffect.gameObject));

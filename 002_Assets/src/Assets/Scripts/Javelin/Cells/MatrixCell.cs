@@ -116,9 +116,9 @@ public class MatrixCell : Cell
 	    yield return AssetLoader.Instance.StartCoroutine(base.LoadConfig(node));
 	    
 	    
-	    AddEventListener(ButtonEventTypes.TOUCH_OUT, OnTouchOut);
-        AddEventListener(ButtonEventTypes.TOUCH_OVER, OnTouchOver);
-        AddEventListener(ButtonEventTypes.TOUCH_CLICKED, OnTouchClick);
+	    AddEventListener(ButtonEventTypes.UP, OnTouchOut);
+        AddEventListener(ButtonEventTypes.DOWN, OnTouchOver);
+        AddEventListener(ButtonEventTypes.ACTIVATED, OnTouchClick);
         AddEventListener(ActionEventTypes.INVOKE, OnInvokeAction, ID);
 	}
 

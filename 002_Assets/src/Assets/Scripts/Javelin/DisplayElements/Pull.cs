@@ -20,9 +20,9 @@ public class Pull : DisplayElement
 		
 		Debug.Log(name + " lever: " + Lever);
 		
-		AddEventListener(ButtonEventTypes.TOUCH_DOWN, OnButtonDown);
-		AddEventListener(ButtonEventTypes.TOUCH_UP, OnButtonUp);
-		AddEventListener(ButtonEventTypes.TOUCH_CLICKED, OnButtonClick);
+		AddEventListener(ButtonEventTypes.DOWN, OnButtonDown);
+		AddEventListener(ButtonEventTypes.UP, OnButtonUp);
+		AddEventListener(ButtonEventTypes.ACTIVATED, OnButtonClick);
 	}
 	
 	protected void Start()

@@ -124,27 +124,27 @@ public class MainMenuState : ElreviaMenuState
     {
         /// Play Challenge Button
         PlayChallengeButton = CreateButton("PLAY CHALLENGE", "PlayChallengeButton");
-        PlayChallengeButton.AddEventListener(ButtonEventTypes.CLICK, OnPlayChallenge);
+        PlayChallengeButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnPlayChallenge);
         
         /// Options Button
         OptionsButton = CreateButton("OPTIONS", "OptionsButton");
-        OptionsButton.AddEventListener(ButtonEventTypes.CLICK, OnOptions);
+        OptionsButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnOptions);
         
         /// Powerups Button
         PowerupsButton = CreateButton("POWERUPS", "PowerupsButton");
-        PowerupsButton.AddEventListener(ButtonEventTypes.CLICK, OnPowerups);
+        PowerupsButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnPowerups);
 
         /// FriendsLeaderboards Button
         FriendsLeaderboardsButton = CreateButton("FRIENDS LEADERBOARD", "FriendsLeaderboardsButtons");
-        FriendsLeaderboardsButton.AddEventListener(ButtonEventTypes.CLICK, OnFirendsLeaderboards);
+        FriendsLeaderboardsButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnFirendsLeaderboards);
 
         /// Sign Out Button
         SignOutButton = CreateButton("LOGOUT", "LogoutButton");
-        SignOutButton.AddEventListener(ButtonEventTypes.CLICK, OnLogout);
+        SignOutButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnLogout);
         
         /// Sign In Buton
         SignInButton = CreateButton("LOGIN", "LoginButton");
-        SignInButton.AddEventListener(ButtonEventTypes.CLICK, OnLogin);
+        SignInButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnLogin);
     }
 
     private void Layout()

@@ -32,12 +32,12 @@ internal class PauseMenuState : ElreviaMenuState {
 		SoundsLabel = CreateLabel("Sound", "soundlabel");
 		SoundToggle = CreateToggle("Off", "On", "soundtoggle");
 		SoundToggle.IsToggled = PlayerPrefs.GetInt("SOUND_ENABLED", 0) > 0;
-		SoundToggle.AddEventListener(ButtonEventTypes.CLICK, OnSoundToggle);
+		SoundToggle.AddEventListener(ButtonEventTypes.ACTIVATED, OnSoundToggle);
 		
 		MusicLabel = CreateLabel("Music", "musiclabel");
 		MusicToggle = CreateToggle("Off", "On", "musictoggle");
 		MusicToggle.IsToggled = PlayerPrefs.GetInt("MUSIC_ENABLED", 0) > 0;
-		MusicToggle.AddEventListener(ButtonEventTypes.CLICK, OnMusicToggle);
+		MusicToggle.AddEventListener(ButtonEventTypes.ACTIVATED, OnMusicToggle);
 
 		ConfirmPopup = (Camera.mainCamera.GetComponent(typeof(ElreviaStateMachine)) as ElreviaStateMachine).ConfirmationPopup;
 

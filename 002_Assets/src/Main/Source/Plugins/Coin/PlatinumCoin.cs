@@ -84,8 +84,8 @@ public class PlatinumCoin : MonoEventDispatcher, IPlugin, ISpriteManaged
 
             Icon = Instantiate(BubbleIconPrefab) as BubbleIcon;
             Icon.Transform.parent = base.Transform;
-            Icon.AddEventListener(ButtonEventTypes.PRESS, this.ShowTooltip);
-            Icon.AddEventListener(ButtonEventTypes.RELEASE, this.HideTooltip);
+            Icon.AddEventListener(ButtonEventTypes.DOWN, this.ShowTooltip);
+            Icon.AddEventListener(ButtonEventTypes.ACTIVATED, this.HideTooltip);
         }
 
         DispatchEvent(new SoundEvent("PLATINUM_COIN",SoundEffect.gameObject));

@@ -372,8 +372,8 @@ public class PatternsPlugin : MonoEventDispatcher, IPlugin, ISpriteManaged
                         {
                             BubbleIcon = Instantiate(BubbleIconPrefabs[iValue]) as BubbleIcon;
                             BubbleIcon.Transform.parent = base.Transform;
-                            BubbleIcon.AddEventListener(ButtonEventTypes.PRESS, this.ShowTooltip);
-                            BubbleIcon.AddEventListener(ButtonEventTypes.RELEASE, this.HideTooltip);
+                            BubbleIcon.AddEventListener(ButtonEventTypes.DOWN, this.ShowTooltip);
+                            BubbleIcon.AddEventListener(ButtonEventTypes.ACTIVATED, this.HideTooltip);
                         }
                     }
                     break;

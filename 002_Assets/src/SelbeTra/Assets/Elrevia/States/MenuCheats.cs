@@ -73,8 +73,8 @@ public class MenuCheatsState : ElreviaMenuState
 		arrow.Transform.Rotate(0f,0f,180f);
 		RightArrow = arrow;
 		
-		RightArrow.AddEventListener(ButtonEventTypes.CLICK, PageUp);
-		LeftArrow.AddEventListener(ButtonEventTypes.CLICK, PageDown);
+		RightArrow.AddEventListener(ButtonEventTypes.ACTIVATED, PageUp);
+		LeftArrow.AddEventListener(ButtonEventTypes.ACTIVATED, PageDown);
 		LeftArrow.Enable = false;
 		RightArrow.Enable = false;
 		
@@ -86,7 +86,7 @@ public class MenuCheatsState : ElreviaMenuState
 		toggle.Transform.parent = Transform;
 		toggle.Configure("Ads Enabled");
 		toggle.Visible = false;
-		toggle.AddEventListener(ButtonEventTypes.CLICK, OnToggleAds);
+		toggle.AddEventListener(ButtonEventTypes.ACTIVATED, OnToggleAds);
 		SDCToggles.Add("ADS", toggle);
 		
 		string packageName = SingletonMonoBehaviour<GameStateMachine>.Instance.PackageName;
@@ -103,7 +103,7 @@ public class MenuCheatsState : ElreviaMenuState
 		toggle.Transform.parent = Transform;
 		toggle.Configure("Cheats Enabled");
 		toggle.Visible = false;
-		toggle.AddEventListener(ButtonEventTypes.CLICK, OnToggleCheats);
+		toggle.AddEventListener(ButtonEventTypes.ACTIVATED, OnToggleCheats);
 		toggle.IsToggled = PlayerPrefs.GetInt("PPK_CHEATS_ENABLED", 0) > 0;
 		SDCToggles.Add("CHEATS", toggle);
 		
@@ -134,7 +134,7 @@ public class MenuCheatsState : ElreviaMenuState
 			toggle.IsToggled = enabledPowerups.Contains(name);
 			toggle.Visible = false;
 			toggle.enabled = false;
-			toggle.AddEventListener(ButtonEventTypes.CLICK, OnToggle);
+			toggle.AddEventListener(ButtonEventTypes.ACTIVATED, OnToggle);
 			SDCToggles.Add(name, toggle);
 			PowerupSDCToggles.Add(toggle);
 		}

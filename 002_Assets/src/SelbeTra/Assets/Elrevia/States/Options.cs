@@ -137,17 +137,17 @@ public class OptionsState : ElreviaMenuState
 		MusicToggle.IsToggled = PlayerPrefs.GetInt("MUSIC_ENABLED", 0) > 0 ? true : false;
 		
 		CachedScoresButton = CreateButton("OFFILINE SCORES", "OfflineScoresButton");
-		CachedScoresButton.AddEventListener(ButtonEventTypes.CLICK, OnOfflineScores);
+		CachedScoresButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnOfflineScores);
 		StatisticsButton = CreateButton("STATISTICS", "statisticsbutton");
 		ClearButton = CreateButton("RESET TO DEFAULTS", "resetbutton");
 		CreditsButton = CreateButton("CREDITS", "creditbutton");
 		
-		SoundToggle.AddEventListener(ButtonEventTypes.CLICK, OnSoundToggle);
-		MusicToggle.AddEventListener(ButtonEventTypes.CLICK, OnMusicToggle);
+		SoundToggle.AddEventListener(ButtonEventTypes.ACTIVATED, OnSoundToggle);
+		MusicToggle.AddEventListener(ButtonEventTypes.ACTIVATED, OnMusicToggle);
 		
-		StatisticsButton.AddEventListener(ButtonEventTypes.CLICK, OnStatistics);
-		ClearButton.AddEventListener(ButtonEventTypes.CLICK, OnReset);
-		CreditsButton.AddEventListener(ButtonEventTypes.CLICK, OnCredits);
+		StatisticsButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnStatistics);
+		ClearButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnReset);
+		CreditsButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnCredits);
 	}
 	
 	private void Layout()

@@ -120,8 +120,8 @@ public class InstantSlingos : MonoEventDispatcher, IPlugin, ISpriteManaged, IMat
 
 			Icon = Instantiate( BubbleIconPrefab ) as BubbleIcon;
 			Icon.Transform.parent = Transform;
-			Icon.AddEventListener( ButtonEventTypes.PRESS, ShowTooltip );
-			Icon.AddEventListener( ButtonEventTypes.RELEASE, HideTooltip );
+			Icon.AddEventListener( ButtonEventTypes.DOWN, ShowTooltip );
+			Icon.AddEventListener( ButtonEventTypes.ACTIVATED, HideTooltip );
 		}
 
 		AddEventListener( ElreviaEventTypes.RESPIN, ReSpin );

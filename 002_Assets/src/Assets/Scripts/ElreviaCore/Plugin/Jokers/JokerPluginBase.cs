@@ -146,8 +146,8 @@ public abstract class JokerPluginBase : MonoEventDispatcher, IPlugin, ISpriteMan
             BubbleIcon.Visible = false;
 
             //Adding event listeners to the bubbleIcon
-            BubbleIcon.AddEventListener(ButtonEventTypes.PRESS, ShowTooltip);
-            BubbleIcon.AddEventListener(ButtonEventTypes.RELEASE, HideTooltip);
+            BubbleIcon.AddEventListener(ButtonEventTypes.DOWN, ShowTooltip);
+            BubbleIcon.AddEventListener(ButtonEventTypes.ACTIVATED, HideTooltip);
 
             Tooltip = Instantiate(TooltipPrefab) as Tooltip;
             Tooltip.Transform.parent = this.Transform;

@@ -113,8 +113,8 @@ public class Multipliers : MonoEventDispatcher, IPlugin, ISpriteManaged
 
             Icon = Instantiate(BubbleIconPrefab) as BubbleIcon;
             Icon.Transform.parent = Transform;           
-            Icon.AddEventListener(ButtonEventTypes.MOUSEOVER, ShowTooltip);
-            Icon.AddEventListener(ButtonEventTypes.MOUSEOUT, HideTooltip);
+            Icon.AddEventListener(ButtonEventTypes.DOWN, ShowTooltip);
+            Icon.AddEventListener(ButtonEventTypes.UP, HideTooltip);
         }
 
         AddEventListener(ElreviaEventTypes.START, OnStartGame);

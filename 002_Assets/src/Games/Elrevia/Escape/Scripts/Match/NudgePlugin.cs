@@ -129,8 +129,8 @@ public class NudgePlugin : MonoEventDispatcher, IPlugin, ISpriteManaged, IMatchM
 
             BubbleIcon = Instantiate(BubbleIconPrefab) as BubbleIcon;
             BubbleIcon.Transform.parent = Transform;           
-            BubbleIcon.AddEventListener(ButtonEventTypes.MOUSEOVER, ShowTooltip);
-            BubbleIcon.AddEventListener(ButtonEventTypes.MOUSEOUT, HideTooltip);
+            BubbleIcon.AddEventListener(ButtonEventTypes.DOWN, ShowTooltip);
+            BubbleIcon.AddEventListener(ButtonEventTypes.UP, HideTooltip);
         }
 
         MaxNudge = 1;

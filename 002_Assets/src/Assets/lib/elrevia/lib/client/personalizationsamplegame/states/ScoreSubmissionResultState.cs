@@ -317,21 +317,21 @@ public class ScoreSubmissionResultState : ElreviaMenuState
         prev.name = "PreviousChallengeButton";
         prev.Transform.parent = this.Transform;
         prev.Transform.Rotate(new Vector3(0f, 0f, 90f));
-        prev.AddEventListener(ButtonEventTypes.TAP_RELEASE, OnPreviousChallenge);
+        prev.AddEventListener(ButtonEventTypes.ACTIVATED, OnPreviousChallenge);
         PreviousChallengeButton = prev;
         
         Sprite2DButton next = GameObject.Instantiate(PageButtonPrefab) as Sprite2DButton;
         next.name = "NextChallengeButton";
         next.Transform.parent = this.Transform;
         next.Transform.Rotate(new Vector3(0f, 0f, -90f));
-        next.AddEventListener(ButtonEventTypes.TAP_RELEASE, OnNextChallenge);
+        next.AddEventListener(ButtonEventTypes.ACTIVATED, OnNextChallenge);
         NextChallengeButton = next;
         
         prev = GameObject.Instantiate(PageButtonPrefab) as Sprite2DButton;
         prev.name = "PreviousResultButton";
         prev.Transform.parent = this.Transform;
         prev.Transform.Rotate(new Vector3(0f, 0f, 90f));
-        prev.AddEventListener(ButtonEventTypes.TAP_RELEASE, OnPreviousReward);
+        prev.AddEventListener(ButtonEventTypes.ACTIVATED, OnPreviousReward);
         prev.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
         PreviousRewardButton = prev;
         
@@ -339,12 +339,12 @@ public class ScoreSubmissionResultState : ElreviaMenuState
         next.name = "NextResultButton";
         next.Transform.parent = this.Transform;
         next.Transform.Rotate(new Vector3(0f, 0f, -90f));
-        next.AddEventListener(ButtonEventTypes.TAP_RELEASE, OnNextReward);
+        next.AddEventListener(ButtonEventTypes.ACTIVATED, OnNextReward);
         next.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
         NextRewardButton = next;
         
         ConfirmButton = CreateButton("MAIN MENU", "ScoreSubmissionResultButton");
-        ConfirmButton.AddEventListener(ButtonEventTypes.TAP_RELEASE, OnConfirm);
+        ConfirmButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnConfirm);
         
         PageLabel = CreateLabel("1000 / 1000", "PageLabel");
         
