@@ -12,14 +12,14 @@ public class EventTests
 		List<object> heard = new List<object>();
 		events.AddEventListener(GameStateMachineEventTypes.BACK, e => heard.Add(e.Type));
 
-		events.DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.POP), 0.5f);
+		events.DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.BACK), 0.5f);
 		events.DispatchEvent(new FunctionCallbackEvent(args => heard.Add(args), "called back"), 1.0f);
 		Simulation.Run(0.4f);
 		Assert.Empty(heard);
 		Simulation.Run(0.2f);
-		Assert.Equal(new object[] { GameStateMachineEventTypes.POP }, heard);
+		Assert.Equal(new object[] { GameStateMachineEventTypes.BACK }, heard);
 		Simulation.Run(0.5f);
-		Assert.Equal(new object[] { GameStateMachineEventTypes.POP, "called back" }, heard);
+		Assert.Equal(new object[] { GameStateMachineEventTypes.BACK, "called back" }, heard);
 	}
 
 	// A local dispatcher keeps its own listeners, runs them when the EventSystem updates, delayed ones too.

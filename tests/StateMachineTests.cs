@@ -12,20 +12,20 @@ public class StateMachineTests
 		Assert.Equal("SplashScreenState", Harness.CurrentStateName);
 		GameObject splash = Harness.Machine.CurrentState.GameObject;
 
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, Harness.PlainStatePrefab("A")));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, Harness.PlainStatePrefab("A")));
 		Simulation.Run(0.1f);
 		Assert.Equal("PlainState", Harness.CurrentStateName);
 		Assert.False(splash.activeSelf);
 		GameObject pushed = Harness.Machine.CurrentState.GameObject;
 		Assert.True(pushed.transform.Find("Content").gameObject.activeSelf);
 
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.POP));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.BACK));
 		Simulation.Run(0.1f);
 		Assert.Equal("SplashScreenState", Harness.CurrentStateName);
 		Assert.True(splash.activeSelf);
 		Assert.False(pushed.activeSelf);
 
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, Harness.PlainStatePrefab("B")));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, Harness.PlainStatePrefab("B")));
 		Simulation.Run(0.2f);
 		Assert.Equal("PlainState", Harness.CurrentStateName);
 		Assert.True(splash == null);
@@ -41,7 +41,7 @@ public class StateMachineTests
 	public void BackOnTheLastScreenAsksToQuitAndNoStaysThere()
 	{
 		Harness.Boot(offline: true);
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE, Harness.PlainStatePrefab("A")));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, Harness.PlainStatePrefab("A")));
 		Simulation.Run(0.2f);
 		GameObject asked = Harness.Machine.CurrentState.GameObject;
 
@@ -74,12 +74,12 @@ public class StateMachineTests
 	{
 		string[] pushed = { "B", "C" };
 		Harness.Boot(offline: true);
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE, Harness.PlainStatePrefab("A")));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, Harness.PlainStatePrefab("A")));
 		Simulation.Run(0.2f);
 		GameObject first = Harness.Machine.CurrentState.GameObject;
 		foreach (string name in pushed)
 		{
-			Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, Harness.PlainStatePrefab(name)));
+			Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, Harness.PlainStatePrefab(name)));
 			Simulation.Run(0.1f);
 		}
 		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.BACK));
@@ -88,9 +88,9 @@ public class StateMachineTests
 		Assert.Same(first, Harness.Machine.CurrentState.GameObject);
 		Assert.True(first.activeSelf);
 
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, Harness.PlainStatePrefab("D")));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, Harness.PlainStatePrefab("D")));
 		Simulation.Run(0.1f);
-		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, Harness.Prefab("<GameObject name=\"E\"><Component type=\"RefusingBackState\"/></GameObject>")));
+		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, Harness.Prefab("<GameObject name=\"E\"><Component type=\"RefusingBackState\"/></GameObject>")));
 		Simulation.Run(0.1f);
 		Harness.Dispatch(new GameStateMachineEvent(GameStateMachineEventTypes.RESET));
 		Simulation.Run(0.1f);

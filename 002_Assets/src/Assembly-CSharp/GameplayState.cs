@@ -108,7 +108,6 @@ public class GameplayState : GameState
 
 		AddEventListener(ElreviaEventTypes.EXIT_GAME, OnExitGame);
 		AddEventListener(GameStateMachineEventTypes.BACK_BUTTON, OnBackButton);
-		AddEventListener(GameStateMachineEventTypes.BACK_BUTTON_EXIT, OnBackButton);
 	}
 
 	private IEnumerator LoadConfig() {
@@ -133,7 +132,7 @@ public class GameplayState : GameState
 		if (gameElement.HasAttribute(XML_ATTRIBUTE_BUNDLE) && gameElement.HasAttribute(XML_ATTRIBUTE_ASSET)) {
 			string bundle = gameElement.GetAttribute(XML_ATTRIBUTE_BUNDLE);
 			string asset = gameElement.GetAttribute(XML_ATTRIBUTE_ASSET);
-			evt = new AssetLoadEvent(AssetLoadEventTypes.Load, bundle, asset);
+			evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, bundle, asset);
 			yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 			
 			GameObject obj = Instantiate(evt.Asset) as GameObject;
@@ -157,7 +156,7 @@ public class GameplayState : GameState
 		if (displayElement.HasAttribute(XML_ATTRIBUTE_BUNDLE) && displayElement.HasAttribute(XML_ATTRIBUTE_ASSET)) {
 			string bundle = displayElement.GetAttribute(XML_ATTRIBUTE_BUNDLE);
 			string asset = displayElement.GetAttribute(XML_ATTRIBUTE_ASSET);
-			evt = new AssetLoadEvent(AssetLoadEventTypes.Load, bundle, asset);
+			evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, bundle, asset);
 			yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 			
 			GameObject obj = Instantiate(evt.Asset) as GameObject;
@@ -185,7 +184,7 @@ public class GameplayState : GameState
 		if (soundsElement.HasAttribute(XML_ATTRIBUTE_BUNDLE) && soundsElement.HasAttribute(XML_ATTRIBUTE_ASSET)) {
 			string bundle = soundsElement.GetAttribute(XML_ATTRIBUTE_BUNDLE);
 			string asset = soundsElement.GetAttribute(XML_ATTRIBUTE_ASSET);
-			evt = new AssetLoadEvent(AssetLoadEventTypes.Load, bundle, asset);
+			evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, bundle, asset);
 			yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 			
 			GameObject obj = Instantiate(evt.Asset) as GameObject;
@@ -216,7 +215,7 @@ public class GameplayState : GameState
 		if (layoutsElement.HasAttribute(XML_ATTRIBUTE_BUNDLE) && layoutsElement.HasAttribute(XML_ATTRIBUTE_ASSET)) {
 			string bundle = layoutsElement.GetAttribute(XML_ATTRIBUTE_BUNDLE);
 			string asset = layoutsElement.GetAttribute(XML_ATTRIBUTE_ASSET);
-			evt = new AssetLoadEvent(AssetLoadEventTypes.Load, bundle, asset);
+			evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, bundle, asset);
 			yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 			
 			TextAsset layouts = evt.Asset as TextAsset;
@@ -226,7 +225,7 @@ public class GameplayState : GameState
 				throw new InvalidOperationException("Unable to find a Supported Layout for screen size: " + Screen.width + ", " + Screen.height);
 			}
 			
-			evt = new AssetLoadEvent(AssetLoadEventTypes.Load, layout.AssetBundle, layout.Asset);
+			evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, layout.AssetBundle, layout.Asset);
 			yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 			
 			TextAsset supportedLayout = evt.Asset as TextAsset;
@@ -275,7 +274,7 @@ public class GameplayState : GameState
 	private void OnMainMenuConfirmation(bool confirmed) {
 		if (confirmed) {
                         SingletonMonoBehaviour<AssetLoader>._Instance.StopAllCoroutines();
-			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, "states.unity3d", "MainMenuState"));
+			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
 			
 			GameObject go = GameObject.Find("GameplayState");
 			Destroy(go);
@@ -384,7 +383,7 @@ public class GameplayState : GameState
 
 	public override bool OnBack(bool button) {
 		if (!IsLoading) {
-			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "PauseState"));
+			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "PauseState"));
 		}
 		return false;
 	}
@@ -413,11 +412,11 @@ public class GameplayState : GameState
 						SingletonMonoBehaviour<YuMeSDKInterface>.Instance.StartAd();	
 					}
 					else {
-						DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "InterstitialStandinState"));
+						DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "InterstitialStandinState"));
 					}
 				}
 				else {
-					DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "GameplaySummaryState"));
+					DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "GameplaySummaryState"));
 				}
 			}
 			else if (SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.VideoAdProvider == ElreviaChallengeManager.VideoAdProviders.BrightRoll) {
@@ -425,32 +424,32 @@ public class GameplayState : GameState
 			}
 		}
 		else {
-			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "GameplaySummaryState"));
+			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "GameplaySummaryState"));
 		}
 	}
 
 	private void YuMeAdComplete(YuMeSDKInterface sdk, string eventInfo) {
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "GameplaySummaryState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "GameplaySummaryState"));
 	}
 
 	private void YuMeAdCancelled(YuMeSDKInterface sdk, string eventInfo) {
 		SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.CurrentScore = null;
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, "states.unity3d", "MainMenuState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
 	}
 
 	private void BrightRollAdFetched(bool success) {
 		if (!success) {
-			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "InterstitialStandinState"));
+			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "InterstitialStandinState"));
 		}
 	}
 
 	private void BrightRollAdDismissed() {
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "GameplaySummaryState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "GameplaySummaryState"));
 	}
 
 	private void BrightRollAdCancelled() {
 		SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.CurrentScore = null;
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, "states.unity3d", "MainMenuState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
 	}
 	#endregion
 }

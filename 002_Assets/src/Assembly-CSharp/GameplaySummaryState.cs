@@ -24,7 +24,7 @@ public class GameplaySummaryState : ScoreSubmissionResultState {
 	}
 
 	protected override void OnConfirm(TEvent e) {
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, "states.unity3d", "MainMenuState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
 	}
 	#endregion
 	
@@ -47,7 +47,7 @@ public class GameplaySummaryState : ScoreSubmissionResultState {
 
 		ConfirmationPopup popup = SingletonMonoBehaviour<GameStateMachine>.Instance.ConfirmationPopup;
 		popup.Visible = false;
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, "states.unity3d", "MainMenuState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
 	}
 
 	private void OnGuestModeConfirmation(bool confirmed) {
@@ -55,7 +55,7 @@ public class GameplaySummaryState : ScoreSubmissionResultState {
 
 		ConfirmationPopup popup = SingletonMonoBehaviour<GameStateMachine>.Instance.ConfirmationPopup;
 		popup.Visible = false;
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, "states.unity3d", "MainMenuState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
 	}
 	
 	public override void OnEnter(IGameState previous) {

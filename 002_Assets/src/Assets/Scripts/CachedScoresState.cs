@@ -285,6 +285,6 @@ public class CachedScoresState : ElreviaMenuState
 	public void OnSubmit(TEvent e)
 	{	
 		this.DispatchEvent(new GameStateMachineEvent(
-			GameStateMachineEventTypes.PUSH_STATE, "states.unity3d", "ScoreSubmissionResultsState"));
+			GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "ScoreSubmissionResultsState"));
 	}
 }

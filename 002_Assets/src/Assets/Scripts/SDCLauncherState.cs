@@ -532,7 +532,7 @@ public class SDCLauncherState : GameState
 
   private void PlayGame()
   {
-    DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.LOAD, "states.unity3d", "MainMenuState"));
+    DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
   }
 
   private void LoadGameInOfflineMode()

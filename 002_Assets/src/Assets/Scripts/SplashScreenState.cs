@@ -57,6 +57,6 @@ public class SplashScreenState : GameState {
 	}
 	
 	private void Complete ()  {
-		EventSystem.TriggerEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE_STATE, NextState.gameObject));
+		EventSystem.TriggerEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, NextState.gameObject));
 	}
 }

@@ -271,7 +271,7 @@ public class Timer : DisplayElement
 	private void OnPause(TEvent e)
 	{
 		this.enabled = false;
-		this.DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE, "states.unity3d", "PauseState"));
+		this.DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "PauseState"));
 	}
 	
 	private void OnTimerPause(TEvent e)

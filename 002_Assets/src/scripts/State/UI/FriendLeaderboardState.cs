@@ -402,6 +402,6 @@ public class FriendLeaderboardState : ElreviaMenuState
 		ConfirmationPopup popup =  SingletonMonoBehaviour<GameStateMachine>.Instance.ConfirmationPopup;
 		popup.Visible = false;
 				
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.Main));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.BACK));
 	}
 }

@@ -149,7 +149,7 @@ public class InterstitialStandinState : GameState
     private void OnComplete()
     {
         ConfirmPopup.Visible = false;
-        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "GameplaySummaryState"));
+        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "GameplaySummaryState"));
     }
 
     private void OnBackConfirmation(bool confirmed)
@@ -157,7 +157,7 @@ public class InterstitialStandinState : GameState
         ConfirmPopup.Visible = false;
         if (confirmed)
         {
-            DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE, "states.unity3d", "MainMenuState"));
+            DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState"));
         }
     }
 }

@@ -337,7 +337,7 @@ public class MainMenuState : ElreviaMenuState
     /// <param name="evt"></param>
     private void OnPlayChallenge(TEvent evt)
     {
-        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CHANGE, "states.unity3d", "GameplayState",
+        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "GameplayState",
                                                 OnPlayChallengeSuccess, OnPlayChallengeFail));
     }
     
@@ -352,7 +352,7 @@ public class MainMenuState : ElreviaMenuState
     
     private void OnOptions(TEvent evt)
     {
-        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "OptionsState",
+        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "OptionsState",
                                                 OnOptionsSuccess,
                                                 OnOptionsFail));
     }
@@ -368,7 +368,7 @@ public class MainMenuState : ElreviaMenuState
     
     private void OnPowerups(TEvent evt)
     {
-        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "PowerupsState",
+        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "PowerupsState",
                                                 OnPowerupsSuccess,
                                                 OnPowerupsFail));
     }
@@ -384,7 +384,7 @@ public class MainMenuState : ElreviaMenuState
 
     private void OnFirendsLeaderboards(TEvent evt)
     {
-        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "FriendLeaderboardState",
+        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "FriendLeaderboardState",
                                                 OnFirendsLeaderboardsSuccess,
                                                 OnFirendsLeaderboardsFail));
     }
@@ -535,7 +535,7 @@ public class MainMenuState : ElreviaMenuState
 		
 		if(confirmed)
 		{	
-	        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, "states.unity3d", "ScoreSubmissionResultsState"));
+	        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "ScoreSubmissionResultsState"));
 		}
     }
 }

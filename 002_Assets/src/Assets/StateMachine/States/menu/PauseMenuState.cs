@@ -148,11 +148,11 @@ internal class PauseMenuState : ElreviaMenuState {
 	#region pause button callbacks
 	private void OnResume(TEvent e) {
 		Debug.Log("OnResume");
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.POP));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.BACK));
 	}
 
 	private void OnPowerups(TEvent e) {
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.SWITCH, "states.unity3d", "PowerupsState"));
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "PowerupsState"));
 	}
 
 	private void OnQuit(TEvent e) {
@@ -183,7 +183,7 @@ internal class PauseMenuState : ElreviaMenuState {
 
 	private void OnMainMenuConfirmation(bool confirmed) {
 		if (confirmed) {
-			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PURGE, "states.unity3d", "MainMenuState", null, null));
+			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState", null, null));
 		}
 		ConfirmPopup.Visible = false;
 		EnabledControls();

@@ -326,14 +326,14 @@ public class OptionsState : ElreviaMenuState
 	
 	private void OnOfflineScores(TEvent e)
 	{
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, 
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, 
 			"states.unity3d", 
 			"CachedScoreState"));
 	}
 	
 	private void OnStatistics(TEvent e)
 	{
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, 
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, 
 			"states.unity3d", 
 			"StatisticsState"));
 	}
@@ -350,7 +350,7 @@ public class OptionsState : ElreviaMenuState
 	
 	private void OnCredits(TEvent e)
 	{
-		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.PUSH, 
+		DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.GOTO_STATE, 
 			"states.unity3d", 
 			"CreditsState"));
 	}

@@ -31,7 +31,7 @@ public class ElreviaStateMachine : GameStateMachine
 
 		Theme = FindObjectOfType(typeof(Theme)) as Theme;
 		
-		DispatchEvent( new GameStateMachineEvent( GameStateMachineEventTypes.PUSH, DefaultStatePrefab, OnInitializeSuccess, OnInitializeFail ) );
+		DispatchEvent( new GameStateMachineEvent( GameStateMachineEventTypes.GOTO_STATE, DefaultStatePrefab, OnInitializeSuccess, OnInitializeFail ) );
 		
 		DontDestroyOnLoad(GameObject);
 	}

@@ -268,7 +268,7 @@ public class ScoreSubmissionResultState : ElreviaMenuState
     {
         AssetLoader loader = AssetLoader.Instance;
         yield return loader.StartCoroutine( base.OnLoad() );
-        this.AddEventListener( JSONEventTypes.EVT_JSON_MESSAGE, OnScoreSubmissionResults, ElreviaJSONMessageTypes.SCORE_SUBMISSION );
+        this.AddEventListener( JSONEventTypes.RESPONSE, OnScoreSubmissionResults, ElreviaJSONMessageTypes.SCORE_SUBMIT );
         
         CreateSmallElreviaLogo();
         CreateHeader();
@@ -532,7 +532,7 @@ public class ScoreSubmissionResultState : ElreviaMenuState
     
     protected virtual void OnConfirm(TEvent e)
     {
-        DispatchEvent( new GameStateMachineEvent( ( GameStateMachineEventTypes.PUSH ), "states.unity3d", "MainMenuState" ) );
+        DispatchEvent( new GameStateMachineEvent( GameStateMachineEventTypes.GOTO_STATE, "states.unity3d", "MainMenuState" ) );
     }
     
     private void OnScoreSubmissionResults(TEvent e)
@@ -561,6 +561,6 @@ public class ScoreSubmissionResultState : ElreviaMenuState
     
     private void OnBackConfirmation(bool confirmed)
     {
-        DispatchEvent(new GameStateMachineEvent((GameStateMachineEventTypes.TERMINATE)));
+        DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.BACK));
     }
 }
