@@ -32,7 +32,7 @@ public class DisplayTests
 
 	private static T Load<T>(string asset) where T : Component
 	{
-		AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD_ASSET, "gameplay.unity3d", asset);
+		AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, "gameplay.unity3d", asset);
 		Run(AssetLoader.Instance.DoLoadAsset(evt));
 		return ((GameObject)Object.Instantiate(evt.Asset)).GetComponent<T>();
 	}

@@ -170,7 +170,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 						{
 							string sBundle = itemElement.GetAttribute(XML_ATTRIBUTE_BUNDLE);
 							string sAsset = itemElement.GetAttribute(XML_ATTRIBUTE_ASSET);
-							AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.REQUEST,sBundle, sAsset);
+							AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD,sBundle, sAsset);
 							yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 					        
 							if(evt.Asset == null || !(evt.Asset is GameObject))

@@ -81,7 +81,7 @@ public class PluginManager : EventDispatcher, ISpriteManaged
 				string sAsset = pluginElement.GetAttribute(XML_ATTRIBUTE_ASSET);
 				string sID = pluginElement.GetAttribute(XML_ATTRIBUTE_ID);
 				
-				AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.REQUEST, sBundle, sAsset); 
+				AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, sBundle, sAsset); 
 				yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 
 				GameObject obj = GameObject.Instantiate(evt.Asset) as GameObject;

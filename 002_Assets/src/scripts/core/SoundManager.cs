@@ -83,7 +83,7 @@ public class SoundManager : MonoEventDispatcher {
             XmlElement sound = (nSound as XmlElement);
 
             if (sound.HasAttribute(XML_ATTRIBUTE_ID)) {
-                AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.UNITY3D, "sounds.unity3d", sound.GetAttribute(XML_ATTRIBUTE_ID));
+                AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, "sounds.unity3d", sound.GetAttribute(XML_ATTRIBUTE_ID));
                 yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
     
                 GameObject asset = Instantiate(evt.Asset) as GameObject;

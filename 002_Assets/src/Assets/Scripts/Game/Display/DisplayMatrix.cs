@@ -217,7 +217,7 @@ public class DisplayMatrix : DisplayElement
         eSpacer = (XmlElement)cellSpacerDisplayObjects[0];
         string sBundle = eSpacer.GetAttribute(XML_ATTRIBUTE_BUNDLE);
         string sAsset = eSpacer.GetAttribute(XML_ATTRIBUTE_ASSET);
-        AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD_ASSET, sBundle, sAsset);
+        AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, sBundle, sAsset);
         AssetLoader loader = AssetLoader.Instance;
         yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 
@@ -432,7 +432,7 @@ public class DisplayMatrix : DisplayElement
         {
             string sBundle = eCell.GetAttribute(XML_ATTRIBUTE_BUNDLE);
             string sAsset = eCell.GetAttribute(XML_ATTRIBUTE_ASSET);
-            AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD_ASSET, sBundle, sAsset);
+            AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, sBundle, sAsset);
             yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 
             if (evt.Asset == null || !(evt.Asset is GameObject))

@@ -249,7 +249,7 @@ internal class PowerupsState : ElreviaMenuState {
 			}
 			
 			if ((sAsset != null) && (sBundle != null)) {
-				AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD_ASSET, sBundle, sAsset);
+				AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, sBundle, sAsset);
 				
 				yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 				

@@ -186,7 +186,7 @@ public class ReelBar : DisplayElement
         string sAsset = eSpacer.GetAttribute(XML_ATTRIBUTE_ASSET);
 
         AssetLoader loader = AssetLoader.Instance;
-        AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.BUNDLE, sBundle, sAsset);
+        AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, sBundle, sAsset);
         yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 
         for (int iCol = 0; iCol < this.Spacers.Length; ++iCol)
@@ -298,7 +298,7 @@ public class ReelBar : DisplayElement
                 string sBundle = reelElement.GetAttribute(XML_ATTRIBUTE_BUNDLE);
                 string sAsset = reelElement.GetAttribute(XML_ATTRIBUTE_ASSET);
 
-                AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.BUNDLE, sBundle, sAsset);
+                AssetLoadEvent evt = new AssetLoadEvent(AssetLoadEventTypes.LOAD, sBundle, sAsset);
                 yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 
                 if (evt.Asset == null || !(evt.Asset is GameObject))
