@@ -41,7 +41,7 @@ public class ChallengeServerTests
 		Assert.False(((ElreviaJSONUserAuthMessage)request.Messages[0]).Success);
 	}
 
-	// A reply reaches the listeners of each message type it carries, under any spelling, and those of every type.
+	// A reply reaches the listeners of each message type it carries, and those of every type.
 	[Fact]
 	public void RepliesReachTheListenersOfTheirMessageTypes()
 	{
@@ -52,10 +52,10 @@ public class ChallengeServerTests
 			Harness.Boot(server.BaseUrl, true);
 			EventSystem events = SingletonMonoBehaviour<EventSystem>.Instance;
 			List<string> heard = new List<string>();
-			events.AddEventListener(JSONEventTypes.MESSAGE, e => heard.Add("asset"), ElreviaJSONMessageTypes.ASSET);
-			events.AddEventListener(JSONEventTypes.RECEIVE, e => heard.Add("leaderboard"), ElreviaJSONMessageTypes.UserLeaderboard);
-			events.AddEventListener(JSONEventTypes.Response, e => heard.Add("any " + ((ElreviaJSONEvent)e).Messages.Count));
-			events.AddEventListener(JSONEventTypes.MESSAGE_ERROR, e => heard.Add("error"), ElreviaJSONMessageTypes.ASSET_LIST);
+			events.AddEventListener(JSONEventTypes.RESPONSE, e => heard.Add("asset"), ElreviaJSONMessageTypes.ASSET_LIST);
+			events.AddEventListener(JSONEventTypes.RESPONSE, e => heard.Add("leaderboard"), ElreviaJSONMessageTypes.USER_LB);
+			events.AddEventListener(JSONEventTypes.RESPONSE, e => heard.Add("any " + ((ElreviaJSONEvent)e).Messages.Count));
+			events.AddEventListener(JSONEventTypes.ERROR, e => heard.Add("error"), ElreviaJSONMessageTypes.ASSET_LIST);
 
 			events.DispatchEvent(new ElreviaJSONEvent(JSONEventTypes.REQUEST, new ElreviaJSONBaseMessage[] { new ElreviaJSONAssetMessage(ElreviaAssetPacks.medium) }));
 			Simulation.Run(0.2f);
@@ -100,8 +100,8 @@ public class ChallengeServerTests
 			Assert.True(manager.Scores[1].IsExpired);
 
 			ElreviaJSONScoreSubmissionMessage result = null;
-			SingletonMonoBehaviour<EventSystem>.Instance.AddEventListener(JSONEventTypes.EVT_JSON_MESSAGE,
-				e => result = (ElreviaJSONScoreSubmissionMessage)((ElreviaJSONEvent)e).Messages[0], ElreviaJSONMessageTypes.SCORE_SUBMISSION);
+			SingletonMonoBehaviour<EventSystem>.Instance.AddEventListener(JSONEventTypes.RESPONSE,
+				e => result = (ElreviaJSONScoreSubmissionMessage)((ElreviaJSONEvent)e).Messages[0], ElreviaJSONMessageTypes.SCORE_SUBMIT);
 			manager.CurrentScore = new ElreviaMatchScore(500, 1000);
 			manager.SubmitScores(true);
 			Simulation.Run(0.2f);

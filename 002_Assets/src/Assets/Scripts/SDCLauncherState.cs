@@ -90,10 +90,10 @@ public class SDCLauncherState : GameState
 
     ElreviaChallengeManager.Instance.Init();
 
-    AddEventListener(JSONEventTypes.MESSAGE, OnAssetMessageReceived, ElreviaJSONMessageTypes.ASSET);
-    AddEventListener(JSONEventTypes.MESSAGE_ERROR, OnAssetMessageError, ElreviaJSONMessageTypes.ASSET);
+    AddEventListener(JSONEventTypes.RESPONSE, OnAssetMessageReceived, ElreviaJSONMessageTypes.ASSET_LIST);
+    AddEventListener(JSONEventTypes.ERROR, OnAssetMessageError, ElreviaJSONMessageTypes.ASSET_LIST);
 
-    AddEventListener(JSONEventTypes.MESSAGE, OnNewUser, ElreviaJSONMessageTypes.NEWUSER);
+    AddEventListener(JSONEventTypes.RESPONSE, OnNewUser, ElreviaJSONMessageTypes.NEW_USER);
   }
 
   void OnApplicationQuit()

@@ -125,8 +125,8 @@ public class FriendLeaderboardState : ElreviaMenuState
 	
 	public override IEnumerator OnLoad()
 	{
-		this.AddEventListener( JSONEventTypes.Response, OnResponse, ElreviaJSONMessageTypes.UserLeaderboard );
-		this.AddEventListener( JSONEventTypes.Error, OnError, ElreviaJSONMessageTypes.UserLeaderboard );
+		this.AddEventListener( JSONEventTypes.RESPONSE, OnResponse, ElreviaJSONMessageTypes.USER_LB );
+		this.AddEventListener( JSONEventTypes.ERROR, OnError, ElreviaJSONMessageTypes.USER_LB );
 				
 		AssetLoader loader = SingletonMonoBehaviour<AssetLoader>.Instance;
 		yield return loader.StartCoroutine(base.OnLoad());
@@ -302,7 +302,7 @@ public class FriendLeaderboardState : ElreviaMenuState
 			}
 
 			ElreviaJSONUserLBMessage m = new ElreviaJSONUserLBMessage(Slots.Length,index); 
-			DispatchEvent (new ElreviaJSONEvent(JSONEventTypes.Request, new ElreviaJSONBaseMessage[] {
+			DispatchEvent (new ElreviaJSONEvent(JSONEventTypes.REQUEST, new ElreviaJSONBaseMessage[] {
 				new ElreviaJSONUserAuthMessage(SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.DeviceID,SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.Fingerprint),
 				m
 			}));

@@ -8,7 +8,7 @@ public class ElreviaJSONFirstInstallTestGUI : MonoEventDispatcher
 	
 		AddEventListener(JSONEventTypes.RESPONSE, OnReceivedNewUserResponse, ElreviaJSONMessageTypes.NEW_USER);
 		AddEventListener(JSONEventTypes.RESPONSE, OnReceivedAssetListResponse, ElreviaJSONMessageTypes.ASSET_LIST);
-		AddEventListener(JSONEventTypes.RESPONSE, OnReceivedChallengeResponse, ElreviaJSONMessageTypes.REQUEST_CHALLENGES);
+		AddEventListener(JSONEventTypes.RESPONSE, OnReceivedChallengeResponse, ElreviaJSONMessageTypes.REQ_CHAL_CFG);
         DispatchEvent(new ElreviaJSONEvent(
         JSONEventTypes.REQUEST,
         new ElreviaJSONBaseMessage[] {

@@ -4,7 +4,7 @@ public class ElreviaJSONScoreSubmissiontextGUI : MonoEventDispatcher
 {	
 	protected void Start()
 	{
-		AddEventListener(JSONEventTypes.RESPONSE, OnResponse, ElreviaJSONMessageTypes.SCORE_SUBMISSION);
+		AddEventListener(JSONEventTypes.RESPONSE, OnResponse, ElreviaJSONMessageTypes.SCORE_SUBMIT);
 	}
 
 	public void OnGUI()

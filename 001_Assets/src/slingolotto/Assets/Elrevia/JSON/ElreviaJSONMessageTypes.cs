@@ -1,4 +1,4 @@
-// The member names are the server's msg_type strings (Enum.GetName/Parse); each TEvent name joins the other spellings of a message type.
+// The member names are the server's msg_type strings (Enum.GetName/Parse).
 public enum ElreviaJSONMessageTypes
 {
 	[TEvent("ASSET_LIST", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.ASSET_LIST)]ASSET_LIST,
@@ -7,11 +7,4 @@ public enum ElreviaJSONMessageTypes
 	[TEvent("SCORE_SUBMIT", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.SCORE_SUBMIT)]SCORE_SUBMIT,
 	[TEvent("USER_AUTH", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.USER_AUTH)]USER_AUTH,
 	[TEvent("USER_LB", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.USER_LB)]USER_LB,
-	// other spellings
-	[TEvent("ASSET_LIST", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.ASSET)]ASSET,
-	[TEvent("NEW_USER", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.NEWUSER)]NEWUSER,
-	[TEvent("NEW_USER", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.USER_LOGIN)]USER_LOGIN,
-	[TEvent("REQ_CHAL_CFG", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.REQUEST_CHALLENGES)]REQUEST_CHALLENGES,
-	[TEvent("SCORE_SUBMIT", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.SCORE_SUBMISSION)]SCORE_SUBMISSION,
-	[TEvent("USER_LB", typeof(ElreviaJSONEvent), ElreviaJSONMessageTypes.UserLeaderboard)]UserLeaderboard,
 };

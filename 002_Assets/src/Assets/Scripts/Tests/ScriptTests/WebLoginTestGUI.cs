@@ -6,7 +6,7 @@ public class WebLoginTestGUI : MonoEventDispatcher
 	{
 		base.Awake();
 
-		AddEventListener(JSONEventTypes.RESPONSE, OnNewUser, ElreviaJSONMessageTypes.USER_LOGIN);
+		AddEventListener(JSONEventTypes.RESPONSE, OnNewUser, ElreviaJSONMessageTypes.NEW_USER);
 	}
 
 	protected void Update()

@@ -433,7 +433,7 @@ public class MainMenuState : ElreviaMenuState
 
     private void OnLogin(TEvent e)
     {
-        AddEventListener(JSONEventTypes.RECEIVE, OnNewUser, ElreviaJSONMessageTypes.NEW_USER);
+        AddEventListener(JSONEventTypes.RESPONSE, OnNewUser, ElreviaJSONMessageTypes.NEW_USER);
         ShowNewUserLogin();
     }
     
