@@ -206,11 +206,11 @@ public class CreditsState : ElreviaMenuState
 		CreditsCamera.clearFlags = CameraClearFlags.Nothing;
 		
 		ScrollArea = this.gameObject.AddComponent<TouchObject>();
-		ScrollArea.AddEventListener(TouchInteractionEventTypes.SCROLL, OnScroll);
-		ScrollArea.AddEventListener(TouchInteractionEventTypes.SCROLL_STOPPED, OnScrollReleased);
-		ScrollArea.AddEventListener(TouchInteractionEventTypes.RELEASE_OUTSIDE, OnScrollReleased);
-		ScrollArea.AddEventListener(TouchInteractionEventTypes.START, OnScrollStarted);
-		ScrollArea.AddEventListener(TouchInteractionEventTypes.TOUCH, OnScrollStarted);
+		ScrollArea.AddEventListener(TouchInteractionEventTypes.MOVED, OnScroll);
+		ScrollArea.AddEventListener(TouchInteractionEventTypes.RELEASED, OnScrollReleased);
+		ScrollArea.AddEventListener(TouchInteractionEventTypes.MOVED_OUTSIDE, OnScrollReleased);
+		ScrollArea.AddEventListener(TouchInteractionEventTypes.DOWN_INSIDE, OnScrollStarted);
+		ScrollArea.AddEventListener(TouchInteractionEventTypes.MOVED_INSIDE, OnScrollStarted);
 	}
 	
 	protected void CreateCreditsLabel()

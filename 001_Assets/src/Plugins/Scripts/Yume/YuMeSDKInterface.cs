@@ -29,7 +29,6 @@ public class YuMeSDKInterface : SingletonMonoEventDispatcher<YuMeSDKInterface>
 	public enum YuMeAdState
 	{
 		Initialized,
-		IDLE = Initialized,
 		Prefetching,
 		Ready,
 		NotReady,
