@@ -63,7 +63,7 @@ public class GameplaySummaryState : ScoreSubmissionResultState {
 
 		ConfirmationPopup popup = SingletonMonoBehaviour<GameStateMachine>.Instance.ConfirmationPopup;
 		switch (SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.GameMode) {
-		case ElreviaGameMode.ReadyScore:
+		case ElreviaGameMode.ONLINE:
 			int scoresCached = SingletonMonoBehaviour<ElreviaChallengeManager>.Instance.Scores.Length;
 			if (scoresCached == 0) {
 				StartCoroutine(SubmitScores(false));

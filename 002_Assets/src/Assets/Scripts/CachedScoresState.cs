@@ -145,7 +145,7 @@ public class CachedScoresState : ElreviaMenuState
 			BottomButton.GameObject.SetActiveRecursively(true);
 		}
 
-		SubmitButton.InteractiveEnabled = ElreviaChallengeManager.Instance.GameMode == ElreviaGameMode.CACHE;
+		SubmitButton.InteractiveEnabled = ElreviaChallengeManager.Instance.GameMode == ElreviaGameMode.ONLINE;
 		SubmitButton.GameObject.SetActiveRecursively(SubmitButton.InteractiveEnabled);
 	}
 

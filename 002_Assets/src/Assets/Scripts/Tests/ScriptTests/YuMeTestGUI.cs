@@ -37,7 +37,7 @@ public class YuMeTestGUI : MonoBehaviour
 		float midX = (Screen.width/2) - (buttonWidth / 2.0f);
 
 		// Show the Prefetch Ad button
-		GUI.enabled = YuMeSDKInterface.Instance.State == YuMeSDKInterface.YuMeAdState.IDLE;
+		GUI.enabled = YuMeSDKInterface.Instance.State == YuMeSDKInterface.YuMeAdState.Initialized;
 		if(GUI.Button(new Rect(midX, buttonStep += buttonYSpacing, 
 			buttonWidth, buttonHeight), "Prefetch Ad"))
 		{
