@@ -192,7 +192,7 @@ public abstract class GameStateMachine : SingletonMonoEventDispatcher< GameState
 			IGameState state = PreloadedStates[ key ];
 			PreloadedStates.Remove( key );
 			
-			if( evt.PrefabName == key && evt.Key == TEventAttribute.GetName( GameStateMachineEventTypes.CLEAR ))
+			if( evt.PrefabName == key && evt.GameStateMachineEventType == GameStateMachineEventTypes.CLEAR)
 			{
 				clone.Add( key, state );
 			}
@@ -261,7 +261,7 @@ public abstract class GameStateMachine : SingletonMonoEventDispatcher< GameState
 	{
 		GameStateMachineEvent gsme = e as GameStateMachineEvent;
 		// a screen may refuse a back action, not a reset, which goes back to the first screen
-		if( gsme.Key != TEventAttribute.GetName( GameStateMachineEventTypes.RESET ) && !CurrentState.OnBack( gsme.Key == TEventAttribute.GetName( GameStateMachineEventTypes.BACK_BUTTON ) ) )
+		if( gsme.GameStateMachineEventType != GameStateMachineEventTypes.RESET && !CurrentState.OnBack( gsme.GameStateMachineEventType == GameStateMachineEventTypes.BACK_BUTTON ) )
 		{
 			Debug.Log( ":::: EARLY RETURN:" );
 			return;
