@@ -31,7 +31,7 @@ public sealed class EventSystem : SingletonMonoBehaviour<EventSystem>
     private List<TEvent> DelayedEvents { get { return mDelayedEvents; } set { mDelayedEvents = value; } }
     private Dictionary<Type, IEventSystemCustomHandler> CustomHandler { get { return mCustomHandler; } set { mCustomHandler = value; } }
 
-    protected void Update()
+    private void Update()
     {
         UpdateDelayedEvents();
 

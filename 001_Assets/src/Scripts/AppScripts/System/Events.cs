@@ -13,11 +13,11 @@ public class FunctionCallbackEvent : StateEvent
         FunctionArgs = null;
     }
 
-    public FunctionCallbackEvent(FunctionCallbackEventCallback callback, object assetLoadArgs)
+    public FunctionCallbackEvent(FunctionCallbackEventCallback callback, object functionArgs)
         : base(FunctionCallbackEventTypes.CALLBACK)
     {
         Callback = callback;
-        FunctionArgs = assetLoadArgs;
+        FunctionArgs = functionArgs;
     }
 
     public FunctionCallbackEventCallback Callback { get { return mCallback; } private set { mCallback = value; } }

@@ -25,7 +25,7 @@ public class TEvent
         Type = type;
         EventType = type;
         Target = null;
-        Key = TEventAttribute.GetName((Enum)type);
+        Key = TEventAttribute.GetName(type);
         Bubbles = false;
         Cancelable = false;
         EventPhase = global::EventPhase.CAPTURING_PHASE;
@@ -36,7 +36,7 @@ public class TEvent
         Type = type;
         EventType = type;
         Target = null;
-        Key = TEventAttribute.GetName((Enum)type);
+        Key = TEventAttribute.GetName(type);
         Bubbles = bubbles;
         Cancelable = false;
         EventPhase = global::EventPhase.CAPTURING_PHASE;
@@ -47,7 +47,7 @@ public class TEvent
         Type = type;
         EventType = type;
         Target = null;
-        Key = TEventAttribute.GetName((Enum)type);
+        Key = TEventAttribute.GetName(type);
         Bubbles = bubbles;
         Cancelable = cancelable;
         EventPhase = global::EventPhase.CAPTURING_PHASE;
@@ -57,12 +57,11 @@ public class TEvent
     {
         Type = type;
         EventType = type;
-        Key = TEventAttribute.GetName((Enum)type);
+        Key = TEventAttribute.GetName(type);
         Bubbles = bubbles;
         Cancelable = cancelable;
         Target = target;
         EventPhase = phase;
-        Target = target;
     }
 
     /// <summary>

@@ -12,8 +12,8 @@ public class ElreviaJSONScoreSubmissiontextGUI : MonoEventDispatcher
 		if (GUI.Button(new Rect(20, 20, 150, 60), "Send"))
 		{
 			ElreviaJSONScoreSubmissionMessage score = new ElreviaJSONScoreSubmissionMessage();
-			score.mScoreList.Add(new ElreviaMatchScore(1000));
-			score.mScoreList.Add(new ElreviaMatchScore(2000));
+			score.ScoreList.Add(new ElreviaMatchScore(1000));
+			score.ScoreList.Add(new ElreviaMatchScore(2000));
 			
             DispatchEvent(new ElreviaJSONEvent(
                 JSONEventTypes.REQUEST,

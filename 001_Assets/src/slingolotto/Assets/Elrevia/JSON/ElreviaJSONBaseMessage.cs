@@ -195,7 +195,7 @@ public abstract class ElreviaJSONBaseMessage : ICloneable
 				val = reader.Value as string;
 				break;
 			case JsonToken.Boolean:
-				val = ((bool)(reader.Value)) ? true : false;
+				val = (bool)reader.Value;
 				break;
 			case JsonToken.Integer:
 				val = (int)((long)reader.Value);

@@ -14,13 +14,13 @@ public class ElreviaJSONScoreSubmissionMessage : ElreviaJSONBaseMessage
 
 	public ElreviaJSONScoreSubmissionMessage() : base(ElreviaJSONMessageTypes.SCORE_SUBMIT)
 	{
-		mScoreList = new List<ElreviaMatchScore>();
+		ScoreList = new List<ElreviaMatchScore>();
 	}
 
 	public ElreviaJSONScoreSubmissionMessage(ElreviaMatchScore[] matches) : base(ElreviaJSONMessageTypes.SCORE_SUBMIT)
 	{
 		// New list to not copy pointers of matches
-		mScoreList = new List<ElreviaMatchScore>(matches);
+		ScoreList = new List<ElreviaMatchScore>(matches);
 	}
 
 	private ElreviaJSONScoreSubmissionMessage(ElreviaMatchScore[] matches, ElreviaMatchScore[] results) : base(ElreviaJSONMessageTypes.SCORE_SUBMIT)
@@ -32,7 +32,7 @@ public class ElreviaJSONScoreSubmissionMessage : ElreviaJSONBaseMessage
 	/**********************************************************************
                 Public Properties
     **********************************************************************/
-	public List<ElreviaMatchScore> mScoreList
+	public List<ElreviaMatchScore> ScoreList
 	{
 		get { return mScores; }
 		private set { mScores = value; }

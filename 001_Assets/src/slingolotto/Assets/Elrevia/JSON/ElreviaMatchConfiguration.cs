@@ -53,7 +53,7 @@ public class ElreviaMatchConfiguration : IComparable<ElreviaMatchConfiguration>,
 			return dateString;
 		}
 		set {
-			string[] splitDate = value.Split(new char[] {'-','-'});
+			string[] splitDate = value.Split(new char[] {'-'});
 			this.DateTime = new DateTime(int.Parse(splitDate[0]), int.Parse(splitDate[1]), int.Parse(splitDate[2]), 23, 59, 59);
 		}
 	}

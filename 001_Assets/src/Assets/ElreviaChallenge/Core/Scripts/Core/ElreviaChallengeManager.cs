@@ -209,7 +209,7 @@ public class ElreviaChallengeManager : SingletonMonoEventDispatcher<ElreviaChall
 		ElreviaJSONScoreSubmissionMessage message = new ElreviaJSONScoreSubmissionMessage();
 		if (CurrentScore != null)
 		{
-			message.mScoreList.Add(CurrentScore);
+			message.ScoreList.Add(CurrentScore);
 		}
 		if (withCached)
 		{
@@ -217,7 +217,7 @@ public class ElreviaChallengeManager : SingletonMonoEventDispatcher<ElreviaChall
 			{
 				if (!score.IsExpired)
 				{
-					message.mScoreList.Add(score);
+					message.ScoreList.Add(score);
 				}
 			}
 		}

@@ -71,7 +71,7 @@ public class WebLoginMediator : SingletonMonoEventDispatcher< WebLoginMediator >
 	//###################################
 	// Unity Instance Methods
 	//###################################
-	protected virtual void Awake()
+	protected override void Awake()
 	{
 		base.Awake();
 		enabled = false;

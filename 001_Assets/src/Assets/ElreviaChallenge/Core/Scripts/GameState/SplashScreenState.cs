@@ -57,7 +57,7 @@ public class SplashScreenState : GameState
 		
 		Texture = GetComponent< GUITexture >();
 		
-		float screenRatio = 1.0f - ( (float) Screen.width / (float) Screen.height );
+		float screenRatio = 1.0f - ( (float) Screen.width / Screen.height );
 		Texture.transform.localScale = new Vector3( 1.0f, screenRatio, 1.0f );
 		
 		enabled = false;

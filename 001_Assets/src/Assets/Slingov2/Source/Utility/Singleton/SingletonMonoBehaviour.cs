@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class SingletonMonoBehaviour<T> : MonoBehaviour where T : UnityEngine.Object
@@ -15,7 +14,7 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : UnityEngine.Obj
 			{
 				GameObject parent = new GameObject(typeof(T).Name);
 				DontDestroyOnLoad(parent);
-				_Instance = (T) Convert.ChangeType(parent.AddComponent(typeof (T)), typeof (T));
+				_Instance = parent.AddComponent(typeof(T)) as T;
 			}
 
 			return _Instance;
