@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using Proto30.Common;
 using UnityEngine;
 
 public class PlatinumCoin : MonoEventDispatcher, IPlugin, ISpriteManaged

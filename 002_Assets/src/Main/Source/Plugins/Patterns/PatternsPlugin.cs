@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using Proto30.Common;
 
 public class PatternsPlugin : MonoEventDispatcher, IPlugin, ISpriteManaged
 {
