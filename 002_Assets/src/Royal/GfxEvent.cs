@@ -24,21 +24,21 @@ public class GfxEvent : StateEvent
 		Source = null;
 	}
 	
-	public GfxEvent( GfxEventTypes type, int xPos, int yPos1 )
+	public GfxEvent( GfxEventTypes type, int xPos, int yPos )
 		: base( type )
 	{
 		GfxEventType = type;
 		X = xPos;
-		Y = yPos1;
+		Y = yPos;
 		Source = null;
 	}
 	
-	public GfxEvent( GfxEventTypes type, int xPos, int yPos1, MovieClip source )
+	public GfxEvent( GfxEventTypes type, int xPos, int yPos, MovieClip source )
 		: base( type )
 	{
 		GfxEventType = type;
 		X = xPos;
-		Y = yPos1;
+		Y = yPos;
 		Source = source;
 	}
 	

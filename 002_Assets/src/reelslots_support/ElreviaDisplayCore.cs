@@ -514,7 +514,7 @@ public class ElreviaDisplayCore : DisplayController {
 	}
 
 	private void OnLoadReel(TEvent e) {
-		float dudur = ReelSpinDuration;
+		float delay = ReelSpinDuration;
 
 		ElreviaEvent elreviaEvent = e as ElreviaEvent;
 		for (int i = 0; i < elreviaEvent.Game.Reels.Width; i++) {
@@ -533,12 +533,12 @@ public class ElreviaDisplayCore : DisplayController {
 			SoundEvent soundEvt = new SoundEvent(SoundEventTypes.PLAY, "REEL_STOP" + System.Math.Min(rc+1, 5));
 			DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, ra, "value", rv));
 			DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, ra, "state", rs));
-			DispatchEvent(aEvt, dudur);
-			DispatchEvent(soundEvt, dudur);
-			dudur += ReelSpinDelay;
+			DispatchEvent(aEvt, delay);
+			DispatchEvent(soundEvt, delay);
+			delay += ReelSpinDelay;
 		}
 
-		DispatchEvent(new ElreviaEvent(ElreviaEventTypes.PROCESSREELS), dudur);
+		DispatchEvent(new ElreviaEvent(ElreviaEventTypes.PROCESSREELS), delay);
 	}
 
 	private void OnReelsSet(TEvent e) {

@@ -17,7 +17,7 @@ public class CachedScoresState : ElreviaMenuState
 	private Sprite2DButton SubmitButtonPrefab { get { return submitCacheButtonPrefab; } }
 
 	private Dictionary<int, List<ElreviaMatchScore>> mPages;
-	private Dictionary<int, List<ElreviaMatchScore>> Entries { get { return mPages; } set { mPages = value; } }
+	private Dictionary<int, List<ElreviaMatchScore>> Pages { get { return mPages; } set { mPages = value; } }
 	private List<ElreviaMatchScore> mCurrent;
 	private List<ElreviaMatchScore> Current { get { return mCurrent; } set { mCurrent = value; } }
 	private ElreviaCachedScoreSlot[] mSlots;
@@ -57,7 +57,7 @@ public class CachedScoresState : ElreviaMenuState
 	{
 		base.OnEnter(previous);
 
-		Entries = new Dictionary<int, List<ElreviaMatchScore>>();
+		Pages = new Dictionary<int, List<ElreviaMatchScore>>();
 		int i = 0;
 		List<ElreviaMatchScore> list = null;
 		foreach(ElreviaMatchScore score in ElreviaChallengeManager.Instance.Scores)
@@ -69,15 +69,15 @@ public class CachedScoresState : ElreviaMenuState
 
 			if(list.Count == Slots.Length)
 			{
-				Entries.Add(i, list);
+				Pages.Add(i, list);
 				i++;
 				list = null;
 			}
 		}
 
-		if(list != null || i == 0) Entries.Add(i, list != null ? list : new List<ElreviaMatchScore>());
+		if(list != null || i == 0) Pages.Add(i, list != null ? list : new List<ElreviaMatchScore>());
 
-		Current = Entries[0];
+		Current = Pages[0];
 		TotalEntries = ElreviaChallengeManager.Instance.Scores.Length;
 		PageIndex = 0;
 
@@ -86,7 +86,7 @@ public class CachedScoresState : ElreviaMenuState
 
 	public void RequestScrollToIndex(int index)
 	{
-		Current = Entries[index];
+		Current = Pages[index];
 		UpdateCurrentPage(index);
 	}
 
@@ -134,7 +134,7 @@ public class CachedScoresState : ElreviaMenuState
 			TopButton.GameObject.SetActiveRecursively(true);
 		}
 		
-		if(PageIndex >= Entries.Count-1)
+		if(PageIndex >= Pages.Count-1)
 		{
 			ScrollDownButton.GameObject.SetActiveRecursively(false);
 			BottomButton.GameObject.SetActiveRecursively(false);
@@ -269,7 +269,7 @@ public class CachedScoresState : ElreviaMenuState
 	
 	public void OnGotoBottom(TEvent e)
 	{
-		RequestScrollToIndex(Entries.Count - 1);
+		RequestScrollToIndex(Pages.Count - 1);
 	}
 	
 	public void OnScrollUp(TEvent e)

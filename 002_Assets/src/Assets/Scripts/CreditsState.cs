@@ -284,9 +284,9 @@ public class CreditsState : ElreviaMenuState
 	private void OnScroll(TEvent e)
 	{
 		TouchInteractionEvent ev = e as TouchInteractionEvent;
-		TouchInfo i = ev.PointerInfo;
+		TouchInfo touch = ev.PointerInfo;
 		
-		Scroll(i.DeltaPosition.y);
+		Scroll(touch.DeltaPosition.y);
 	}
 
 	private void OnScrollReleased(TEvent e)
@@ -294,11 +294,11 @@ public class CreditsState : ElreviaMenuState
 		Touched = false;
 		
 		TouchInteractionEvent ev = e as TouchInteractionEvent;
-		TouchInfo i = ev.PointerInfo;
+		TouchInfo touch = ev.PointerInfo;
 		
-		if(i.DeltaTime > 0f)
+		if(touch.DeltaTime > 0f)
 		{
-			ScrollVelocity = i.DeltaPosition.y/i.DeltaTime;
+			ScrollVelocity = touch.DeltaPosition.y/touch.DeltaTime;
 		}
 	}
 

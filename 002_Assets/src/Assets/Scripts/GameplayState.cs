@@ -160,11 +160,11 @@ public class GameplayState : GameState
 			yield return loader.StartCoroutine(loader.DoLoadAsset(evt));
 			
 			GameObject obj = Instantiate(evt.Asset) as GameObject;
-			IDisplayObject2D dist = obj.GetComponent(typeof(IDisplayObject2D)) as IDisplayObject2D;
+			IDisplayObject2D displayObject = obj.GetComponent(typeof(IDisplayObject2D)) as IDisplayObject2D;
 			DisplayController = obj.GetComponent(typeof(IDisplayController)) as IDisplayController;
 			obj.transform.parent = Transform;
-			dist.X = 0;
-			dist.Y = 0;
+			displayObject.X = 0;
+			displayObject.Y = 0;
 			DisplayController.AssetPath = AssetPath;
 			yield return loader.StartCoroutine(DisplayController.LoadConfig(displayNodes[0]));
 		}

@@ -28,11 +28,11 @@ public class MainMenuState : ElreviaMenuState
         set { mOptionsButton = value; }
     }
 
-    private LabeledSprite2DButton sFriendsLeaderboardsButton;
+    private LabeledSprite2DButton mFriendsLeaderboardsButton;
     private LabeledSprite2DButton FriendsLeaderboardsButton
     {
-        get { return sFriendsLeaderboardsButton; }
-        set { sFriendsLeaderboardsButton = value; }
+        get { return mFriendsLeaderboardsButton; }
+        set { mFriendsLeaderboardsButton = value; }
     }    
     
     private LabeledSprite2DButton mSignOutButton;
@@ -439,8 +439,8 @@ public class MainMenuState : ElreviaMenuState
     
     private void OnNewUser(TEvent evt)
     {
-        ElreviaJSONEvent JSONEvent = evt as ElreviaJSONEvent;
-        ElreviaJSONNewUserMessage message = JSONEvent.Messages[0] as ElreviaJSONNewUserMessage;
+        ElreviaJSONEvent jsonEvent = evt as ElreviaJSONEvent;
+        ElreviaJSONNewUserMessage message = jsonEvent.Messages[0] as ElreviaJSONNewUserMessage;
 
         SingletonMonoBehaviour<WebLoginMediator>.Instance.Hide();
 

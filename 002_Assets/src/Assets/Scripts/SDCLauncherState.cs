@@ -9,7 +9,7 @@ using UnityEngine;
 public class SDCLauncherState : GameState
 {
   private bool mExitConfirmMessageDisplayed;
-  private ElreviaJSONAssetMessage mReceivedMessageEvent;
+  private ElreviaJSONAssetMessage mReceivedAssetMessage;
   private List<string> mLoadedAssets;
   private DateTime mLastUpdateChallengeTime;
   private bool mGuestModeOffered;
@@ -28,15 +28,15 @@ public class SDCLauncherState : GameState
     }
   }
 
-  private ElreviaJSONAssetMessage ReceivedMessageEvent
+  private ElreviaJSONAssetMessage ReceivedAssetMessage
   {
     get
     {
-      return mReceivedMessageEvent;
+      return mReceivedAssetMessage;
     }
     set
     {
-      mReceivedMessageEvent = value;
+      mReceivedAssetMessage = value;
     }
   }
 
@@ -188,9 +188,9 @@ public class SDCLauncherState : GameState
     LoadingOverlay overlay = GameStateMachine.Instance.LoadingOverlay;
     overlay.StartDownloading();
     
-    if (ReceivedMessageEvent != null)
+    if (ReceivedAssetMessage != null)
     {
-      StartCoroutine(AssetDownloadCoroutine(ReceivedMessageEvent));
+      StartCoroutine(AssetDownloadCoroutine(ReceivedAssetMessage));
     }
   }
 
@@ -208,7 +208,7 @@ public class SDCLauncherState : GameState
     }
     else
     {
-      ReceivedMessageEvent = message;
+      ReceivedAssetMessage = message;
 
       StartCoroutine(AssetDownloadCoroutine(message));
     }

@@ -104,8 +104,8 @@ public class FloatingText : MonoEventDispatcher, ISpriteManaged
 	/// Logic for how floating text should look.
 	private void UpdateText()
     {
-        int iHidden = 0;
-        float scale = 0.0f;
+        int iUsed = 0;
+        float width = 0.0f;
         
         if(this.Text.IsNull()) { return; }
         
@@ -113,39 +113,39 @@ public class FloatingText : MonoEventDispatcher, ISpriteManaged
         // then just add to offset and don't draw current character.
 		foreach(char c in this.Text)
 		{
-			if(iHidden >= this.Characters.Length) { break; }
+			if(iUsed >= this.Characters.Length) { break; }
 			int iCharacter = this.SupportedCharacters.IndexOf(c);
 			
 			if(iCharacter > -1)
 			{
-				this.Characters[iHidden].enabled = true;
-				this.Characters[iHidden].PlayAnim(iCharacter);
-				this.Characters[iHidden].Visible = true;
-				this.Characters[iHidden].SetColor(this.Color);
+				this.Characters[iUsed].enabled = true;
+				this.Characters[iUsed].PlayAnim(iCharacter);
+				this.Characters[iUsed].Visible = true;
+				this.Characters[iUsed].SetColor(this.Color);
 				
-				scale += this.Characters[iHidden].Width;
+				width += this.Characters[iUsed].Width;
                 
             }
 			else if(c == ' ')
 			{
-				scale += this.SpaceSize;
-				this.Characters[iHidden].Visible = false;
+				width += this.SpaceSize;
+				this.Characters[iUsed].Visible = false;
 			}
 			else
 			{
 	            throw new System.InvalidOperationException("Found invalid character '" + c + "'");				
 			}
 			
-			iHidden += 1;
+			iUsed += 1;
 		}
 		
-		for(int i=iHidden; i<this.Characters.Length; i++)
+		for(int i=iUsed; i<this.Characters.Length; i++)
 		{
 			this.Characters[i].Visible = false;
 		}
 			
-		float px = -scale/2.0f;
-		for(int i=0; i<iHidden; i++)
+		float px = -width/2.0f;
+		for(int i=0; i<iUsed; i++)
 		{
 			Sprite2D ss = this.Characters[i];
 			

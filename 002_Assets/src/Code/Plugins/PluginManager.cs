@@ -16,7 +16,7 @@ public class PluginManager : EventDispatcher, ISpriteManaged
 	
 	private Dictionary<string, IPlugin>				mPlugs;
 	private Transform								mParentTransform;
-	private List<string>							mConfig;
+	private List<string>							mPowerups;
 	
 	public PluginManager (Transform parent)
 	{
@@ -24,12 +24,12 @@ public class PluginManager : EventDispatcher, ISpriteManaged
 		
 		this.Plugs = new Dictionary<string, IPlugin>();
 
-        this.Config = new List<string>();
+        this.Powerups = new List<string>();
         
 			
         if(ElreviaChallengeManager.Instance.Current.HasPowerups == true)
         {
-	        Config.AddRange(ElreviaChallengeManager.Instance.Current.Powerups);
+	        Powerups.AddRange(ElreviaChallengeManager.Instance.Current.Powerups);
         }
     }
 	
@@ -44,9 +44,9 @@ public class PluginManager : EventDispatcher, ISpriteManaged
 		set {this.mParentTransform = value;}
 	}
 	
-	private List<string> Config {
-		get {return this.mConfig;}	
-		set {this.mConfig = value;}
+	private List<string> Powerups {
+		get {return this.mPowerups;}	
+		set {this.mPowerups = value;}
 	}	
 	
 	public IEnumerator LoadPlugins(System.Xml.XmlNode node)
@@ -116,7 +116,7 @@ public class PluginManager : EventDispatcher, ISpriteManaged
 			
 			string id = conditionElement.GetAttribute(XML_ATTRIBUTE_VALUE);
 			
-			if(Config.Contains(id)) { return true; }
+			if(Powerups.Contains(id)) { return true; }
 		}
 
 		return false;

@@ -453,8 +453,8 @@ public class VisionAction : IActionElement, ISpriteManaged
     }
 
     public void Invoke(object args) {
-        bool negate = args != null && (bool)args;
-        if(negate) {
+        bool highlight = args != null && (bool)args;
+        if(highlight) {
             Target.Configure(ElreviaVision.TEXT_COLOR, ElreviaVision.GLOW_COLOR, true);
         } else {
             Target.Configure(PreviousColor, ElreviaVision.GLOW_COLOR, false);

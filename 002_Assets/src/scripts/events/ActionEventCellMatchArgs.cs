@@ -5,9 +5,9 @@ public class ActionEventCellMatchArgs {
     private string mValue;
     private Font mFont;
 
-    public ActionEventCellMatchArgs(string value, Font reelId) {
+    public ActionEventCellMatchArgs(string value, Font font) {
         this.Value = value;
-        this.Font = reelId;
+        this.Font = font;
     }
 
 	public string Value {

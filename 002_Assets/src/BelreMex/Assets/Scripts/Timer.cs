@@ -191,10 +191,10 @@ public class Timer : DisplayElement
 		
 		nl = ne.GetElementsByTagName(Timer.XML_NODE_SPEED);
 		
-		float o;
-		if (nl.Count > 0 && float.TryParse(nl[0].InnerText, out o))
+		float speed;
+		if (nl.Count > 0 && float.TryParse(nl[0].InnerText, out speed))
 		{
-			this.mAlertSpeed = o;
+			this.mAlertSpeed = speed;
 		}
 		
 		this.AddEventListener(TimerEventTypes.SET, new EventListenerCallback(this.OnTimerSet));

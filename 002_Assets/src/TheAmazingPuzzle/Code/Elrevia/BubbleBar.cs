@@ -24,14 +24,14 @@ public class BubbleBar : DisplayElement
     private float mStartDelay;
     private float mStartInterval;
 
-    private List<BubbleIcon> mCell;
+    private List<BubbleIcon> mCells;
     private Arrow mLeftArrow;
     private Arrow mRightArrow;
 
     private static int MAX_CELLS = 8;
     private static readonly string XML_NODE_PARAM = "param";
-    private static readonly string XML_XTTRIBUTE_NAME = "name";
-    private static readonly string XML_XTTRIBUTE_VALUE = "value";
+    private static readonly string XML_ATTRIBUTE_NAME = "name";
+    private static readonly string XML_ATTRIBUTE_VALUE = "value";
     #endregion
 
     #region C# Properties
@@ -107,10 +107,10 @@ public class BubbleBar : DisplayElement
         set{ this.mStartInterval = value; }
     }
 
-    private List<BubbleIcon> Cell
+    private List<BubbleIcon> Cells
     {
-        get { return this.mCell; }
-        set { this.mCell = value; }
+        get { return this.mCells; }
+        set { this.mCells = value; }
     }
 
     private Arrow LeftArrow
@@ -146,7 +146,7 @@ public class BubbleBar : DisplayElement
         this.Objects = new Dictionary<string, BubbleIcon>();
         this.Index = 0;
         this.BubbleList = new Dictionary<string, BubbleIcon>();
-        this.Cell = new List<BubbleIcon>();
+        this.Cells = new List<BubbleIcon>();
         this.StartDelay = 0.0f;
         this.StartInterval = 0.0f;
 
@@ -224,9 +224,9 @@ public class BubbleBar : DisplayElement
         icon = prefab.GetComponent(typeof(BubbleIcon)) as BubbleIcon;
         icon.Transform.parent = this.Transform;
         prefab.name = "Cell0";
-        this.Cell.Add(icon);
+        this.Cells.Add(icon);
 
-        iconWidth = Mathf.CeilToInt(this.Cell[0].Width);
+        iconWidth = Mathf.CeilToInt(this.Cells[0].Width);
         bubblesWidth = Screen.width - (this.LeftArrow.Width + this.RightArrow.Width) - 100;
         BubbleBar.MAX_CELLS = Math.Max(1, Mathf.FloorToInt(bubblesWidth / iconWidth));
         spacing = Mathf.FloorToInt(bubblesWidth / BubbleBar.MAX_CELLS);
@@ -237,13 +237,13 @@ public class BubbleBar : DisplayElement
             icon = prefab.GetComponent(typeof(BubbleIcon)) as BubbleIcon;
             icon.Transform.parent = this.Transform;
             prefab.name = "Cell" + i;
-            this.Cell.Add(icon);
+            this.Cells.Add(icon);
         }
 
         for (int i = 0; i < BubbleBar.MAX_CELLS; ++i)
         {
-            this.Cell[i].Y = 0;
-            this.Cell[i].X = (-Screen.width / 2) + this.LeftArrow.Width + offset + (spacing * i);
+            this.Cells[i].Y = 0;
+            this.Cells[i].X = (-Screen.width / 2) + this.LeftArrow.Width + offset + (spacing * i);
         }
 
         this.LeftArrow.Y = 0;
@@ -303,7 +303,7 @@ public class BubbleBar : DisplayElement
         {
             string name = this.List[this.Index + i];
             BubbleIcon icon = this.Objects[name];
-            BubbleIcon cell = this.Cell[i];
+            BubbleIcon cell = this.Cells[i];
             icon.IconSprite.enabled = true;
             icon.Transform.parent = cell.Transform;
             icon.X = 0.0f;
@@ -319,7 +319,7 @@ public class BubbleBar : DisplayElement
     {
         AssetLoader loader;
 
-        foreach (BubbleIcon icon in this.Cell)
+        foreach (BubbleIcon icon in this.Cells)
         {
             if (managers.ContainsKey(icon.tag))
             {
@@ -381,18 +381,18 @@ public class BubbleBar : DisplayElement
 
                 XmlElement paramElement = paramNode as XmlElement;
 
-                if (paramElement.HasAttribute(BubbleBar.XML_XTTRIBUTE_NAME) == false)
+                if (paramElement.HasAttribute(BubbleBar.XML_ATTRIBUTE_NAME) == false)
                 {
                     continue;
                 }
 
-                if (paramElement.HasAttribute(BubbleBar.XML_XTTRIBUTE_VALUE) == false)
+                if (paramElement.HasAttribute(BubbleBar.XML_ATTRIBUTE_VALUE) == false)
                 {
                     continue;
                 }
 
-                string sName = paramElement.GetAttribute(BubbleBar.XML_XTTRIBUTE_NAME);
-                string sValue = paramElement.GetAttribute(BubbleBar.XML_XTTRIBUTE_VALUE);
+                string sName = paramElement.GetAttribute(BubbleBar.XML_ATTRIBUTE_NAME);
+                string sValue = paramElement.GetAttribute(BubbleBar.XML_ATTRIBUTE_VALUE);
 
                 if (sName.Equals("startdelay") == true)
                 {
@@ -450,9 +450,9 @@ public class BubbleBar : DisplayElement
         {
             float availableWidth = value;
             availableWidth -= this.LeftArrow.Width + this.RightArrow.Width;
-            availableWidth -= this.Cell[0].Width * this.Cell.Count;
+            availableWidth -= this.Cells[0].Width * this.Cells.Count;
 
-            float betweenCellWidth = availableWidth / (this.Cell.Count + 1);
+            float betweenCellWidth = availableWidth / (this.Cells.Count + 1);
 
             float truncationOffset = 0.0f;
             float new_x = -value / 2.0f;
@@ -460,7 +460,7 @@ public class BubbleBar : DisplayElement
             int new_x_int = Mathf.RoundToInt(new_x);
             this.LeftArrow.X = new_x_int;
             new_x += this.LeftArrow.Width + betweenCellWidth;
-            foreach (BubbleIcon item in this.Cell)
+            foreach (BubbleIcon item in this.Cells)
             {
                 new_x += truncationOffset + item.Width / 2.0f;
                 new_x_int = Mathf.RoundToInt(new_x);
@@ -484,7 +484,7 @@ public class BubbleBar : DisplayElement
 
     public override float Height
     {
-        get { return Mathf.Max(this.RightArrow.Height, this.Cell[0].Height); }
+        get { return Mathf.Max(this.RightArrow.Height, this.Cells[0].Height); }
     }
     #endregion
 
@@ -503,8 +503,8 @@ public class BubbleBar : DisplayElement
 
     private void OnRevealBubble(TEvent e)
     {
-        BubbleEvent arrow = e as BubbleEvent;
-        this.AddBubble(arrow.Name, arrow.Icon);
+        BubbleEvent bubbleEvent = e as BubbleEvent;
+        this.AddBubble(bubbleEvent.Name, bubbleEvent.Icon);
     }
 
     private void OnDisplayStart(TEvent e)

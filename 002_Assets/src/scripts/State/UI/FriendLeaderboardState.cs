@@ -48,7 +48,7 @@ public class FriendLeaderboardState : ElreviaMenuState
 		get { return this.myProfileButtonPrefab; }
 	}
 	
-	private Dictionary<int, List<ElreviaLeaderboardEntry>> Entries
+	private Dictionary<int, List<ElreviaLeaderboardEntry>> Pages
 	{
 		get { return this.mPages; }
 		set { this.mPages = value; }
@@ -141,7 +141,7 @@ public class FriendLeaderboardState : ElreviaMenuState
 	public override void OnEnter( IGameState previous )
 	{
 		base.OnEnter( previous );
-		Entries = new Dictionary<int, List<ElreviaLeaderboardEntry>>();
+		Pages = new Dictionary<int, List<ElreviaLeaderboardEntry>>();
 		Current = null;
 		TotalEntries = 0;
 		UserRank = 0;
@@ -287,9 +287,9 @@ public class FriendLeaderboardState : ElreviaMenuState
 	
 	public void RequestScrollToIndex( int index )
 	{
-		if( Entries.ContainsKey(index) )
+		if( Pages.ContainsKey(index) )
 		{
-			Current = Entries[index];
+			Current = Pages[index];
 			UpdateCurrentPage(index);
 		}
 		else
@@ -372,7 +372,7 @@ public class FriendLeaderboardState : ElreviaMenuState
 		
 		list.Sort();
 		
-		Entries[ lb.Offset ] = list;
+		Pages[ lb.Offset ] = list;
 		Current = list;
 		
 		UserRank = lb.PlayerRank;

@@ -9,8 +9,8 @@ public class ElreviaJSONReqChalCfgTestGUI : MonoEventDispatcher
 		
 		AddEventListener(JSONEventTypes.RESPONSE, OnResponse);
 		
-		ElreviaJSONReqChalCfg str = new ElreviaJSONReqChalCfg(System.DateTime.Now);
-		DispatchEvent(new ElreviaJSONEvent(JSONEventTypes.REQUEST, new ElreviaJSONBaseMessage[] {str}));
+		ElreviaJSONReqChalCfg request = new ElreviaJSONReqChalCfg(System.DateTime.Now);
+		DispatchEvent(new ElreviaJSONEvent(JSONEventTypes.REQUEST, new ElreviaJSONBaseMessage[] {request}));
 	}
 	
 	private void OnResponse(TEvent e)

@@ -630,16 +630,16 @@ public class CellMatchHandler : EventDispatcher, IActionElement, ISpriteManaged
 	private string mName;
 	private DevilImpPlugin Plug { get { return mPlug; } set { mPlug = value; } }
 	private DevilImpPlugin mPlug;
-	private DevilImpCellAction Dica { get { return mDica; } set { mDica = value; } }
-	private DevilImpCellAction mDica;
+	private DevilImpCellAction CellAction { get { return mCellAction; } set { mCellAction = value; } }
+	private DevilImpCellAction mCellAction;
 	
-	public CellMatchHandler(IElreviaGameCore game, string name, DevilImpPlugin plug, DevilImpCellAction dica)
+	public CellMatchHandler(IElreviaGameCore game, string name, DevilImpPlugin plug, DevilImpCellAction cellAction)
 	{
 		Cell = null;
 		Game = game;
 		Name = name;
 		Plug = plug;
-		Dica = dica;
+		CellAction = cellAction;
 	}
 	public GameObject OwningGameObject { get { return null; } }
 	
@@ -660,18 +660,18 @@ public class CellMatchHandler : EventDispatcher, IActionElement, ISpriteManaged
 	{
 		
 		// delete the icon
-		GameObject.Destroy(Dica.Icon.GameObject);
+		GameObject.Destroy(CellAction.Icon.GameObject);
 		
 		// increment the counter or scorer - and trigger a damage score animation and add an event listener
 		int val = Plug.MatchValue;
 		if(Plug.MatchPercent) val = Mathf.FloorToInt((val/100f)*Game.CurrentScore);
 		Game.DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, val));
-		string val_txt = Dica.GetScoreString(val);
+		string val_txt = CellAction.GetScoreString(val);
 		DispatchEvent(new FloatingTextEvent(val_txt, Color.red, Cell.Transform.position, 1.0f, new Vector3(0f, Screen.height/8, 0f)));
 		
 		// remove the action
 		Cell.RemoveAction(Cell.MATCH, this);
-		Cell.RemoveAction(Name, Dica);
+		Cell.RemoveAction(Name, CellAction);
 	}
 	
 	public void Remove(IDisplayElement ide)

@@ -14,7 +14,7 @@ private PluginIcon mIcon;
 private string mName;
 private IElreviaGameCore mGame;
 private DevilImpPlugin mPlugin;
-private IActionElement mMatcha;
+private IActionElement mMatchHandler;
 
 public DevilImpCellAction(GameObject iconGO, string name, IElreviaGameCore game, DevilImpPlugin plug)
 {
@@ -24,7 +24,7 @@ Icon = IconGameObject.GetComponent(typeof(PluginIcon)) as PluginIcon;
 Name = name;
 Plugin = plug;
 Game = game;
-Matcha = new CellMatchHandler(game, name, plug, this);
+MatchHandler = new CellMatchHandler(game, name, plug, this);
 }
 
 private IDisplayElement Target {
@@ -52,9 +52,9 @@ get { return mPlugin; }
 set { mPlugin = value; }
 }
 
-private IActionElement Matcha {
-get { return mMatcha; }
-set { mMatcha = value; }
+private IActionElement MatchHandler {
+get { return mMatchHandler; }
+set { mMatchHandler = value; }
 }
 
 #region Events
@@ -100,7 +100,7 @@ Icon.Visible = true;
 if(cell != null)
 {
 cell.Value = GameMatrix.EMPTY_VALUE;
-cell.AttachAction(Cell.MATCH, Matcha);
+cell.AttachAction(Cell.MATCH, MatchHandler);
 }
 // add a listener for game over
 AddEventListener(ElreviaEventTypes.GAME_OVER, OnGameOver);
@@ -121,7 +121,7 @@ Cell cell = Target as Cell;
 if(cell != null)
 {
 cell.Enable = false;
-cell.RemoveAction(Cell.MATCH, Matcha);
+cell.RemoveAction(Cell.MATCH, MatchHandler);
 }
 int stealValue = Mathf.RoundToInt(Plugin.StealValue);
 if(Plugin.StealPercent)

@@ -286,8 +286,8 @@ public class MatrixCell : Cell
     
     private void SpinStarUpdate()
     {
-        float rads = Mathf.Cos(StarSprite.Transform.rotation.eulerAngles.y / 180 * Mathf.PI);
-        float grayscale = 1f + ((1f - rads) / 2f);
+        float cos = Mathf.Cos(StarSprite.Transform.rotation.eulerAngles.y / 180 * Mathf.PI);
+        float grayscale = 1f + ((1f - cos) / 2f);
         StarSprite.SetColor(Color.gray * grayscale);
     }
     

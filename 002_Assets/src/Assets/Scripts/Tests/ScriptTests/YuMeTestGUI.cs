@@ -32,20 +32,20 @@ public class YuMeTestGUI : MonoBehaviour
 		float buttonWidth = Screen.width - 40;
 		float buttonHeight = 40;
 		float buttonYSpacing = buttonHeight + 20.0f;
-		float buttonStep = 20.0f;
+		float buttonY = 20.0f;
 		
 		float midX = (Screen.width/2) - (buttonWidth / 2.0f);
 
 		// Show the Prefetch Ad button
 		GUI.enabled = YuMeSDKInterface.Instance.State == YuMeSDKInterface.YuMeAdState.Initialized;
-		if(GUI.Button(new Rect(midX, buttonStep += buttonYSpacing, 
+		if(GUI.Button(new Rect(midX, buttonY += buttonYSpacing, 
 			buttonWidth, buttonHeight), "Prefetch Ad"))
 		{
 			YuMeSDKInterface.Instance.PrefetchAds();
 		}
 
 		GUI.enabled = YuMeSDKInterface.Instance.IsAdReady;
-		if(GUI.Button(new Rect(midX, buttonStep += buttonYSpacing, 
+		if(GUI.Button(new Rect(midX, buttonY += buttonYSpacing, 
 			buttonWidth, buttonHeight), "Start Ad"))
 		{
 			YuMeSDKInterface.Instance.StartAd();
@@ -53,7 +53,7 @@ public class YuMeTestGUI : MonoBehaviour
 		GUI.enabled = true;
 
 		// Show YuMe State
-		GUI.Label(new Rect(midX, buttonStep += buttonYSpacing, 
+		GUI.Label(new Rect(midX, buttonY += buttonYSpacing, 
 			buttonWidth, buttonHeight), 
 			"State: " + YuMeSDKInterface.Instance.State);
 	}

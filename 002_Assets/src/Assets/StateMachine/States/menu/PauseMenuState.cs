@@ -186,7 +186,7 @@ internal class PauseMenuState : ElreviaMenuState {
 			DispatchEvent(new GameStateMachineEvent(GameStateMachineEventTypes.CLEAR, "states.unity3d", "MainMenuState", null, null));
 		}
 		ConfirmPopup.Visible = false;
-		EnabledControls();
+		EnableControls();
 	}
 	#endregion
 
@@ -250,7 +250,7 @@ internal class PauseMenuState : ElreviaMenuState {
 		MainMenuButton.Y = yloc;
 	}
 
-	private void EnabledControls() {
+	private void EnableControls() {
 		if (ResumeButton != null) {
 			ResumeButton.InteractiveEnabled = true;
 		}

@@ -279,24 +279,24 @@ internal class PowerupsState : ElreviaMenuState {
 		// layout logo - anchored center already
 		Header.Y = Mathf.FloorToInt(Screen.height / 2);
 		
-		float ctlH = -Screen.height / 2 + 10 + Mathf.Max(TopButton.Height, ScrollUpButton.Height) / 2;
+		float controlsY = -Screen.height / 2 + 10 + Mathf.Max(TopButton.Height, ScrollUpButton.Height) / 2;
 		float x = Screen.width / 8;
 		TopButton.X = -3f * x;
-		TopButton.Y = Mathf.FloorToInt(ctlH);
+		TopButton.Y = Mathf.FloorToInt(controlsY);
 		ScrollUpButton.X = -x;
-		ScrollUpButton.Y = Mathf.FloorToInt(ctlH);
+		ScrollUpButton.Y = Mathf.FloorToInt(controlsY);
 		BottomButton.X = 3f * x;
-		BottomButton.Y = Mathf.FloorToInt(ctlH);
+		BottomButton.Y = Mathf.FloorToInt(controlsY);
 		ScrollDownButton.X = x;
-		ScrollDownButton.Y = Mathf.FloorToInt(ctlH);
+		ScrollDownButton.Y = Mathf.FloorToInt(controlsY);
 		
 		if (ActivePowerUps.Count > 0) {
 			float tGap = (Screen.height / 2) + 2 * Logo.offset.y - ButtonVerticalMargin; // space between logo and top of screen
 			float bGap = -Screen.height / 2 + ButtonVerticalMargin + Mathf.Max(TopButton.Height, ScrollUpButton.Height);
 			float gap = Mathf.Abs(tGap -  bGap); // available from top of tGap to bottom of screen at bottom of screen
 			
-			float tX = ActivePowerUps[0].Height + (ButtonVerticalMargin / 2);
-			DisplayableCount = Mathf.FloorToInt(gap / tX);
+			float rowHeight = ActivePowerUps[0].Height + (ButtonVerticalMargin / 2);
+			DisplayableCount = Mathf.FloorToInt(gap / rowHeight);
 			DisplayedIndex = 0;
 		}
 	}
@@ -308,16 +308,16 @@ internal class PowerupsState : ElreviaMenuState {
 			float bGap = -Screen.height / 2 + ButtonVerticalMargin + Mathf.Max(TopButton.Height, ScrollUpButton.Height);
 			float gap = Mathf.Abs(tGap -  bGap); // available from top of tGap to bottom of screen at bottom of screen
 			
-			float tX = ActivePowerUps[0].Height + (ButtonVerticalMargin / 2);
-			DisplayableCount = Mathf.FloorToInt(gap / tX);
-			tX = gap / DisplayableCount;
+			float rowHeight = ActivePowerUps[0].Height + (ButtonVerticalMargin / 2);
+			DisplayableCount = Mathf.FloorToInt(gap / rowHeight);
+			rowHeight = gap / DisplayableCount;
 			
 			foreach (ElreviaPowerUpSlot slot in ActivePowerUps) {
 				slot.GameObject.SetActiveRecursively(true);
 				slot.Visible = false;
 			}
 			for (int i = 0, offset = DisplayedIndex; (i < DisplayableCount) && (offset < ActivePowerUps.Count); i += 1, offset += 1) {
-				ActivePowerUps[offset].Y = Mathf.RoundToInt(tGap - (ActivePowerUps[offset].Height / 2) + (-i * tX));
+				ActivePowerUps[offset].Y = Mathf.RoundToInt(tGap - (ActivePowerUps[offset].Height / 2) + (-i * rowHeight));
 				ActivePowerUps[offset].Visible = true;
 			}
 		}

@@ -52,11 +52,11 @@ public class BounceCellAction : IActionElement, ISpriteManaged {
             if (solution != null && solution.Param != null &&
                 solution.Param.ContainsKey("ricochet") && solution.Param["ricochet"] == "1" && cell.StarSprite.Visible) {
                 //do bounce for the tagged element
-                Hashtable args1 = new Hashtable();
-                args1.Add("x", 360f);
-                args1.Add("time", 0.33f);
-                args1.Add("easetype", iTween.EaseType.easeInCirc);
-                iTween.RotateAdd(cell.StarSprite.Transform.parent.gameObject, args1);
+                Hashtable tweenArgs = new Hashtable();
+                tweenArgs.Add("x", 360f);
+                tweenArgs.Add("time", 0.33f);
+                tweenArgs.Add("easetype", iTween.EaseType.easeInCirc);
+                iTween.RotateAdd(cell.StarSprite.Transform.parent.gameObject, tweenArgs);
 
                 cell.SpawnParticle(Burst);
                 cell.StarSprite.PlayAnim(StarAnimationIndex);

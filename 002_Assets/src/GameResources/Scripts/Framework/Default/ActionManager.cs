@@ -97,28 +97,28 @@ public class ActionManager : IEventSystemCustomHandler
         // 如果args为空的话表示是广播
         if (args is string)
         {
-            Dictionary<string, List<EventListenerCallback>> paramAction;
+            Dictionary<string, List<EventListenerCallback>> elementListeners;
             if (Listeners.ContainsKey(type) == false)
             {
-                paramAction = new Dictionary<string, List<EventListenerCallback>>();
-                Listeners.Add(type, paramAction);
+                elementListeners = new Dictionary<string, List<EventListenerCallback>>();
+                Listeners.Add(type, elementListeners);
             }
             else
             {
-                paramAction = Listeners[type];
+                elementListeners = Listeners[type];
             }
 
             List<EventListenerCallback> actionList;
             string element = (string)args;
 
-            if (paramAction.ContainsKey(element) == false)
+            if (elementListeners.ContainsKey(element) == false)
             {
                 actionList = new List<EventListenerCallback>();
-                paramAction[element] = actionList;
+                elementListeners[element] = actionList;
             }
             else
             {
-                actionList = paramAction[element];
+                actionList = elementListeners[element];
             }
 
             actionList.Add(listener);

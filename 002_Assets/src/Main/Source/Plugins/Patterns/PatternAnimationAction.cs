@@ -164,11 +164,11 @@ internal class PatternAnimationAction : EventDispatcher, IActionElement, ISprite
     #endregion
     #region Privates
 
-    private const float mMaxScale = 1.8f;
-    private const int mMaxRotation = 45;
+    private const float MAX_SCALE = 1.8f;
+    private const int MAX_ROTATION = 45;
     private void AnimatePatternMatch(float ttl)
     {
-        float angle = mMaxRotation;
+        float angle = MAX_ROTATION;
 
         // Counter clockwise rotation
         Vector3 pos = Target.Transform.localPosition;
@@ -181,8 +181,8 @@ internal class PatternAnimationAction : EventDispatcher, IActionElement, ISprite
         iTween.RotateAdd(Target.GameObject, args);
 
         Hashtable args2 = new Hashtable();
-        args2.Add("x", mMaxScale - 0.5f);
-        args2.Add("y", mMaxScale - 0.5f);
+        args2.Add("x", MAX_SCALE - 0.5f);
+        args2.Add("y", MAX_SCALE - 0.5f);
         args2.Add("time", ttl);
         args2.Add("delay", 0f);
         iTween.ScaleTo(Target.GameObject, args2);

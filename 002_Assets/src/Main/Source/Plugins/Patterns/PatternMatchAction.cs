@@ -131,8 +131,8 @@ public class PatternMatchAction : EventDispatcher, IActionElement, ISpriteManage
     public void Attach(IDisplayElement ide)
     {
         Target = ide;
-        Cell celle = Target as Cell;
-        Transform t = celle.Transform;
+        Cell cell = Target as Cell;
+        Transform t = cell.Transform;
 
         if (t != null)
         {

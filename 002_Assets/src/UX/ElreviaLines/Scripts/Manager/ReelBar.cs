@@ -8,11 +8,11 @@ using UnityEngine;
 public class ReelBar : DisplayElement
 {
     private static readonly string XML_NODE_REEL = "reel";
-    private static readonly string XML_NODE_CELL_SPACER = "reelspacer";
+    private static readonly string XML_NODE_REEL_SPACER = "reelspacer";
     private static readonly string XML_NODE_IDISPLAY_OBJECT_2D = "IDisplayObject2D";
     private static readonly string XML_ATTRIBUTE_NAME = "name";
     private static readonly string XML_ATTRIBUTE_VALUE = "value";
-    private static readonly string XML_ATTRIBUTE_PARAM = "param";
+    private static readonly string XML_NODE_PARAM = "param";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_HOFS = "hofs";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_VOFS = "vofs";
     private static readonly string XML_ATTRIBUTE_NAME_TYPE_COLS = "cols";
@@ -122,7 +122,7 @@ public class ReelBar : DisplayElement
 
         XmlElement element = node as XmlElement;
 
-        XmlNodeList param = element.GetElementsByTagName(XML_ATTRIBUTE_PARAM);
+        XmlNodeList param = element.GetElementsByTagName(XML_NODE_PARAM);
         for (int index = 0; index < param.Count; ++index)
         {
             if (param[index].NodeType == XmlNodeType.Element)
@@ -168,17 +168,17 @@ public class ReelBar : DisplayElement
 
     public override IEnumerator LoadLayout(XmlElement node)
     {
-        XmlNodeList cellspacers = node.GetElementsByTagName(XML_NODE_CELL_SPACER);
+        XmlNodeList cellspacers = node.GetElementsByTagName(XML_NODE_REEL_SPACER);
         if (cellspacers.Count != 1)
         {
-            throw new XmlException(node.Name + " must have exactly one child node named " + XML_NODE_CELL_SPACER + ".");
+            throw new XmlException(node.Name + " must have exactly one child node named " + XML_NODE_REEL_SPACER + ".");
         }
 
         XmlElement eSpacer = cellspacers[0] as XmlElement;
         XmlNodeList cellSpacerDisplayObjects = eSpacer.GetElementsByTagName(XML_NODE_IDISPLAY_OBJECT_2D);
         if (cellSpacerDisplayObjects.Count != 1)
         {
-            throw new XmlException(node.Name + " must have exactly one child node named " + XML_NODE_CELL_SPACER + ", containing one node named " + XML_NODE_IDISPLAY_OBJECT_2D + ".");
+            throw new XmlException(node.Name + " must have exactly one child node named " + XML_NODE_REEL_SPACER + ", containing one node named " + XML_NODE_IDISPLAY_OBJECT_2D + ".");
         }
 
         eSpacer = cellSpacerDisplayObjects[0] as XmlElement;

@@ -37,7 +37,7 @@ public abstract class JokerPluginBase : MonoEventDispatcher, IPlugin, ISpriteMan
 	private int mLimit;
 	private int mThreshold;
 
-	private int mModJokers;
+	private int mCurCount;
 	private int mMatchWeight;
 	private ISpinModule mSpinMod;
 	private IMatchModule mMatchMod;
@@ -76,8 +76,8 @@ public abstract class JokerPluginBase : MonoEventDispatcher, IPlugin, ISpriteMan
 
 	public int CurCount
 	{
-		get { return mModJokers; }
-		private set { mModJokers = value; }
+		get { return mCurCount; }
+		private set { mCurCount = value; }
 	}
 
 	public int MatchWeight

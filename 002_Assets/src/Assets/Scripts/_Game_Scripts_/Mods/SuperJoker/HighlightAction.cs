@@ -11,12 +11,12 @@ public class HighlightAction : IActionElement, ISpriteManaged
 	private Color mGlowColor;
 	#endregion
 
-    public HighlightAction(Color tc, Color gc)
+    public HighlightAction(Color textColor, Color glowColor)
     {
         Target = null;
 		PreviousColor = Color.black;
-		TextColor = tc;
-		GlowColor = gc;
+		TextColor = textColor;
+		GlowColor = glowColor;
     }
 
     #region -- Properties --

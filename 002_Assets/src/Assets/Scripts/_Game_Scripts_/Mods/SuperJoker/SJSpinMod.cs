@@ -292,7 +292,7 @@ public class SuperJokerSpin : JokerPluginBase
     {
         DimReels(game, false);
     }
-    protected void DimReels(IElreviaGameCore game, bool dim)
+    protected void DimReels(IElreviaGameCore game, bool active)
     {
         for (int c = 0; c < Game.Reels.Width; ++c)
         {
@@ -300,7 +300,7 @@ public class SuperJokerSpin : JokerPluginBase
                 continue;
             if (!Game.MatchManager.HasMatches(c, Game) && Game.Reels.GetState(c) != "VALUE")
                 continue;
-            DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, "reel."+c, "active", dim));
+            DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, "reel."+c, "active", active));
         }
     }
 

@@ -239,10 +239,10 @@ public class ScoreSubmissionResultState : ElreviaMenuState
         overlay.ShowElreviaLogo = false;
         
         Camera.main.cullingMask = overlay.nonLoadingLayers.value | overlay.loadingLayers.value;
-        float timeout = Time.realtimeSinceStartup;
+        float startTime = Time.realtimeSinceStartup;
         
         while(Results == null &&
-              Time.realtimeSinceStartup - timeout < 5f)
+              Time.realtimeSinceStartup - startTime < 5f)
         {
             yield return new WaitForEndOfFrame();
         }
