@@ -25,8 +25,8 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 	private string 			mAssetPath;
     
 	private System.Xml.XmlNode											mConfig;
-	private Dictionary<string, IDisplayElement>							mElement;
-	private Dictionary<string, List<IActionElement>>					mAction;
+	private Dictionary<string, IDisplayElement>							mElements;
+	private Dictionary<string, List<IActionElement>>					mActions;
 	private IEventDispatcher											mDisplayEventDispatcher;
 
 	
@@ -39,8 +39,8 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 		this.Container = null;
 		this.AssetPath = null;
 		this.Config = null;
-		this.Element = new Dictionary<string, IDisplayElement>();
-		this.Action = new Dictionary<string, List<IActionElement>>();
+		this.Elements = new Dictionary<string, IDisplayElement>();
+		this.Actions = new Dictionary<string, List<IActionElement>>();
 	}
 	
 	// Implement Interface Methods
@@ -74,16 +74,16 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 	}	
 
 
-	// Property - Element
-	private Dictionary<string, IDisplayElement> Element {
-		get {return this.mElement;}	
-		set {this.mElement = value;}
+	// Property - Elements
+	private Dictionary<string, IDisplayElement> Elements {
+		get {return this.mElements;}	
+		set {this.mElements = value;}
 	}	
 
-	// Property - Action
-	private Dictionary<string, List<IActionElement>> Action {
-		get {return this.mAction;}	
-		set {this.mAction = value;}
+	// Property - Actions
+	private Dictionary<string, List<IActionElement>> Actions {
+		get {return this.mActions;}	
+		set {this.mActions = value;}
 	}	
 
 	private IEventDispatcher DisplayEventDispatcher {
@@ -252,7 +252,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 	{
         if(ele is IDisplayElement)
         {
-		    this.Element.Add(name, ele as IDisplayElement);
+		    this.Elements.Add(name, ele as IDisplayElement);
         }
 		if(!ele.IsNull() && ele is MonoBehaviour) 
 		{
@@ -263,7 +263,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 	
 	public IDisplayElement GetElement (string name)
 	{
-		return this.Element[name];
+		return this.Elements[name];
 	}
 
 	/// Attach an action to the display element
@@ -272,12 +272,12 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 		
 		if(handler.IsNull()) { return; }
 	
-		if(!this.Action.ContainsKey(action))
+		if(!this.Actions.ContainsKey(action))
 		{
-			this.Action.Add(action, new List<IActionElement>());
+			this.Actions.Add(action, new List<IActionElement>());
 		}
 			
-		this.Action[action].Add(handler);
+		this.Actions[action].Add(handler);
 		
 		if(!handler.OwningGameObject.IsNull())
 		{
@@ -291,13 +291,13 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 	public void RemoveAction(string action, IActionElement handler)
 	{
 		if(handler.IsNull()) { return; }
-		if(!this.Action.ContainsKey(action)) { return; }
+		if(!this.Actions.ContainsKey(action)) { return; }
 
-		int index = this.Action[action].IndexOf(handler);
+		int index = this.Actions[action].IndexOf(handler);
 		
 		if(index == -1) { return; }
 
-		this.Action[action].RemoveAt(index);
+		this.Actions[action].RemoveAt(index);
 		
 		handler.Remove(this);
 	}
@@ -311,9 +311,9 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 	public void InvokeAction(string action, object args)
 	{
 		
-		if(!this.Action.ContainsKey(action)) { return; }
+		if(!this.Actions.ContainsKey(action)) { return; }
 		
-		List<IActionElement> actionList = this.Action[action];
+		List<IActionElement> actionList = this.Actions[action];
 		
 		for(int i=0; i<actionList.Count; i++)
 		{
@@ -326,7 +326,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 	public virtual IEnumerator SetSpriteManager(Dictionary<string, SpriteManager> managers)
 	{
         AssetLoader loader = AssetLoader.Instance;
-        foreach(DisplayElement element in this.Element.Values)
+        foreach(DisplayElement element in this.Elements.Values)
         {
             if(!element.IsNull())
             {
@@ -334,7 +334,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
             }
         }
         
-        foreach(List<IActionElement> actionElements in this.Action.Values)
+        foreach(List<IActionElement> actionElements in this.Actions.Values)
         {
             foreach(IActionElement ae in actionElements)
             {
@@ -378,17 +378,17 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 		
 		if(!(e is DisplayEvent)) { return; }
 		
-		DisplayEvent diap = e as DisplayEvent;
+		DisplayEvent displayEvent = e as DisplayEvent;
 		
-		if(diap.Element == this.ID){
+		if(displayEvent.Element == this.ID){
 			try 
 			{
-				this.SetDisplayElementProperty(diap.Prop, diap.Value);
+				this.SetDisplayElementProperty(displayEvent.Prop, displayEvent.Value);
 			} catch (System.NotImplementedException nie)
 			{
 			    if(nie != null)
 			    {
-			        Debug.LogWarning(this.ID + " was sent a SETPROP that was unhandled. (" + diap.Prop + ", " + diap.Value.ToString() + ")");
+			        Debug.LogWarning(this.ID + " was sent a SETPROP that was unhandled. (" + displayEvent.Prop + ", " + displayEvent.Value.ToString() + ")");
 			    }
 			}
 		}

@@ -718,9 +718,9 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 						money += v;
 				}
 		}
-		ElreviaEventMatchArgs check = new ElreviaEventMatchArgs(money, reelid);
+		ElreviaEventMatchArgs matchArgs = new ElreviaEventMatchArgs(money, reelid);
 		CurrentScore += ProcessScore (MatchValue);
-		DispatchEvent (new ElreviaEvent(ElreviaEventTypes.MATCH, col, row, this, check));
+		DispatchEvent (new ElreviaEvent(ElreviaEventTypes.MATCH, col, row, this, matchArgs));
 		return true;
 	}
 
@@ -1063,8 +1063,8 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 		}
 		this.MaxTime = ParseIntFromChildNode (elrevia, "timer", ElreviaGameCore.kDefaultGameTime);
 		
-		System.Xml.XmlElement lst = tm [0] as System.Xml.XmlElement;
-		string scope = lst.GetAttribute ("scope");
+		System.Xml.XmlElement timer = tm [0] as System.Xml.XmlElement;
+		string scope = timer.GetAttribute ("scope");
 		switch (scope) {
 		default:
 		case "spin":

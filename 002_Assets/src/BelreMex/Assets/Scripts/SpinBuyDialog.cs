@@ -50,12 +50,12 @@ public class SpinBuyDialog : DisplayElement
 		set { this.dialogBottom = value; }
 	}
 
-	private List<SpinBuyButton> mButton;
+	private List<SpinBuyButton> mButtons;
 
-	private List<SpinBuyButton> Button
+	private List<SpinBuyButton> Buttons
 	{
-		get { return this.mButton; }
-		set { this.mButton = value; }
+		get { return this.mButtons; }
+		set { this.mButtons = value; }
 	}
 	
 	private IElreviaGameCore mGame;
@@ -98,7 +98,7 @@ public class SpinBuyDialog : DisplayElement
 		
 		base.Awake();
 
-		this.Button = new List<SpinBuyButton>();
+		this.Buttons = new List<SpinBuyButton>();
 		this.Game = null;
 		
 		this.MakePassButton();
@@ -115,14 +115,14 @@ public class SpinBuyDialog : DisplayElement
 
 	public void RemoveButton(string name)
 	{
-		for (int i = 0; i < Button.Count; i++)
+		for (int i = 0; i < Buttons.Count; i++)
 		{
-			if (Button[i] != null && Button[i].name == name)
+			if (Buttons[i] != null && Buttons[i].name == name)
 			{
-				SpinBuyButton b = Button[i];
+				SpinBuyButton b = Buttons[i];
 
 				Destroy(b.GameObject);
-				Button.RemoveAt(i);
+				Buttons.RemoveAt(i);
 				return;
 			}
 		}
@@ -157,16 +157,16 @@ public class SpinBuyDialog : DisplayElement
 		
 		if (index == -1)
 		{
-			Button.Add(b);
+			Buttons.Add(b);
 		}
-		else if(index >= Button.Count)
+		else if(index >= Buttons.Count)
 		{
-			while (Button.Count < index) { Button.Add(null); }
-			Button.Add(b);
+			while (Buttons.Count < index) { Buttons.Add(null); }
+			Buttons.Add(b);
 		}
 		else
 		{
-			Button.Insert(index, b);
+			Buttons.Insert(index, b);
 		}
 
 		b.Transform.parent = this.transform;
@@ -208,17 +208,17 @@ public class SpinBuyDialog : DisplayElement
 	
 	private void RepositionButtons()
 	{
-		if (Button.Count > 0)
+		if (Buttons.Count > 0)
 		{
 			int y = Mathf.RoundToInt(this.Height / 2f);
 
-			for (int i = 0; i < Button.Count; i++)
+			for (int i = 0; i < Buttons.Count; i++)
 			{
-				if (Button[i] != null && Button[i].IncludedInDialog)
+				if (Buttons[i] != null && Buttons[i].IncludedInDialog)
 				{
-					y -= Mathf.RoundToInt(Button[i].Height / 2f);
-					Button[i].Y = y;
-					y -= Mathf.RoundToInt(Button[i].Height / 2f) - 1;
+					y -= Mathf.RoundToInt(Buttons[i].Height / 2f);
+					Buttons[i].Y = y;
+					y -= Mathf.RoundToInt(Buttons[i].Height / 2f) - 1;
 				}
 			}
 
@@ -295,7 +295,7 @@ public class SpinBuyDialog : DisplayElement
 		{
 			float size = this.DialogBottom.Width;
 			
-			foreach(SpinBuyButton b in Button)
+			foreach(SpinBuyButton b in Buttons)
 			{
 				if(b != null && b.Visible)
 				size = Mathf.Max(b.Width, size);
@@ -312,7 +312,7 @@ public class SpinBuyDialog : DisplayElement
 		get
 		{
 			float size = this.DialogBottom.Height;
-			foreach(SpinBuyButton b in Button)
+			foreach(SpinBuyButton b in Buttons)
 			{
 				if(b != null && b.Visible)
 				size += b.Height;
@@ -330,7 +330,7 @@ public class SpinBuyDialog : DisplayElement
 			
 			if (value)
 			{
-				foreach(SpinBuyButton b in Button)
+				foreach(SpinBuyButton b in Buttons)
 				{
 					if (b == null) { continue; }
 					if (b.IncludedInDialog)
@@ -347,7 +347,7 @@ public class SpinBuyDialog : DisplayElement
 			}
 			else
 			{
-				foreach(SpinBuyButton b in Button)
+				foreach(SpinBuyButton b in Buttons)
 				{
 					if (b == null) { continue; }
 					b.Visible = false;
@@ -376,19 +376,19 @@ public class SpinBuyDialog : DisplayElement
 
 		DialogBottom.enabled = true;
 
-		for (int i = 0; i < Button.Count; i++)
+		for (int i = 0; i < Buttons.Count; i++)
 		{
-			if (Button[i] == null) { continue; }
-			Button[i].Visible = Button[i].IncludedInDialog;
+			if (Buttons[i] == null) { continue; }
+			Buttons[i].Visible = Buttons[i].IncludedInDialog;
 			
-			Button[i].Background.GetComponent<Sprite2D>().enabled = true;
+			Buttons[i].Background.GetComponent<Sprite2D>().enabled = true;
 
-			if (Button[i] != null && Button[i].OnShowCallback != null)
+			if (Buttons[i] != null && Buttons[i].OnShowCallback != null)
 			{
-				Button[i].OnShowCallback(Button[i]);
+				Buttons[i].OnShowCallback(Buttons[i]);
 			}
 			
-			if(Button[i].name == "BUY"){
+			if(Buttons[i].name == "BUY"){
 				PayButton.Text.text = Game.SpinBuyPrice+" POINTS";//UI Element updated to reflect correct spin buy price
 			}
 		}
@@ -445,14 +445,14 @@ public class SpinBuyDialog : DisplayElement
 
 			case "HIDE_BUTTON" :
 			{
-				for (int i = 0; i < Button.Count; i++)
+				for (int i = 0; i < Buttons.Count; i++)
 				{
-					if (Button[i] != null && evt.ActionArgs is string)
+					if (Buttons[i] != null && evt.ActionArgs is string)
 					{
 						string name = (string)evt.ActionArgs;
-						if (Button[i].name == name)
+						if (Buttons[i].name == name)
 						{
-							Button[i].IncludedInDialog = false;
+							Buttons[i].IncludedInDialog = false;
 						}
 
 						this.Visible = this.Visible;//refresh visibility layout		
@@ -465,14 +465,14 @@ public class SpinBuyDialog : DisplayElement
 
 			case "SHOW_BUTTON" :
 			{
-				for (int i = 0; i < Button.Count; i++)
+				for (int i = 0; i < Buttons.Count; i++)
 				{
-					if (Button[i] != null && evt.ActionArgs is string)
+					if (Buttons[i] != null && evt.ActionArgs is string)
 					{
 						string name = (string)evt.ActionArgs;
-						if (Button[i].name == name)
+						if (Buttons[i].name == name)
 						{
-							Button[i].IncludedInDialog = true;
+							Buttons[i].IncludedInDialog = true;
 						}
 						
 						this.Visible = this.Visible;//refresh visibility layout
@@ -485,16 +485,16 @@ public class SpinBuyDialog : DisplayElement
 
 			case "DEACTIVATE_BUTTON":
 			{
-				for (int i = 0; i < Button.Count; i++)
+				for (int i = 0; i < Buttons.Count; i++)
 				{
-					if (Button[i] != null && evt.ActionArgs is string)
+					if (Buttons[i] != null && evt.ActionArgs is string)
 					{
 						string name = (string)evt.ActionArgs;
 						UnityEngine.Debug.Log("Deactivating button: "+name);
 
-						if (Button[i].name == name)
+						if (Buttons[i].name == name)
 						{
-							Button[i].ButtonEnabled = false;
+							Buttons[i].ButtonEnabled = false;
 						}
 					}
 				}
@@ -503,16 +503,16 @@ public class SpinBuyDialog : DisplayElement
 
 			case "ACTIVATE_BUTTON" :
 			{
-				for (int i = 0; i < Button.Count; i++)
+				for (int i = 0; i < Buttons.Count; i++)
 				{
-					if (Button[i] != null && evt.ActionArgs is string)
+					if (Buttons[i] != null && evt.ActionArgs is string)
 					{
 						string name = (string)evt.ActionArgs;
 						
-						if (Button[i].name == name)
+						if (Buttons[i].name == name)
 						{
 							UnityEngine.Debug.Log("Activating button: "+name);
-							Button[i].ButtonEnabled = true;
+							Buttons[i].ButtonEnabled = true;
 						}
 					}
 				}
