@@ -120,8 +120,5 @@ public class Arrow : MovieClip
 	
 	private void OnMouseClick(TEvent e)
 	{
-		if( Enable )
-		{
-		}
 	}
 }

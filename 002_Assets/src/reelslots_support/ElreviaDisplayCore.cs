@@ -129,7 +129,6 @@ public class ElreviaDisplayCore : DisplayController {
 		ReelSpinDuration 		= 	0.25f;
 		SlingosSpeed 			= 	0.04f;
 		EndGameDelay 			= 	1.00f;
-		EndGameDelay			= 	1.00f;
 		TurnDelay				=	0.10f;
 		InitSpinStartDelay		=	0.05f;
 		GameOverMinDelay		=	1.00f;
@@ -358,7 +357,7 @@ public class ElreviaDisplayCore : DisplayController {
 					if (parameter.HasAttribute(XML_ATTRIBUTE_TTL) && int.TryParse(parameter.GetAttribute(XML_ATTRIBUTE_TTL), out iTtl)) {
 						ttl = (float)iTtl/1000;
 					}
-					FullCard = new ActionEvent(ActionEventTypes.INVOKE, value, action, (object)ttl);
+					FullCard = new ActionEvent(ActionEventTypes.INVOKE, value, action, ttl);
 				}	else if (name.Equals("gameover"))	{
 					string action = "DISPLAY_GAMEOVER";
 					if (parameter.HasAttribute(XML_ATTRIBUTE_ACTION)) {
@@ -369,7 +368,7 @@ public class ElreviaDisplayCore : DisplayController {
 					if (parameter.HasAttribute(XML_ATTRIBUTE_TTL) && int.TryParse(parameter.GetAttribute(XML_ATTRIBUTE_TTL), out iTtl)) {
 						ttl = (float)iTtl/1000;
 					}
-					GameOver = new ActionEvent(ActionEventTypes.INVOKE, value, action, (object)ttl);
+					GameOver = new ActionEvent(ActionEventTypes.INVOKE, value, action, ttl);
 				}
 			}
 		}
@@ -382,7 +381,7 @@ public class ElreviaDisplayCore : DisplayController {
 	private void OnStartGame(TEvent e) {
 		ElreviaEvent elreviaEvent = e as ElreviaEvent;
 		GameIsOver = false;
-		GameRef = elreviaEvent.Game as IElreviaGameCore;
+		GameRef = elreviaEvent.Game;
 		AutoClick = false;
 		SpinStartTime = 0;
 
@@ -419,7 +418,7 @@ public class ElreviaDisplayCore : DisplayController {
 		for (i = 0; i < map.Length; i++) {
 			if (!map[i]) {
 				int col = i % w;
-				int row = (int)(i / w);
+				int row = i / w;
 				Reveal[p].Add(new PatternRevealInstruction(++m, col, row, 0));
 			}
 		}

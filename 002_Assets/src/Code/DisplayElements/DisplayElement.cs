@@ -113,7 +113,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 		
 		if(evt is DisplayEvent && (DisplayEventTypes)((DisplayEvent)evt).Type == DisplayEventTypes.REQUEST)
 		{
-			return this.DisplayEventDispatcher.DispatchEvent((DisplayEvent)(evt as DisplayEvent));
+			return this.DisplayEventDispatcher.DispatchEvent(evt);
 		}
 		else
 		{
@@ -175,7 +175,6 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 					        
 							if(evt.Asset == null || !(evt.Asset is GameObject))
 							{
-							    InvalidOperationException e = new InvalidOperationException("Unabled to handle non " + typeof(GameObject).Name + " asset!  Loaded Asset: " + sBundle + ":" + sAsset);
 						        Debug.LogError("Failed to Load Asset: " + sBundle + "." + sAsset + ", Skipping it!");
 							    continue;
 							}
@@ -199,25 +198,25 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 							int x;
 							if(itemElement.HasAttribute(XML_ATTRIBUTE_X) && System.Int32.TryParse(itemElement.GetAttribute(XML_ATTRIBUTE_X), out x))
 							{
-								de.X 	= (float)x;
+								de.X 	= x;
 							}
 							
 							int y;
 							if(itemElement.HasAttribute(XML_ATTRIBUTE_Y) && System.Int32.TryParse(itemElement.GetAttribute(XML_ATTRIBUTE_Y), out y))
 							{
-								de.Y 	= (float)y;
+								de.Y 	= y;
 							}
 							
 							int w;
 							if(itemElement.HasAttribute(XML_ATTRIBUTE_WIDTH) && System.Int32.TryParse(itemElement.GetAttribute(XML_ATTRIBUTE_WIDTH), out w))
 							{
-								de.Width 	= (float)w;
+								de.Width 	= w;
 							}
 							
 							int h;							
 							if(itemElement.HasAttribute(XML_ATTRIBUTE_HEIGHT) && System.Int32.TryParse(itemElement.GetAttribute(XML_ATTRIBUTE_HEIGHT), out h))
 							{
-								de.Height 	= (float)h;
+								de.Height 	= h;
 							}
 							
 							de.Visible = true;
@@ -384,12 +383,9 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 			try 
 			{
 				this.SetDisplayElementProperty(displayEvent.Prop, displayEvent.Value);
-			} catch (System.NotImplementedException nie)
+			} catch (System.NotImplementedException)
 			{
-			    if(nie != null)
-			    {
 			        Debug.LogWarning(this.ID + " was sent a SETPROP that was unhandled. (" + displayEvent.Prop + ", " + displayEvent.Value.ToString() + ")");
-			    }
 			}
 		}
 	}

@@ -69,9 +69,6 @@ public class FloatingText : MonoEventDispatcher, ISpriteManaged
 		{			
 			this.UpdateDisplay = false;
 		}
-		else
-		{
-		}
 	}
 	
 	public void Init(FloatingTextManager manager, int iCharacters)

@@ -245,8 +245,7 @@ public class ElreviaVision : MonoEventDispatcher, IPlugin, ISpriteManaged
 						c.a = 1.0f;
 						ElreviaVision.TEXT_COLOR = c;
 					}
-					catch(Exception ignore) {
-						ignore = null;
+					catch(Exception) {
 					}
 					break;
 				case "glowcolor":
@@ -260,8 +259,7 @@ public class ElreviaVision : MonoEventDispatcher, IPlugin, ISpriteManaged
 						c.a = 1.0f;
 						ElreviaVision.GLOW_COLOR = c;
 					}
-					catch(Exception ignore) {
-						ignore = null;
+					catch(Exception) {
 					}
 					break;
                 case "tooltip":

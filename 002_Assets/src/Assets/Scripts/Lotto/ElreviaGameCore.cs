@@ -565,9 +565,7 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 		}
 		CurrentTurn++;
 		if (CurrentTurn <= MaxTurn) {
-				if (BuySpin) {
-						BuySpin = false;
-				}
+				BuySpin = false;
 				InitSpin (null);
 		} else {
 			StopTimer ();
@@ -685,8 +683,7 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 
 	public int GetMatchReel(int col, int row)
 	{
-		int reelid = MatchManager.Match (col, row, this);
-		return reelid;
+		return MatchManager.Match (col, row, this);
 	}
 
 	public void TriggerMatch(object obj)
@@ -712,7 +709,7 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 		List<string> values = ScoreMod.Flavor(MatchValue);
 		string money = String.Empty;
 		if (values.Count == 0) {
-				money = ""+MatchValue + string.Empty;
+				money = MatchValue + string.Empty;
 		} else {
 				foreach (string v in values) {
 						money += v;
@@ -785,7 +782,7 @@ public class ElreviaGameCore : GameController, IElreviaGameCore
 	{
 		Solutions = new List<MatchSolution> ();
 		for (int i = 0; i < ConfigMatches.Count; i++) {
-				MatchSolution ms = (MatchSolution) ConfigMatches[i].Clone();
+				MatchSolution ms = ConfigMatches[i].Clone();
 				ms.Enable = true;
 				Solutions.Add(ms);
 		}

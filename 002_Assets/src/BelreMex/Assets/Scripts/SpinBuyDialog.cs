@@ -255,7 +255,7 @@ public class SpinBuyDialog : DisplayElement
 			if (managers.ContainsKey(sprite.tag))
 			{
 				sprite.enabled = true;
-				managers[sprite.tag].AddSprite((SpriteRoot)sprite);
+				managers[sprite.tag].AddSprite(sprite);
 				sprite.Hide(true);
 			}
 		}

@@ -399,7 +399,7 @@ public class BubbleBar : DisplayElement
                     int startDelay;
                     if (int.TryParse(sValue, out startDelay) == true)
                     {
-                        this.StartDelay = (float)startDelay / 1000.0f;
+                        this.StartDelay = startDelay / 1000.0f;
                     }
                 }
                 else if (sName.Equals("startinterval") == true)
@@ -407,7 +407,7 @@ public class BubbleBar : DisplayElement
                     int startInterval;
                     if (int.TryParse(sValue, out startInterval) == true)
                     {
-                        this.StartInterval = (float)startInterval / 1000.0f;
+                        this.StartInterval = startInterval / 1000.0f;
                     }
                 }
                 else if (sName.Equals("tooltipmaxw") == true)

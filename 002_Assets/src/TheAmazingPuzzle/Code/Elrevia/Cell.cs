@@ -108,7 +108,7 @@ public class Cell : DisplayElement
                 MatchSolution match = args["solution"] as MatchSolution;
                 if ((match != null) && (index == match.Match.Count - 1))
                 {
-                    string value = (args["solution"] as MatchSolution).Value + string.Empty;
+                    string value = match.Value + string.Empty;
                     Color color = (args.ContainsKey("color") == true) ? (Color)args["color"] : Color.white;
                     this.DispatchEvent(new FloatingTextEvent(value, color, this.Transform.position, 1.0f, new Vector3(0, Screen.height / 8, 0)));
                 }

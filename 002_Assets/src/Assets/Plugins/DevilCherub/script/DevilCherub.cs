@@ -646,7 +646,6 @@ public class CellMatchHandler : EventDispatcher, IActionElement, ISpriteManaged
 	public void Attach(IDisplayElement ide)
 	{
 		Cell = ide as Cell;
-		if(Cell == null) { return; }
 	}
 	public IEnumerator SetSpriteManager(Dictionary<string, SpriteManager> manager)
 	{

@@ -126,10 +126,10 @@ cell.RemoveAction(Cell.MATCH, MatchHandler);
 int stealValue = Mathf.RoundToInt(Plugin.StealValue);
 if(Plugin.StealPercent)
 {
-stealValue = Mathf.FloorToInt(((float)stealValue/100f) * Game.CurrentScore);
+stealValue = Mathf.FloorToInt((stealValue/100f) * Game.CurrentScore);
 
 }
-DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, (object)(-stealValue)));
+DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, -stealValue));
 Transform t = cell.Transform;
 
 if(t != null)

@@ -71,7 +71,7 @@ protected override void Awake()
 #region Events
 
 private void ShowTooltip(TEvent e) {
-    Vector3 screenPos = ((MonoEventDispatcher)BubbleIcon).Transform.position;
+    Vector3 screenPos = BubbleIcon.Transform.position;
     screenPos.y += BubbleIcon.Height / 2.0f;
 
     Tooltip.Show(screenPos);
@@ -137,7 +137,7 @@ public IEnumerator SetSpriteManager(Dictionary<string, SpriteManager> managers)
     if (BubbleIcon != null && managers.ContainsKey(BubbleIcon.IconSprite.tag))
     {
         BubbleIcon.IconSprite.enabled = true;
-        managers[BubbleIcon.IconSprite.tag].AddSprite((SpriteRoot)BubbleIcon.IconSprite);
+        managers[BubbleIcon.IconSprite.tag].AddSprite(BubbleIcon.IconSprite);
         BubbleIcon.Visible = false;
     }
     if (Tooltip != null)

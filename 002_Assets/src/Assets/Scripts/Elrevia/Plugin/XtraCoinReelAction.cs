@@ -68,7 +68,7 @@ Target.AttachAction("SHOW", new ReelShowListener(OnReelSpinStop));
 
 public void OnReelSpinStop(object args)
 {
-DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, (object)XtraCoinSpinMod.BONUS_POINTS));
+DispatchEvent(new ElreviaEvent(ElreviaEventTypes.SCORE_CHANGE, -1, -1, null, XtraCoinSpinMod.BONUS_POINTS));
 DispatchEvent(new SoundEvent(SoundEventTypes.PLAY, "XTRA_COIN"));
 Transform t = ((Target as DisplayElement).Transform);
 

@@ -387,11 +387,6 @@ public class DisplayMatrix : DisplayElement
                         Spacers[c][r].Y = cellHeight / 2 + newY -(2 * this.mMatrixToReelVerticalMargin + 1 + cellHeight) / 2;
                         Spacers[c][r].Height = cellHeight + this.mMatrixToReelVerticalMargin + 2;
                     }
-                    else if (r == 1)
-                    {
-                        Spacers[c][r].Y = newY - (paddingEach + cellHeight)/2;
-                        Spacers[c][r].Height = cellHeight + paddingEach + 1;
-                    }
                     else
                     {
                         Spacers[c][r].Y = newY - (paddingEach + cellHeight)/2;

@@ -171,11 +171,9 @@ public class MatrixCell : Cell
         pos.x += Screen.width / 2 - sz.x / 2;
         pos.y = Screen.height / 2 - pos.y - sz.y / 2;
         
-        Rect touch = new Rect(pos.x, pos.y,
+        return new Rect(pos.x, pos.y,
             BGSprite.width,
             BGSprite.height);
-
-        return touch;
     }
     // ===========================================================================
     //  Private API

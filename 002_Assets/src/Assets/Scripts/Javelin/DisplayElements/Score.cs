@@ -110,7 +110,6 @@ public class Score : DisplayElement
 	        if (newPulse < 0) 
 	        {
 	            newPulse = 0;
-	            Pulse = 0;
 	        }
 	        Pulse = newPulse;
 	    }

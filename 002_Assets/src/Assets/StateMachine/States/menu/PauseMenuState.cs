@@ -235,7 +235,6 @@ internal class PauseMenuState : ElreviaMenuState {
 		MusicLabel.Text.anchor = TextAnchor.MiddleLeft;
 		MusicLabel.X = (-Screen.width / 2) + ButtonHorizontalMargin;
 		MusicLabel.Y = yloc;
-		MusicLabel.Text.anchor = TextAnchor.MiddleLeft;
 		
 		yloc -= (MusicToggle.Height / 2) + (ButtonHorizontalMargin / 2) + (SoundToggle.Height / 2);
 		SoundToggle.Width = buttonWidth / 3;
@@ -244,7 +243,6 @@ internal class PauseMenuState : ElreviaMenuState {
 		SoundsLabel.Text.anchor = TextAnchor.MiddleLeft;
 		SoundsLabel.X = (-Screen.width / 2) + ButtonHorizontalMargin;
 		SoundsLabel.Y = yloc;
-		SoundsLabel.Text.anchor = TextAnchor.MiddleLeft;
 		
 		yloc -= (SoundsLabel.Height / 2) + (ButtonHorizontalMargin / 2) + (MainMenuButton.Height / 2);
 		MainMenuButton.Y = yloc;

@@ -29,11 +29,7 @@ public class AllFreeBuyModule : IBuyModule {
             return false;
         }
 
-        if (game.MaxTurn - (BuySpins + 1) < game.CurrentTurn) {
-            return true;
-        }
-
-        return false;
+        return game.MaxTurn - (BuySpins + 1) < game.CurrentTurn;
     }
 
     public bool CanBuySpin(IElreviaGameCore game) {

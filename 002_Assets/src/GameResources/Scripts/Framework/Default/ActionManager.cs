@@ -149,7 +149,7 @@ public class ActionManager : IEventSystemCustomHandler
         {
             foreach (EventListenerCallback callback in Listeners[evt.ActionEventType][evt.Element])
             {
-                callback((TEvent)evt);
+                callback(evt);
             }
         }
 
@@ -158,7 +158,7 @@ public class ActionManager : IEventSystemCustomHandler
             List<EventListenerCallback> cbs = BroadcastListeners[evt.ActionEventType];
             foreach (EventListenerCallback cb in cbs)
             {
-                cb((TEvent)evt);
+                cb(evt);
             }
         }
 

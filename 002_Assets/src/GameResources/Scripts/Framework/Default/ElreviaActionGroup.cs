@@ -47,10 +47,7 @@ public class ElreviaActionGroup : IElreviaAction
     {
         get
         {
-            if (Queue.Count == 0)
-                return true;
-
-            return false;
+            return Queue.Count == 0;
         }
     }
 

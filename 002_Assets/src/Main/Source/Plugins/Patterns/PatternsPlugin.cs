@@ -398,9 +398,8 @@ public class PatternsPlugin : MonoEventDispatcher, IPlugin, ISpriteManaged
 
                         GlowColor = c;
                     }
-                    catch (Exception ignore)
+                    catch (Exception)
                     {
-                        ignore = null;
                     }
                     break;
                 case "glowalpha":
@@ -464,7 +463,7 @@ public class PatternsPlugin : MonoEventDispatcher, IPlugin, ISpriteManaged
         {
             return;
         }
-        int r = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * (float)PatternXml.Count), PatternXml.Count - 1);
+        int r = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * PatternXml.Count), PatternXml.Count - 1);
         XmlElement element = PatternXml[r] as XmlElement;
         int iValue = 0;
         int iDecay = 0;

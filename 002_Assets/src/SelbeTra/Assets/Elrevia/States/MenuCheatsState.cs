@@ -160,7 +160,7 @@ public class MenuCheatsState : ElreviaMenuState
 		float toggleHeight = SDCToggles["ADS"].Height + 10.0f;
 		int total_positions = Mathf.FloorToInt(total / toggleHeight);
 		TotalPages = Mathf.CeilToInt(SDCToggles.Count / total_positions);
-		float toggleSpacing = (total/(float)total_positions);
+		float toggleSpacing = (total/total_positions);
 		
 		PagedSDCToggles = new List<List<SDCCheatToggle>>();
 		

@@ -131,10 +131,10 @@ public class OptionsState : ElreviaMenuState
 	{
 		SoundsLabel = CreateLabel("Sound", "soundlabel");
 		SoundToggle = CreateToggle("Off", "On", "soundtoggle");
-		SoundToggle.IsToggled = PlayerPrefs.GetInt("SOUND_ENABLED", 0) > 0 ? true : false;
+		SoundToggle.IsToggled = PlayerPrefs.GetInt("SOUND_ENABLED", 0) > 0;
 		MusicLabel = CreateLabel("Music", "musiclabel");
 		MusicToggle = CreateToggle("Off", "On", "musictoggle");
-		MusicToggle.IsToggled = PlayerPrefs.GetInt("MUSIC_ENABLED", 0) > 0 ? true : false;
+		MusicToggle.IsToggled = PlayerPrefs.GetInt("MUSIC_ENABLED", 0) > 0;
 		
 		CachedScoresButton = CreateButton("OFFILINE SCORES", "OfflineScoresButton");
 		CachedScoresButton.AddEventListener(ButtonEventTypes.ACTIVATED, OnOfflineScores);
@@ -175,20 +175,16 @@ public class OptionsState : ElreviaMenuState
 		MusicToggle.X = (Screen.width / 2) - ButtonHorizontalMargin - MusicToggle.Width/2;
 		MusicToggle.Y = Mathf.Floor(y);
 
-		MusicLabel.Text.anchor = TextAnchor.MiddleLeft;
 		MusicLabel.X = -Screen.width/2 + ButtonHorizontalMargin;
 		MusicLabel.Y = Mathf.Floor(y);
-		MusicLabel.Text.anchor = TextAnchor.MiddleLeft;
 		y -= MusicToggle.Height+ButtonVerticalMargin;
 		
 		SoundToggle.Width = labelWidth/3;
 		SoundToggle.X = (Screen.width / 2) - ButtonHorizontalMargin - SoundToggle.Width/2;
 		SoundToggle.Y = Mathf.Floor(y);
 		
-		SoundsLabel.Text.anchor = TextAnchor.MiddleLeft;
 		SoundsLabel.X = -Screen.width/2 + ButtonHorizontalMargin;
 		SoundsLabel.Y = Mathf.Floor(y);
-		SoundsLabel.Text.anchor = TextAnchor.MiddleLeft;
 		y -= Mathf.Max(SoundToggle.Height, SoundsLabel.Height) + ButtonVerticalMargin*2;
 		
 		StatisticsButton.Y = Mathf.Floor(y);

@@ -155,7 +155,6 @@ public abstract class JokerPluginBase : MonoEventDispatcher, IPlugin, ISpriteMan
             Tooltip.Hide();
         }
 
-		Actions = null;
 		Actions = new Dictionary<string, IActionElement>();
 
 		MatchWeight = 0;

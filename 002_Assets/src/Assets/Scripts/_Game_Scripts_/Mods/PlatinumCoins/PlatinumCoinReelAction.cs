@@ -80,7 +80,7 @@ public class PlatinumCoinReelAction : EventDispatcher, IActionElement, ISpriteMa
 	}
 	public void Invoke(object args)
 	{
-		(Target as IDisplayElement).AttachAction("SHOW",
+		Target.AttachAction("SHOW",
 		    new ReelShowListener(new FunctionCallbackEventCallback(OnReelSpinStop)));
 	}
 	public void OnReelSpinStop(object args)
@@ -90,7 +90,7 @@ public class PlatinumCoinReelAction : EventDispatcher, IActionElement, ISpriteMa
 		Transform targetTransform = (Target as DisplayElement).Transform;
 		string points = Plug.GetScoreString(PlatinumCoinSpinMod.BONUS_POINTS);
 		DispatchEvent(new FloatingTextEvent(points, Color.yellow, targetTransform.position, 1, new Vector3(0, Screen.height / 8, 0)));
-		DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, (Target as IDisplayElement).ID, "active", false), 0.25f);
+		DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, Target.ID, "active", false), 0.25f);
 	}
 	#endregion
 }

@@ -136,11 +136,7 @@ public class SuperJokerSpin : JokerPluginBase
 	}
 	public override bool Resolved(IElreviaGameCore game)
 	{
-		IElreviaGameCore g = null;
-		if (game != null)
-			g = game;
-		else if (Game != null)
-			g = Game;
+		IElreviaGameCore g = game ?? Game;
 
 		if (g == null)
 			return false;

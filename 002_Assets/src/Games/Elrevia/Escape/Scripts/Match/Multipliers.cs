@@ -225,7 +225,7 @@ public class Multipliers : MonoEventDispatcher, IPlugin, ISpriteManaged
         if (Icon != null && managers.ContainsKey(Icon.IconSprite.tag))
         {
             Icon.IconSprite.enabled = true;
-            managers[Icon.IconSprite.tag].AddSprite(Icon.IconSprite as SpriteRoot);
+            managers[Icon.IconSprite.tag].AddSprite(Icon.IconSprite);
             Icon.Visible = false;
         }
 

@@ -157,9 +157,6 @@ public class NudgePlugin : MonoEventDispatcher, IPlugin, ISpriteManaged, IMatchM
     private void OnReelSet(TEvent e)
     {
         NudgeDelay = .25f;
-        if (NoMatch)
-        {
-        }
     }
 
     public void OnStartGame(TEvent e)
@@ -296,7 +293,7 @@ public class NudgePlugin : MonoEventDispatcher, IPlugin, ISpriteManaged, IMatchM
         if (BubbleIcon != null && managers.ContainsKey(BubbleIcon.IconSprite.tag))
         {
             BubbleIcon.IconSprite.enabled = true;
-            managers[BubbleIcon.IconSprite.tag].AddSprite(BubbleIcon.IconSprite as SpriteRoot);
+            managers[BubbleIcon.IconSprite.tag].AddSprite(BubbleIcon.IconSprite);
             BubbleIcon.Visible = false;
         }
 

@@ -37,7 +37,7 @@ public class DCOverlayPosQueryAction : IActionElement, ISpriteManaged
         if (managers.ContainsKey(this.Overlay.Overlay.tag))
         {
             this.Overlay.Overlay.enabled = true;
-            managers[this.Overlay.Overlay.tag].AddSprite((SpriteRoot)this.Overlay.Overlay);
+            managers[this.Overlay.Overlay.tag].AddSprite(this.Overlay.Overlay);
             this.Overlay.Overlay.Hide(true);
         }
 
