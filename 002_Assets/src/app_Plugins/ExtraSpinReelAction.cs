@@ -106,7 +106,7 @@ public class ExtraSpinReelAction : EventDispatcher, IActionElement, ISpriteManag
      */
     public void Invoke(object args)
     {
-        Target.AttachAction("SHOW", new ReelShowListener(OnReelSpinStop));
+        Target.AttachAction(DisplayActionTypes.SHOW, new ReelShowListener(OnReelSpinStop));
     }
 
     /**

@@ -106,7 +106,7 @@ public class FreeSpinReelAction : EventDispatcher, IActionElement, ISpriteManage
      */
     public void Invoke(object args)
     {
-        Target.AttachAction("SHOW", new ReelShowListener(OnReelSpinStop));
+        Target.AttachAction(DisplayActionTypes.SHOW, new ReelShowListener(OnReelSpinStop));
     }
 
     /**

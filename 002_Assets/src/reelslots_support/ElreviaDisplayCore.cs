@@ -485,7 +485,7 @@ public class ElreviaDisplayCore : DisplayController {
 
 		Dictionary<string, object> aArgs = new Dictionary<string, object>(1);
 		aArgs.Add("value", args.Value);
-		DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "matrix." + elreviaEvent.Column + "." + elreviaEvent.Row, "MATCH", aArgs));
+		DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "matrix." + elreviaEvent.Column + "." + elreviaEvent.Row, Cell.MATCH, aArgs));
 		if (args.ReelId != -1) {
 			MatchesThisSpin++;
 			DispatchEvent(new SoundEvent(SoundEventTypes.PLAY, "MATCH_" + System.Math.Min(MatchesThisSpin, 5)));
@@ -528,7 +528,7 @@ public class ElreviaDisplayCore : DisplayController {
 			aArgs.Add("count", elreviaEvent.Game.Reels.Width);
 			aArgs.Add("spind", ReelSpinDuration);
 			aArgs.Add("spint", ReelSpinDelay);
-			ActionEvent aEvt = new ActionEvent(ActionEventTypes.INVOKE, ra, "SHOW", aArgs);
+			ActionEvent aEvt = new ActionEvent(ActionEventTypes.INVOKE, ra, DisplayActionTypes.SHOW, aArgs);
 			SoundEvent soundEvt = new SoundEvent(SoundEventTypes.PLAY, "REEL_STOP" + System.Math.Min(rc+1, 5));
 			DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, ra, "value", rv));
 			DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, ra, "state", rs));
@@ -672,7 +672,7 @@ public class ElreviaDisplayCore : DisplayController {
 			float cd = Reveal[psn][i].Delay;
 			revealDelay += cd;
 			DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, "matrix." + c + "." + r, "clickable", false));
-			DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "matrix." + c + "." + r, "MATCH"), revealDelay);
+			DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "matrix." + c + "." + r, Cell.MATCH), revealDelay);
 			DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "matrix." + c + "." + r, SOLUTION_ACTION), revealDelay);
 			DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "matrix." + c + "." + r, Cell.RESET), revealDelay + delay);
 		}

@@ -38,7 +38,7 @@ public class ReelShowListener : EventDispatcher, IActionElement, ISpriteManaged 
     }
 
     public void Invoke(object args) {
-        Target.RemoveAction("SHOW", this);
+        Target.RemoveAction(DisplayActionTypes.SHOW, this);
         DispatchEvent(new FunctionCallbackEvent(Callback));
     }
 

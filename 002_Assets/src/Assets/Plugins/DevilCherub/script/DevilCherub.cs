@@ -545,7 +545,7 @@ public class DevilCherubReelAction : EventDispatcher, IActionElement, ISpriteMan
 		// this is just for visual icon processing - the value of the reel is already calc'd in count
 		
 		// this is really the key to getting the symbol in the right place
-		Target.AttachAction("SHOW", new ReelShowListener(OnReelSpinStop));
+		Target.AttachAction(DisplayActionTypes.SHOW, new ReelShowListener(OnReelSpinStop));
 	}
 	private void OnReelSpinStop(object args)
 	{

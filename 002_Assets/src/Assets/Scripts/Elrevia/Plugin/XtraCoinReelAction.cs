@@ -63,7 +63,7 @@ Invoke(null);
 }
 
 public void Invoke(object args) {
-Target.AttachAction("SHOW", new ReelShowListener(OnReelSpinStop));
+Target.AttachAction(DisplayActionTypes.SHOW, new ReelShowListener(OnReelSpinStop));
 }
 
 public void OnReelSpinStop(object args)

@@ -279,7 +279,7 @@ internal class PowerupsState : ElreviaMenuState {
 		// layout logo - anchored center already
 		Header.Y = Mathf.FloorToInt(Screen.height / 2);
 		
-		float controlsY = -Screen.height / 2 + 10 + Mathf.Max(TopButton.Height, ScrollUpButton.Height) / 2;
+		float controlsY = -Screen.height / 2 + ButtonVerticalMargin + Mathf.Max(TopButton.Height, ScrollUpButton.Height) / 2;
 		float x = Screen.width / 8;
 		TopButton.X = -3f * x;
 		TopButton.Y = Mathf.FloorToInt(controlsY);

@@ -325,10 +325,10 @@ public class ReelCell : DisplayElement, IReelCell
             this.Spin = true;
             return;
         }
-        else if (evt.Action == "SHOW")
+        else if (evt.Action == DisplayActionTypes.SHOW)
         {
 
-            if (this.State == "VALUE")
+            if (this.State == REEL_CELL_STATE_VALUE)
             {
                 this.NumberDisplay.digits[0].enabled = true;
                 this.NumberDisplay.digits[1].enabled = true;

@@ -80,7 +80,7 @@ public class PlatinumCoinReelAction : EventDispatcher, IActionElement, ISpriteMa
 	}
 	public void Invoke(object args)
 	{
-		Target.AttachAction("SHOW",
+		Target.AttachAction(DisplayActionTypes.SHOW,
 		    new ReelShowListener(new FunctionCallbackEventCallback(OnReelSpinStop)));
 	}
 	public void OnReelSpinStop(object args)

@@ -76,7 +76,7 @@ public class PSReelAction : EventDispatcher, IActionElement, ISpriteManaged
 	}
 	public void Invoke(object args)
 	{
-		Target.AttachAction("SHOW",
+		Target.AttachAction(DisplayActionTypes.SHOW,
 		                                         new ReelShowListener(new FunctionCallbackEventCallback(OnReelSpinStop)));
 	}
 	private void OnReelSpinStop(object args)

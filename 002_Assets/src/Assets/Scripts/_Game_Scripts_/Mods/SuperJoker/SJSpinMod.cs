@@ -294,7 +294,7 @@ public class SuperJokerSpin : JokerPluginBase
         {
             if (Game.Reels.GetState(c) == "SUPER_JOKER" || Game.Reels.GetState(c) == "EXTRA_SJOKER")
                 continue;
-            if (!Game.MatchManager.HasMatches(c, Game) && Game.Reels.GetState(c) != "VALUE")
+            if (!Game.MatchManager.HasMatches(c, Game) && Game.Reels.GetState(c) != ReelMatrix.VALUE)
                 continue;
             DispatchEvent(new DisplayEvent(DisplayEventTypes.SETPROP, "reel."+c, "active", active));
         }

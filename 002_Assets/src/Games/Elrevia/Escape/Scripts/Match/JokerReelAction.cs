@@ -96,7 +96,7 @@ public class JokerReelAction : EventDispatcher, IActionElement, ISpriteManaged
 
     public void Invoke(object args)
     {
-        Target.AttachAction("SHOW", new ReelShowListener(new FunctionCallbackEventCallback(OnReelSpinStop)));
+        Target.AttachAction(DisplayActionTypes.SHOW, new ReelShowListener(new FunctionCallbackEventCallback(OnReelSpinStop)));
     }
 
     #endregion
