@@ -151,12 +151,12 @@ public class FreeSpin : MonoEventDispatcher, IPlugin, ISpriteManaged
     {
         if (Game != null)
         {
-            string text = string.Empty;
+            string action = string.Empty;
             Debug.Log("AVAILABLE_FREE: " + AVAILABLE_FREE);
-            text = ((Game.MaxTurn - Game.CurrentTurn) <= AVAILABLE_FREE) ? "DEACTIVATE_BUTTON" : "ACTIVATE_BUTTON";
-            DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "spinbuy", text, "BUY"));
-            text = (AVAILABLE_FREE > 0) ? "ACTIVATE_BUTTON" : "DEACTIVATE_BUTTON";
-            DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "spinbuy", text, "FREE_SPIN"));
+            action = ((Game.MaxTurn - Game.CurrentTurn) <= AVAILABLE_FREE) ? "DEACTIVATE_BUTTON" : "ACTIVATE_BUTTON";
+            DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "spinbuy", action, "BUY"));
+            action = (AVAILABLE_FREE > 0) ? "ACTIVATE_BUTTON" : "DEACTIVATE_BUTTON";
+            DispatchEvent(new ActionEvent(ActionEventTypes.INVOKE, "spinbuy", action, "FREE_SPIN"));
         }
     }
 

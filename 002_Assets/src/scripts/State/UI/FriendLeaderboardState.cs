@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using JsonObject = System.Collections.Generic.Dictionary<string, object>;
 
 public class FriendLeaderboardState : ElreviaMenuState
 {

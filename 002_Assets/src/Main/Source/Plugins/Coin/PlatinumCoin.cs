@@ -102,7 +102,7 @@ public class PlatinumCoin : MonoEventDispatcher, IPlugin, ISpriteManaged
     }
     #endregion
 
-    #region Scokin!
+    #region Scoring
 
     public string GetScoreString(int x)
     {

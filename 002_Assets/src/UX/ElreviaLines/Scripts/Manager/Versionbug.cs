@@ -67,9 +67,9 @@ public class Versionbug : DisplayElement
 
             int colori = int.Parse(color, NumberStyles.HexNumber);
             Color col = new Color();
-            col.r = ((colori & 16711680) >> 16)/ 255f;
-            col.g = ((colori & 65280) >> 8) / 255f;
-            col.b = (colori & 255) / 255f;
+            col.r = ((colori & 0xFF0000) >> 16)/ 255f;
+            col.g = ((colori & 0x00FF00) >> 8) / 255f;
+            col.b = (colori & 0x0000FF) / 255f;
             col.a = 1f;
 
             this.Text.renderer.material.SetColor("_Color", col);
