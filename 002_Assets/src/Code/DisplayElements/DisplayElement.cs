@@ -385,7 +385,7 @@ public abstract class DisplayElement : MovieClip, IDisplayElement, ISpriteManage
 				this.SetDisplayElementProperty(displayEvent.Prop, displayEvent.Value);
 			} catch (System.NotImplementedException)
 			{
-			        Debug.LogWarning(this.ID + " was sent a SETPROP that was unhandled. (" + displayEvent.Prop + ", " + displayEvent.Value.ToString() + ")");
+				Debug.LogWarning(this.ID + " was sent a SETPROP that was unhandled. (" + displayEvent.Prop + ", " + displayEvent.Value.ToString() + ")");
 			}
 		}
 	}
